@@ -371,7 +371,10 @@ public class DBManager : MonoBehaviour
 	{
 		if(connection!=null)
 		{
+			// disconnect clears the names, so they are kept for the new connection.
+			string keptPath = path, keptFileName = fileName, keptVersion = version;
 			disconnect();
+			path = keptPath; fileName = keptFileName; version = keptVersion;
 			StartCoroutine(connectDBProcess());
 		}
 	}

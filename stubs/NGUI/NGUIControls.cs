@@ -1,0 +1,247 @@
+// Stand-in for NGUI controls: EventDelegate, UIButtonColor, UIButton, UIToggle, UICamera, UIGrid, UITable.
+using System;
+using System.Collections.Generic;
+using System.Reflection;
+using UnityEngine;
+
+// A method to call: a C# callback, or a method of a MonoBehaviour found by name (as the inspector wires it),
+// given the values of `parameters` (constants, or a field/property read from an object at call time).
+[Serializable]
+public class EventDelegate
+{
+    public delegate void Callback();
+
+    [Serializable]
+    public class Parameter
+    {
+        public UnityEngine.Object obj;
+        public string field;
+        public object constant;
+
+        Parameter() { }
+        public Parameter(UnityEngine.Object obj, string field) { this.obj = obj; this.field = field; }
+        public Parameter(object value) { constant = value; }
+
+        public object value
+        {
+            get
+            {
+                if (obj == null || string.IsNullOrEmpty(this.field)) return constant;
+                const BindingFlags f = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance;
+                PropertyInfo p = obj.GetType().GetProperty(this.field, f);
+                return p != null ? p.GetValue(obj) : obj.GetType().GetField(this.field, f).GetValue(obj);
+            }
+        }
+    }
+
+    public MonoBehaviour target;
+    public string methodName;
+    public List<Parameter> parameters = new List<Parameter>();
+    public bool oneShot;
+    readonly Callback callback;
+
+    EventDelegate() { }
+    public EventDelegate(Callback call) { callback = call; }
+    public EventDelegate(MonoBehaviour target, string methodName) { this.target = target; this.methodName = methodName; }
+
+    public void Execute()
+    {
+        if (callback != null) { callback(); return; }
+        if (target == null) return;
+        foreach (MethodInfo m in target.GetType().GetMethods(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance))
+        {
+            if (m.Name != methodName || m.GetParameters().Length != parameters.Count) continue;
+            object[] args = parameters.ConvertAll(p => p.value).ToArray();
+            m.Invoke(target, args);
+            return;
+        }
+        throw new MissingMethodException(target.GetType().Name, methodName);
+    }
+
+    public static void Execute(List<EventDelegate> list)
+    {
+        if (list == null) return;
+        foreach (EventDelegate d in list.ToArray())
+        {
+            if (d == null) continue;
+            d.Execute();
+            if (d.oneShot) list.Remove(d);
+        }
+    }
+}
+
+public class UIButtonColor : MonoBehaviour
+{
+    public enum State { Normal, Hover, Pressed, Disabled }
+
+    State mState;
+
+    public State state
+    {
+        get { return mState; }
+        set { SetState(value, false); }
+    }
+
+    public virtual void SetState(State state, bool instant)
+    {
+        mState = state;
+    }
+}
+
+// The engine's "OnClick" message (the host's click) runs what is wired to onClick.
+public class UIButton : UIButtonColor
+{
+    public static UIButton current;
+    public string normalSprite;
+    public List<EventDelegate> onClick = new List<EventDelegate>();
+
+    void OnClick()
+    {
+        if (!enabled) return;
+        UIButton previous = current;
+        current = this;
+        EventDelegate.Execute(onClick);
+        current = previous;
+    }
+}
+
+// Checkbox / radio button. startsActive is taken as the value (silently) when first enabled and
+// whenever it was changed since; setting value runs onChange, with UIToggle.current set.
+public class UIToggle : MonoBehaviour
+{
+    public static UIToggle current;
+    static readonly List<UIToggle> enabledToggles = new List<UIToggle>();
+
+    public int group;
+    public bool startsActive;
+    public List<EventDelegate> onChange = new List<EventDelegate>();
+
+    bool mValue;
+    bool applied;
+    bool appliedStart;
+
+    public bool value
+    {
+        get { return mValue; }
+        set { Set(value, true); }
+    }
+
+    void OnEnable()
+    {
+        enabledToggles.Add(this);
+        if (applied && appliedStart == startsActive) return;
+        applied = true;
+        appliedStart = startsActive;
+        Set(startsActive, false);
+    }
+
+    void OnDisable()
+    {
+        enabledToggles.Remove(this);
+    }
+
+    void OnClick()
+    {
+        if (enabled && (group == 0 || !mValue)) value = !mValue;
+    }
+
+    void Set(bool state, bool notify)
+    {
+        if (mValue == state) return;
+        mValue = state;
+        if (state && group != 0)
+            foreach (UIToggle t in enabledToggles.ToArray())
+                if (t != this && t.group == group) t.Set(false, notify);
+        if (!notify) return;
+        UIToggle previous = current;
+        current = this;
+        EventDelegate.Execute(onChange);
+        current = previous;
+    }
+}
+
+// The host raises onClick for each click, with the clicked object.
+public class UICamera : MonoBehaviour
+{
+    public delegate void VoidDelegate(GameObject go);
+    public static VoidDelegate onClick;
+}
+
+// Lays out the active children in order, cellWidth x cellHeight apart, maxPerLine per line (0: one line).
+public class UIGrid : MonoBehaviour
+{
+    public enum Arrangement { Horizontal, Vertical }
+
+    public Arrangement arrangement = Arrangement.Horizontal;
+    public int maxPerLine;
+    public float cellWidth = 200f;
+    public float cellHeight = 200f;
+    public bool hideInactive = true;
+    public bool repositionNow;
+
+    void Start() { Reposition(); }
+
+    void Update()
+    {
+        if (!repositionNow) return;
+        repositionNow = false;
+        Reposition();
+    }
+
+    public void Reposition()
+    {
+        int i = 0;
+        foreach (Transform t in transform)
+        {
+            if (hideInactive && !t.gameObject.activeSelf) continue;
+            int along = maxPerLine > 0 ? i % maxPerLine : i;
+            int across = maxPerLine > 0 ? i / maxPerLine : 0;
+            bool h = arrangement == Arrangement.Horizontal;
+            t.localPosition = new Vector3((h ? along : across) * cellWidth, -(h ? across : along) * cellHeight, t.localPosition.z);
+            i++;
+        }
+    }
+}
+
+// Lays out the active children in rows of `columns` (0: one row); each column is as wide and each row
+// as high as its largest widget, plus padding on both sides.
+public class UITable : MonoBehaviour
+{
+    public int columns;
+    public Vector2 padding;
+    public bool hideInactive = true;
+    public bool repositionNow;
+
+    void Start() { Reposition(); }
+
+    void Update()
+    {
+        if (!repositionNow) return;
+        repositionNow = false;
+        Reposition();
+    }
+
+    public void Reposition()
+    {
+        var cells = new List<Transform>();
+        foreach (Transform t in transform)
+            if (!hideInactive || t.gameObject.activeSelf) cells.Add(t);
+        int cols = columns > 0 ? columns : Math.Max(cells.Count, 1);
+        var colWidth = new float[cols];
+        var rowHeight = new float[(cells.Count + cols - 1) / cols];
+        for (int i = 0; i < cells.Count; i++)
+        {
+            UIWidget w = cells[i].GetComponent<UIWidget>();
+            if (w == null) continue;
+            colWidth[i % cols] = Math.Max(colWidth[i % cols], w.width * cells[i].localScale.x);
+            rowHeight[i / cols] = Math.Max(rowHeight[i / cols], w.height * cells[i].localScale.y);
+        }
+        for (int i = 0; i < cells.Count; i++)
+        {
+            float x = padding.x, y = padding.y;
+            for (int c = 0; c < i % cols; c++) x += colWidth[c] + 2f * padding.x;
+            for (int r = 0; r < i / cols; r++) y += rowHeight[r] + 2f * padding.y;
+            cells[i].localPosition = new Vector3(x, -y, cells[i].localPosition.z);
+        }
+    }
+}

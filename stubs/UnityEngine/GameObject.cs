@@ -1,0 +1,175 @@
+// Stand-in for the Unity engine (UnityEngine): GameObject (components, activity, tags, messages, Find).
+using System;
+using System.Collections.Generic;
+using System.Reflection;
+
+namespace UnityEngine
+{
+	public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
+
+	public sealed class GameObject : Object
+	{
+		internal readonly List<Component> components = new List<Component>();
+		internal bool activeSelfField = true, keepOnLoad, isAsset, dying;
+		public string tag = "Untagged";
+		public int layer;
+		public Transform transform { get; }
+
+		public GameObject() : this("New Game Object") { }
+		public GameObject(string name, params Type[] components)
+		{
+			this.name = name;
+			isAsset = Engine.assetDepth > 0;
+			transform = new Transform();
+			Attach(transform);
+			Engine.Register(this);
+			foreach (var t in components) AddComponent(t);
+		}
+
+		public GameObject gameObject => this;
+		public bool activeSelf => activeSelfField;
+		public bool activeInHierarchy => !destroyed && !isAsset && activeSelfField && (transform.parent is null || transform.parent.gameObject.activeInHierarchy);
+		public bool CompareTag(string t) => tag == t;
+		public void SetActive(bool value)
+		{
+			if (activeSelfField == value) return;
+			activeSelfField = value;
+			Engine.Wake(new[] { this });
+		}
+		[Obsolete] public bool active { get => activeInHierarchy; set => SetActive(value); }
+		[Obsolete] public void SetActiveRecursively(bool value) { foreach (var t in transform.GetComponentsInChildren<Transform>(true)) t.gameObject.SetActive(value); }
+
+		internal void Attach(Component c) { c.go = this; components.Add(c); }
+
+		public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
+		public Component AddComponent(Type type)
+		{
+			foreach (RequireComponent r in type.GetCustomAttributes(typeof(RequireComponent), true))
+				foreach (var t in r.types) if (GetComponent(t) is null) AddComponent(t);
+			var c = (Component)Activator.CreateInstance(type, true);
+			Attach(c);
+			Engine.Wake(new[] { this });
+			return c;
+		}
+
+		public T GetComponent<T>() => (T)(object)GetComponent(typeof(T));
+		public Component GetComponent(Type type)
+		{
+			foreach (var c in components) if (!c.destroyed && type.IsInstanceOfType(c)) return c;
+			return null;
+		}
+		public Component GetComponent(string type)
+		{
+			foreach (var c in components) if (!c.destroyed && c.GetType().Name == type) return c;
+			return null;
+		}
+		public T[] GetComponents<T>() => Array.ConvertAll(GetComponents(typeof(T)), c => (T)(object)c);
+		public Component[] GetComponents(Type type) => components.FindAll(c => !c.destroyed && type.IsInstanceOfType(c)).ToArray();
+
+		public T GetComponentInChildren<T>(bool includeInactive = false) => (T)(object)GetComponentInChildren(typeof(T), includeInactive);
+		public Component GetComponentInChildren(Type type, bool includeInactive = false)
+		{
+			var all = GetComponentsInChildren(type, includeInactive);
+			return all.Length > 0 ? all[0] : null;
+		}
+		public T[] GetComponentsInChildren<T>(bool includeInactive = false) => Array.ConvertAll(GetComponentsInChildren(typeof(T), includeInactive), c => (T)(object)c);
+		public Component[] GetComponentsInChildren(Type type, bool includeInactive = false)
+		{
+			var list = new List<Component>();
+			Collect(this, type, includeInactive, list);
+			return list.ToArray();
+		}
+		static void Collect(GameObject go, Type type, bool inactive, List<Component> list)
+		{
+			if (!inactive && !go.activeInHierarchy && !go.isAsset) return;
+			if (go.isAsset && !inactive && !go.activeSelf) return;
+			foreach (var c in go.components) if (!c.destroyed && type.IsInstanceOfType(c)) list.Add(c);
+			foreach (var ch in go.transform.children) Collect(ch.gameObject, type, inactive, list);
+		}
+		public T GetComponentInParent<T>() => (T)(object)GetComponentInParent(typeof(T));
+		public Component GetComponentInParent(Type type)
+		{
+			for (var t = transform; t is not null; t = t.parent)
+				if (t.gameObject.activeInHierarchy || t.gameObject.isAsset) { var c = t.gameObject.GetComponent(type); if (c is not null) return c; }
+			return null;
+		}
+		public T[] GetComponentsInParent<T>(bool includeInactive = false)
+		{
+			var list = new List<T>();
+			for (var t = transform; t is not null; t = t.parent)
+				if (includeInactive || t.gameObject.activeInHierarchy) list.AddRange(t.gameObject.GetComponents<T>());
+			return list.ToArray();
+		}
+
+		// Messages: every MonoBehaviour of the object with a method of that name (private ones too), 0 or 1 parameter.
+		public void SendMessage(string methodName) => SendMessage(methodName, null, SendMessageOptions.RequireReceiver);
+		public void SendMessage(string methodName, object value) => SendMessage(methodName, value, SendMessageOptions.RequireReceiver);
+		public void SendMessage(string methodName, SendMessageOptions options) => SendMessage(methodName, null, options);
+		public void SendMessage(string methodName, object value, SendMessageOptions options)
+		{
+			if (!Deliver(methodName, value) && options == SendMessageOptions.RequireReceiver)
+				Debug.LogError("SendMessage " + methodName + " has no receiver!");
+		}
+		public void BroadcastMessage(string methodName) => BroadcastMessage(methodName, null, SendMessageOptions.RequireReceiver);
+		public void BroadcastMessage(string methodName, object value) => BroadcastMessage(methodName, value, SendMessageOptions.RequireReceiver);
+		public void BroadcastMessage(string methodName, SendMessageOptions options) => BroadcastMessage(methodName, null, options);
+		public void BroadcastMessage(string methodName, object value, SendMessageOptions options)
+		{
+			bool any = false;
+			foreach (var t in transform.GetComponentsInChildren<Transform>()) any |= t.gameObject.Deliver(methodName, value);
+			if (!any && options == SendMessageOptions.RequireReceiver) Debug.LogError("BroadcastMessage " + methodName + " has no receiver!");
+		}
+		public void SendMessageUpwards(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
+		{
+			bool any = false;
+			for (var t = transform; t is not null; t = t.parent) any |= t.gameObject.Deliver(methodName, value);
+			if (!any && options == SendMessageOptions.RequireReceiver) Debug.LogError("SendMessageUpwards " + methodName + " has no receiver!");
+		}
+
+		bool Deliver(string methodName, object value)
+		{
+			bool any = false;
+			foreach (var c in components.ToArray())
+			{
+				if (c.destroyed || !(c is MonoBehaviour mb)) continue;
+				var m = Engine.FindMessage(c.GetType(), methodName);
+				if (m is null) continue;
+				any = true;
+				var ps = m.GetParameters();
+				Engine.Call(mb, m, ps.Length == 0 ? null : new[] { value ?? (ps[0].ParameterType.IsValueType ? Activator.CreateInstance(ps[0].ParameterType) : null) });
+			}
+			return any;
+		}
+
+		public static GameObject Find(string name)
+		{
+			bool path = name.Contains('/');
+			foreach (var go in Engine.SceneObjects())
+			{
+				if (!go.activeInHierarchy) continue;
+				if (!path) { if (go.name == name) return go; continue; }
+				var p = name.TrimStart('/');
+				var root = go.transform.root;
+				if (go.transform == root && p.StartsWith(go.name + "/"))
+				{
+					var t = root.Find(p.Substring(go.name.Length + 1));
+					if (t && t.gameObject.activeInHierarchy) return t.gameObject;
+				}
+				else if (go.transform == root && p == go.name) return go;
+			}
+			return null;
+		}
+		public static GameObject FindWithTag(string tag) => FindGameObjectWithTag(tag);
+		public static GameObject FindGameObjectWithTag(string tag)
+		{
+			foreach (var go in Engine.SceneObjects()) if (go.activeInHierarchy && go.tag == tag) return go;
+			return null;
+		}
+		public static GameObject[] FindGameObjectsWithTag(string tag)
+		{
+			var list = new List<GameObject>();
+			foreach (var go in Engine.SceneObjects()) if (go.activeInHierarchy && go.tag == tag) list.Add(go);
+			return list.ToArray();
+		}
+	}
+}

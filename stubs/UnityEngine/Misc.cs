@@ -1,0 +1,257 @@
+// Stand-in for the Unity engine (UnityEngine): Time, Debug, Application, Screen, Resources, Camera, Animator, assets and plain components.
+using System;
+using System.Collections.Generic;
+using System.IO;
+
+namespace UnityEngine
+{
+	public static class Time
+	{
+		public static float time { get; internal set; }
+		public static float deltaTime { get; internal set; }
+		public static float unscaledTime { get; internal set; }
+		public static float unscaledDeltaTime { get; internal set; }
+		public static float realtimeSinceStartup => unscaledTime;
+		public static float timeSinceLevelLoad => time;
+		public static int frameCount { get; internal set; }
+		public static float timeScale = 1;
+		internal static void Reset() { time = deltaTime = unscaledTime = unscaledDeltaTime = 0; frameCount = 0; timeScale = 1; }
+	}
+
+	public enum LogType { Error, Assert, Warning, Log, Exception }
+
+	public static class Debug
+	{
+		static void Write(LogType type, object message)
+		{
+			var text = type + ": " + message;
+			if (type == LogType.Error || type == LogType.Exception) lock (EngineHost.Errors) { if (EngineHost.Errors.Count < 1000) EngineHost.Errors.Add(text); }
+			if (EngineHost.verbose || type == LogType.Exception) Console.Error.WriteLine(text);
+		}
+		public static void Log(object message) => Write(LogType.Log, message);
+		public static void Log(object message, Object context) => Write(LogType.Log, message);
+		public static void LogFormat(string format, params object[] args) => Write(LogType.Log, string.Format(format, args));
+		public static void LogWarning(object message) => Write(LogType.Warning, message);
+		public static void LogWarning(object message, Object context) => Write(LogType.Warning, message);
+		public static void LogWarningFormat(string format, params object[] args) => Write(LogType.Warning, string.Format(format, args));
+		public static void LogError(object message) => Write(LogType.Error, message);
+		public static void LogError(object message, Object context) => Write(LogType.Error, message);
+		public static void LogErrorFormat(string format, params object[] args) => Write(LogType.Error, string.Format(format, args));
+		public static void LogException(Exception exception) => Write(LogType.Exception, exception);
+		public static void LogException(Exception exception, Object context) => Write(LogType.Exception, exception);
+		public static void Break() { }
+		public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
+		public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration) { }
+	}
+
+	public static class Application
+	{
+		public static string persistentDataPath { get; internal set; } = Path.Combine(AppContext.BaseDirectory, "PersistentData");
+		public static string streamingAssetsPath { get; internal set; } = Path.Combine(AppContext.BaseDirectory, "StreamingAssets");
+		public static int targetFrameRate = -1;
+		public static bool isPlaying => true;
+	}
+
+	public enum ScreenOrientation { Unknown, Portrait, PortraitUpsideDown, LandscapeLeft, LandscapeRight, AutoRotation, Landscape = LandscapeLeft }
+
+	public static class Screen
+	{
+		public static int width = 1280, height = 720;
+		public static ScreenOrientation orientation = ScreenOrientation.LandscapeLeft;
+		public static bool autorotateToLandscapeLeft = true, autorotateToLandscapeRight = true, autorotateToPortrait = true, autorotateToPortraitUpsideDown = true;
+	}
+
+	public static class Resources
+	{
+		public static Object Load(string path) => Engine.prefabs.TryGetValue(path, out var o) && o ? o : null;
+		public static T Load<T>(string path) where T : Object => (T)Load(path, typeof(T));
+		public static Object Load(string path, Type type)
+		{
+			var o = Load(path);
+			if (o is GameObject go && typeof(Component).IsAssignableFrom(type)) return go.GetComponent(type);
+			return type.IsInstanceOfType(o) ? o : null;
+		}
+		public static AsyncOperation UnloadUnusedAssets() => new AsyncOperation();
+	}
+
+	public class Camera : Behaviour
+	{
+		public bool orthographic = true;
+		public float orthographicSize = 1, nearClipPlane = 0.3f, farClipPlane = 1000;
+		public Rect rect = new Rect(0, 0, 1, 1);
+		public Color backgroundColor;
+		public int cullingMask = -1;
+		public float depth;
+		public static Camera main
+		{
+			get
+			{
+				Camera first = null;
+				foreach (var go in Engine.SceneObjects())
+					if (go.activeInHierarchy && go.GetComponent<Camera>() is Camera c && c.enabled)
+					{
+						if (go.tag == "MainCamera") return c;
+						first ??= c;
+					}
+				return first;
+			}
+		}
+		public float aspect => Screen.width * rect.width / Math.Max(1f, Screen.height * rect.height);
+		public Rect pixelRect => new Rect(rect.x * Screen.width, rect.y * Screen.height, rect.width * Screen.width, rect.height * Screen.height);
+		// Orthographic mapping: the camera's position is the middle of its pixel rect, orthographicSize is half the height.
+		public Vector3 WorldToScreenPoint(Vector3 p)
+		{
+			var c = transform.position; var r = pixelRect;
+			return new Vector3(r.x + (0.5f + (p.x - c.x) / (2 * orthographicSize * aspect)) * r.width, r.y + (0.5f + (p.y - c.y) / (2 * orthographicSize)) * r.height, p.z - c.z);
+		}
+		public Vector3 ScreenToWorldPoint(Vector3 s)
+		{
+			var c = transform.position; var r = pixelRect;
+			return new Vector3(c.x + ((s.x - r.x) / r.width - 0.5f) * 2 * orthographicSize * aspect, c.y + ((s.y - r.y) / r.height - 0.5f) * 2 * orthographicSize, c.z + s.z);
+		}
+		public Vector3 WorldToViewportPoint(Vector3 p) { var s = WorldToScreenPoint(p); var r = pixelRect; return new Vector3((s.x - r.x) / r.width, (s.y - r.y) / r.height, s.z); }
+	}
+
+	public struct AnimatorStateInfo
+	{
+		internal string name;
+		public float normalizedTime, length;
+		public bool IsName(string n) => name == n;
+	}
+
+	// Plays a triggered state for clipLength seconds (scaled by speed), then goes back to "idle".
+	public class Animator : Behaviour
+	{
+		public float speed = 1;
+		public float clipLength = 0.5f;
+		string state = "idle";
+		float progress, last;
+		void Advance()
+		{
+			if (state != "idle") progress += (Time.time - last) * speed / clipLength;
+			last = Time.time;
+			if (progress >= 1) { state = "idle"; progress = 0; }
+		}
+		public void SetTrigger(string name) => Play(name);
+		public void ResetTrigger(string name) { }
+		public void Play(string name) { Advance(); state = name; progress = 0; }
+		public void Play(string name, int layer) => Play(name);
+		public void Play(string name, int layer, float normalizedTime) { Play(name); progress = normalizedTime; }
+		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layer)
+		{
+			Advance();
+			return new AnimatorStateInfo { name = state, normalizedTime = progress, length = clipLength };
+		}
+	}
+
+	public class Texture : Object
+	{
+		public int width, height;
+	}
+
+	public class Texture2D : Texture
+	{
+		Color32[] pixels;
+		public Texture2D(int width, int height) { this.width = width; this.height = height; pixels = new Color32[width * height]; }
+		public Color32[] GetPixels32() => (Color32[])pixels.Clone();
+		public void SetPixels32(Color32[] colors) => pixels = (Color32[])colors.Clone();
+		public void Apply() { }
+	}
+
+	public class Sprite : Object
+	{
+		public Texture2D texture { get; private set; }
+		public Rect rect { get; private set; }
+		public Rect textureRect => rect;
+		public Vector2 textureRectOffset => Vector2.zero;
+		public Vector2 pivot { get; private set; }
+		public float pixelsPerUnit { get; private set; }
+		public Bounds bounds => new Bounds(new Vector3((0.5f - pivot.x) * rect.width / pixelsPerUnit, (0.5f - pivot.y) * rect.height / pixelsPerUnit, 0), new Vector3(rect.width / pixelsPerUnit, rect.height / pixelsPerUnit, 0));
+		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit = 100) =>
+			new Sprite { texture = texture, rect = rect, pivot = pivot, pixelsPerUnit = pixelsPerUnit };
+	}
+
+	public class TextAsset : Object
+	{
+		public string text;
+		public TextAsset() { }
+		public TextAsset(string text) { this.text = text; }
+		public byte[] bytes => System.Text.Encoding.UTF8.GetBytes(text ?? "");
+		public override string ToString() => text;
+	}
+
+	public class Material : Object
+	{
+		public Color color = Color.white;
+		public Texture mainTexture;
+	}
+
+	public class Renderer : Component
+	{
+		public bool enabled = true;
+		public Material material, sharedMaterial;
+		public int sortingOrder;
+	}
+
+	public class LineRenderer : Renderer
+	{
+		public Vector3[] positions = new Vector3[2];
+		public float startWidth = 1, endWidth = 1;
+		public int positionCount { get => positions.Length; set => Array.Resize(ref positions, value); }
+		public void SetVertexCount(int count) => positionCount = count;
+		public void SetPosition(int index, Vector3 position) => positions[index] = position;
+		public Vector3 GetPosition(int index) => positions[index];
+		public void SetWidth(float start, float end) { startWidth = start; endWidth = end; }
+	}
+
+	public class ParticleSystemRenderer : Renderer
+	{
+		public float velocityScale, lengthScale = 2;
+	}
+
+	public class ParticleSystem : Component
+	{
+		public float emissionRate = 10;
+	}
+
+	public class ParticleEmitter : Component
+	{
+		public bool enabled = true, emit = true;
+	}
+
+	public class ParticleAnimator : Component
+	{
+		public bool autodestruct;
+	}
+
+	public class Collider : Component
+	{
+		public bool enabled = true;
+	}
+
+	public class BoxCollider : Collider
+	{
+		public Vector3 center, size = Vector3.one;
+	}
+
+	public class GUIText : Behaviour
+	{
+		public string text = "";
+	}
+
+	public enum ThreadPriority { Low, BelowNormal, Normal, High }
+}
+
+namespace UnityEngine.SceneManagement
+{
+	public struct Scene
+	{
+		public string name { get; internal set; }
+	}
+
+	public static class SceneManager
+	{
+		public static void LoadScene(string sceneName) => Engine.LoadScene(sceneName);
+		public static Scene GetActiveScene() => new Scene { name = Engine.activeScene };
+	}
+}

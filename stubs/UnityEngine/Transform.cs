@@ -1,0 +1,122 @@
+// Stand-in for the Unity engine (UnityEngine): Transform (hierarchy in order, local and world position, rotation, scale).
+using System.Collections;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+	public enum Space { World, Self }
+
+	public class Transform : Component, IEnumerable
+	{
+		internal readonly List<Transform> children = new List<Transform>();
+		Transform parentField;
+		public Vector3 localPosition;
+		public Quaternion localRotation = Quaternion.identity;
+		public Vector3 localScale = Vector3.one;
+
+		public Transform parent { get => parentField; set => SetParent(value, true); }
+		public void SetParent(Transform p) => SetParent(p, true);
+		public void SetParent(Transform p, bool worldPositionStays)
+		{
+			if (ReferenceEquals(p, parentField)) return;
+			Vector3 wp = position, ws = lossyScale; Quaternion wr = rotation;
+			parentField?.children.Remove(this);
+			parentField = p;
+			p?.children.Add(this);
+			if (worldPositionStays)
+			{
+				rotation = wr; position = wp;
+				var ps = p is null ? Vector3.one : p.lossyScale;
+				localScale = new Vector3(Div(ws.x, ps.x), Div(ws.y, ps.y), Div(ws.z, ps.z));
+			}
+			if (p is not null && p.go.isAsset) foreach (var t in GetComponentsInChildren<Transform>(true)) t.go.isAsset = true;
+			Engine.Wake(new[] { go });
+		}
+		static float Div(float a, float b) => b == 0 ? 0 : a / b;
+
+		public Transform root { get { var t = this; while (t.parentField is not null) t = t.parentField; return t; } }
+		public int childCount => children.Count;
+		public Transform GetChild(int index) => children[index];
+		public IEnumerator GetEnumerator() => children.ToArray().GetEnumerator();
+		public int GetSiblingIndex() => parentField is null ? Engine.SceneRoots().IndexOf(go) : parentField.children.IndexOf(this);
+		public void SetSiblingIndex(int index)
+		{
+			if (parentField is null) return;
+			var l = parentField.children; l.Remove(this); l.Insert(Mathf.Clamp(index, 0, l.Count), this);
+		}
+		public void SetAsFirstSibling() => SetSiblingIndex(0);
+		public void SetAsLastSibling() => SetSiblingIndex(int.MaxValue);
+		public bool IsChildOf(Transform p) { for (var t = this; t is not null; t = t.parentField) if (t == p) return true; return false; }
+		public void DetachChildren() { foreach (var c in children.ToArray()) c.SetParent(null); }
+
+		// Finds a descendant by a path of names separated by '/'.
+		public Transform Find(string path)
+		{
+			var t = this;
+			foreach (var part in path.Split('/'))
+			{
+				Transform next = null;
+				foreach (var c in t.children) if (c.go.name == part) { next = c; break; }
+				if (next is null) return null;
+				t = next;
+			}
+			return t;
+		}
+		public Transform FindChild(string path) => Find(path);
+
+		public Vector3 TransformPoint(Vector3 p)
+		{
+			var v = localPosition + localRotation * Vector3.Scale(localScale, p);
+			return parentField is null ? v : parentField.TransformPoint(v);
+		}
+		public Vector3 InverseTransformPoint(Vector3 p)
+		{
+			var v = Quaternion.Inverse(localRotation) * ((parentField is null ? p : parentField.InverseTransformPoint(p)) - localPosition);
+			return new Vector3(Div(v.x, localScale.x), Div(v.y, localScale.y), Div(v.z, localScale.z));
+		}
+		public Vector3 TransformDirection(Vector3 d) => rotation * d;
+		public Vector3 InverseTransformDirection(Vector3 d) => Quaternion.Inverse(rotation) * d;
+
+		public Vector3 position
+		{
+			get => parentField is null ? localPosition : parentField.TransformPoint(localPosition);
+			set => localPosition = parentField is null ? value : parentField.InverseTransformPoint(value);
+		}
+		public Quaternion rotation
+		{
+			get => parentField is null ? localRotation : parentField.rotation * localRotation;
+			set => localRotation = parentField is null ? value : Quaternion.Inverse(parentField.rotation) * value;
+		}
+		public Vector3 localEulerAngles { get => localRotation.eulerAngles; set => localRotation = Quaternion.Euler(value); }
+		public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
+		public Vector3 lossyScale => parentField is null ? localScale : Vector3.Scale(parentField.lossyScale, localScale);
+		public Vector3 up { get => rotation * Vector3.up; set => rotation = FromTo(Vector3.up, value); }
+		public Vector3 right => rotation * Vector3.right;
+		public Vector3 forward => rotation * Vector3.forward;
+
+		static Quaternion FromTo(Vector3 a, Vector3 b)
+		{
+			a = a.normalized; b = b.normalized;
+			var c = Vector3.Cross(a, b); float d = Vector3.Dot(a, b);
+			if (d < -0.999999f) return Quaternion.AngleAxis(180, Mathf.Abs(a.x) < 0.9f ? Vector3.Cross(a, Vector3.right) : Vector3.Cross(a, Vector3.up));
+			var q = new Quaternion(c.x, c.y, c.z, 1 + d);
+			float m = Mathf.Sqrt(q.x * q.x + q.y * q.y + q.z * q.z + q.w * q.w);
+			return new Quaternion(q.x / m, q.y / m, q.z / m, q.w / m);
+		}
+
+		public void Translate(Vector3 v, Space space = Space.Self) { if (space == Space.World) position += v; else position += rotation * v; }
+		public void Translate(float x, float y, float z) => Translate(new Vector3(x, y, z));
+		public void Rotate(Vector3 euler, Space space = Space.Self)
+		{
+			var q = Quaternion.Euler(euler);
+			if (space == Space.Self) localRotation = localRotation * q; else rotation = q * rotation;
+		}
+		public void Rotate(float x, float y, float z, Space space = Space.Self) => Rotate(new Vector3(x, y, z), space);
+		public void Rotate(Vector3 axis, float angle, Space space = Space.Self)
+		{
+			var q = Quaternion.AngleAxis(angle, axis);
+			if (space == Space.Self) localRotation = localRotation * q; else rotation = q * rotation;
+		}
+		public void LookAt(Vector3 target) => rotation = FromTo(Vector3.forward, target - position);
+	}
+}

@@ -1,0 +1,75 @@
+// Stand-in for the Unity engine (UnityEngine): WWW (local paths, file:// and http:// URLs) and PlayerPrefs (kept in a file under the persistent path).
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Net.Http;
+using System.Text.Json;
+using System.Threading.Tasks;
+
+namespace UnityEngine
+{
+	public class WWW
+	{
+		static readonly HttpClient http = new HttpClient();
+		readonly Task<byte[]> task;
+		public string url { get; }
+		public ThreadPriority threadPriority = ThreadPriority.Normal;
+
+		public WWW(string url)
+		{
+			this.url = url;
+			if (url.StartsWith("http://") || url.StartsWith("https://"))
+				task = Task.Run(async () =>
+				{
+					var r = await http.GetAsync(url);
+					if (!r.IsSuccessStatusCode) throw new HttpRequestException((int)r.StatusCode + " " + r.ReasonPhrase);
+					return await r.Content.ReadAsByteArrayAsync();
+				});
+			else
+			{
+				var path = url.StartsWith("file://") ? new Uri(url).LocalPath : url;
+				try { task = Task.FromResult(File.ReadAllBytes(path)); }
+				catch (Exception e) { task = Task.FromException<byte[]>(e); }
+			}
+		}
+		public bool isDone => task.IsCompleted;
+		public float progress => isDone ? 1 : 0;
+		public string error => !task.IsCompleted ? null : task.IsFaulted ? (task.Exception.InnerException ?? task.Exception).Message : null;
+		public byte[] bytes => task.IsCompletedSuccessfully ? task.Result : new byte[0];
+		public string text => System.Text.Encoding.UTF8.GetString(bytes);
+		public void Dispose() { }
+	}
+
+	public static class PlayerPrefs
+	{
+		static Dictionary<string, string> prefs;
+		static string FilePath => Path.Combine(Application.persistentDataPath, "PlayerPrefs.json");
+		static Dictionary<string, string> Prefs
+		{
+			get
+			{
+				if (prefs is null)
+					prefs = File.Exists(FilePath) ? JsonSerializer.Deserialize<Dictionary<string, string>>(File.ReadAllText(FilePath)) : new Dictionary<string, string>();
+				return prefs;
+			}
+		}
+		internal static void Unload() => prefs = null;
+		static void Set(string key, string value) { Prefs[key] = value; Save(); }
+		static string Get(string key, char type) => Prefs.TryGetValue(key, out var v) && v.Length > 0 && v[0] == type ? v.Substring(2) : null;
+
+		public static void SetInt(string key, int value) => Set(key, "i:" + value);
+		public static void SetFloat(string key, float value) => Set(key, "f:" + value.ToString("R", System.Globalization.CultureInfo.InvariantCulture));
+		public static void SetString(string key, string value) => Set(key, "s:" + value);
+		public static int GetInt(string key, int defaultValue = 0) => Get(key, 'i') is string v ? int.Parse(v) : defaultValue;
+		public static float GetFloat(string key, float defaultValue = 0) => Get(key, 'f') is string v ? float.Parse(v, System.Globalization.CultureInfo.InvariantCulture) : defaultValue;
+		public static string GetString(string key, string defaultValue = "") => Get(key, 's') ?? defaultValue;
+		public static bool HasKey(string key) => Prefs.ContainsKey(key);
+		public static void DeleteKey(string key) { if (Prefs.Remove(key)) Save(); }
+		public static void DeleteAll() { Prefs.Clear(); Save(); }
+		public static void Save()
+		{
+			Directory.CreateDirectory(Application.persistentDataPath);
+			File.WriteAllText(FilePath, JsonSerializer.Serialize(Prefs));
+		}
+	}
+}

@@ -1,0 +1,96 @@
+// Jobs 10 and 12 (issue 9): DialogManager in a tiny scene, and a Sprite through Easy Save 2 with ES2_Sprite.
+using System;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+public class DialogAndSpriteTests : IDisposable
+{
+	readonly string dir = Path.Combine(Path.GetTempPath(), "t9-ui-" + Guid.NewGuid().ToString("N"));
+
+	public DialogAndSpriteTests()
+	{
+		EngineHost.Reset();
+		EngineHost.SetPaths(dir, Path.Combine(AppContext.BaseDirectory, "StreamingAssets"));
+	}
+
+	public void Dispose()
+	{
+		EngineHost.Reset();
+		try { Directory.Delete(dir, true); } catch (IOException) { }
+	}
+
+	// As the menu scene holds a dialog: 0 frame, 1 title, 2 text, then its buttons wired to OnButtonClick(button).
+	static GameObject Dialog(DialogManager dm, string name, params string[] buttons)
+	{
+		GameObject go = Build.Go(name, dm.transform, false);
+		var ts = go.AddComponent<TweenScale>();
+		ts.from = new Vector3(0.8f, 0.8f, 1f);
+		ts.to = Vector3.one;
+		ts.duration = 0.2f;
+		ts.enabled = false;
+		Build.Sprite(go.transform, name + " Frame");
+		Build.Label(go.transform, name + " Title");
+		Build.Label(go.transform, name + " Text").fontSize = 20;
+		foreach (string b in buttons)
+		{
+			UIButton btn = Build.Button(go.transform, b, b);
+			btn.onClick.Add(new EventDelegate(dm, "OnButtonClick") { parameters = { new EventDelegate.Parameter(btn, "gameObject") } });
+		}
+		return go;
+	}
+
+	[Fact]
+	public void ShowOpensTheDialogSizedToItsTextAndAClickReportsTheButtonIndex()
+	{
+		DialogManager dm = null;
+		EngineHost.RegisterScene("T9 Dialogs", () =>
+		{
+			dm = Build.Add<DialogManager>("Dialogs");
+			dm.ConfirmDialog = Dialog(dm, "Confirm Dialog", "Confirm OK");
+			dm.DicisionDialog = Dialog(dm, "Decision Dialog", "Decision Yes", "Decision No");
+		});
+		EngineHost.LoadScene("T9 Dialogs");
+		EngineHost.Frame();
+
+		int pressed = -1;
+		// GetDialog maps the Confirm type to the DicisionDialog object (and any other type to ConfirmDialog).
+		DialogManager.Instance.Show("Sell this item?\nFor 5 souls", DialogManager.DialogType.Confirm, i => pressed = i);
+		GameObject open = dm.DicisionDialog;
+		Assert.True(open.activeSelf);
+		Assert.False(dm.ConfirmDialog.activeSelf);
+		var label = open.transform.GetChild(2).GetComponent<UILabel>();
+		Assert.Equal("Sell this item?\nFor 5 souls", label.text);
+		Assert.Equal((15 * 20, 2 * 20), (label.width, label.height)); // longest line x font size, lines x font size
+		EngineHost.Run(0.3f);
+		Assert.Equal(Vector3.one, open.transform.localScale); // its scale tween played
+
+		EngineHost.Click(open.transform.GetChild(4).gameObject); // "Decision No"
+		Assert.Equal(4, pressed);
+		Assert.False(open.activeSelf);
+	}
+
+	[Fact]
+	public void SpriteSavedAndLoadedKeepsTextureRectPivotPixelsPerUnitAndName()
+	{
+		Assert.NotNull(typeof(ES2_Sprite)); // loads the assembly where Easy Save 2 finds the type
+		var pixels = Enumerable.Range(0, 8).Select(i => new Color32((byte)(i * 30), 7, (byte)(255 - i), 255)).ToArray();
+		var texture = new Texture2D(4, 2) { name = "atlas" };
+		texture.SetPixels32(pixels);
+		Sprite sprite = Sprite.Create(texture, new Rect(1, 0, 3, 2), new Vector2(0.25f, 1f), 50f);
+		sprite.name = "hero icon";
+		var settings = new ES2Settings("Sprites");
+
+		ES2.Save(sprite, "Sprites?tag=icon", settings);
+		var back = ES2.Load<Sprite>("Sprites?tag=icon", settings);
+
+		Assert.Equal("hero icon", back.name);
+		Assert.Equal(("atlas", 4, 2), (back.texture.name, back.texture.width, back.texture.height));
+		Assert.Equal(pixels, back.texture.GetPixels32());
+		Assert.Equal(new Rect(1, 0, 3, 2), back.rect);
+		Assert.Equal(0.25f, back.pivot.x, 4);
+		Assert.Equal(1f, back.pivot.y, 4);
+		Assert.Equal(50f, back.pixelsPerUnit, 3);
+	}
+}
