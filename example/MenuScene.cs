@@ -7,7 +7,6 @@ using UnityEngine;
 public static partial class Scenes
 {
 	static Camera menuCamera;
-	static UILabel blueSouls, orangeSouls, purpleSouls;
 
 	public static void BuildMenu()
 	{
@@ -20,10 +19,6 @@ public static partial class Scenes
 		Transform root = rootGo.transform;
 		var ui = rootGo.AddComponent<UIManager>();
 
-		Transform souls = Build.Panel("Souls", root).transform;
-		blueSouls = Build.Label(souls, "Blue Souls", "0");
-		orangeSouls = Build.Label(souls, "Orange Souls", "0");
-		purpleSouls = Build.Label(souls, "Purple Souls", "0");
 		UILabel mapTitle = Build.Label(root, "Map Title", "WORLD MAP");
 		mapTitle.gameObject.SetActive(false);
 
@@ -92,9 +87,9 @@ public static partial class Scenes
 	{
 		GameObject go = Build.Panel("Party", root, false);
 		var party = go.AddComponent<PartyUI>();
-		party.BlueSoulAmount = blueSouls;
-		party.OrangeSoulAmout = orangeSouls;
-		party.PurpleSoulAmount = purpleSouls;
+		party.BlueSoulAmount = Build.Label(go.transform, "Blue Souls", "0");
+		party.OrangeSoulAmout = Build.Label(go.transform, "Orange Souls", "0");
+		party.PurpleSoulAmount = Build.Label(go.transform, "Purple Souls", "0");
 
 		var banners = Build.Add<UIGrid>("Banners", go.transform);
 		banners.arrangement = UIGrid.Arrangement.Vertical;
@@ -141,14 +136,6 @@ public static partial class Scenes
 		return name ?? "Item " + id;
 	}
 
-	static void SetSouls()
-	{
-		SaveGameManager save = SaveGameManager.instance;
-		blueSouls.text = save.meleeResource.Value.ToString();
-		orangeSouls.text = save.rangeResource.Value.ToString();
-		purpleSouls.text = save.magicResource.Value.ToString();
-	}
-
 	// The status screen: MainObject and its FSM "FSM" as the PlayMaker asset holds them (hero page, bag, item detail, equip and sell).
 	static StatusUI BuildStatus(Transform root)
 	{
@@ -176,6 +163,7 @@ public static partial class Scenes
 			power = Build.Label(info, "Hero Power"), speed = Build.Label(info, "Hero Speed"), crit = Build.Label(info, "Hero Critical"),
 			skill = Build.Label(info, "Hero Skill"), passive = Build.Label(info, "Hero Passive"), countdown = Build.Label(info, "HP Countdown");
 
+		UILabel blue = Build.Label(main.transform, "Status Blue Souls"), orange = Build.Label(main.transform, "Status Orange Souls"), purple = Build.Label(main.transform, "Status Purple Souls");
 		UISprite eq = Build.Sprite(main.transform, "Equipped Icon");
 		PlayMakerFSM eqFsm = AddFsm(eq.gameObject);
 		UILabel eqName = Build.Label(main.transform, "Equipped Item");
@@ -243,7 +231,10 @@ public static partial class Scenes
 				mv.GetFsmInt("nEquipmentId").Value = (int)c["equipment_id"].n;
 				eqFsm.FsmVariables.GetFsmInt("nEquipmentId").Value = (int)c["equipment_id"].n;
 				eqFsm.SendEvent("RELOAD");
-				SetSouls();
+				SaveGameManager save = SaveGameManager.instance;
+				blue.text = save.meleeResource.Value.ToString();
+				orange.text = save.rangeResource.Value.ToString();
+				purple.text = save.magicResource.Value.ToString();
 			}),
 			new GetHPRefreshDelay { gameObject = new FsmOwnerDefault(), delay = mv.GetFsmFloat("fDelay"), countdownString = mv.GetFsmString("sCountdown") },
 			new Do(f => countdown.text = mv.GetFsmString("sCountdown").Value),

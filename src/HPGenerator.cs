@@ -5,7 +5,8 @@ using UnityEngine;
 /// Out of battle, every owned hero regains periodRecoverRate of its full hp (hp_max + bonus_hp)
 /// per periodInSeconds, capped at that full hp. Periods that passed while the game was closed,
 /// in the background or in battle count from SaveGameManager.hpGeneratateTimestamp (GameOverManager
-/// sets it when a battle scene ends). Each generation saves the game and raises GeneratedNotify.
+/// sets it when a battle scene ends). Each generation saves the game and raises GeneratedNotify;
+/// the game is also saved when the application quits or goes to the background.
 /// Lives on its own object in the title scene and is kept across scenes.
 /// </summary>
 public class HPGenerator : MonoBehaviour
@@ -96,12 +97,33 @@ public class HPGenerator : MonoBehaviour
         }
     }
 
+    /// <summary>
+    /// Frames stop in the background; the game is saved, and the time away is added from the
+    /// timestamp on return.
+    /// </summary>
     void OnApplicationPause(bool paused)
     {
-        // Frames stop in the background; the time away is added from the timestamp on return.
-        if (!paused)
+        if (paused)
+        {
+            Save();
+        }
+        else
         {
             catchUp = true;
+        }
+    }
+
+    void OnApplicationQuit()
+    {
+        Save();
+    }
+
+    void Save()
+    {
+        SaveGameManager save = SaveGameManager.instance;
+        if (save != null && save.readyToUse)
+        {
+            save.SaveGame();
         }
     }
 }

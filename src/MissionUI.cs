@@ -94,7 +94,7 @@ public class MissionUI : UIScene
                 this.SetCharacterPosition(stage.transform);
                 // The loop runs only over buttons of the world currently shown, rebuilt by
                 // ShowWorld.
-                StartCoroutine(UIManager.Instance.LoadBattleScene());
+                StartCoroutine(UIManager.Instance.LoadBattleSceneWithNewFading());
                 return;
             }
         }

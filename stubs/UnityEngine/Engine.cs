@@ -234,11 +234,16 @@ namespace UnityEngine
 					var m = FindMessage(i.owner.GetType(), i.method);
 					if (m is not null) Call(i.owner, m, null); else Debug.LogError("Trying to Invoke method: " + i.method + " couldn't be called.");
 				}
-				foreach (var d in destroys.ToArray())
-					if (d.time <= Time.time + 1e-4f) { destroys.Remove(d); if (d.obj) DestroyNow(d.obj); }
+				RunDueDestroys();
 			}
 			finally { inFrame = false; inEndOfFrame = false; }
 			if (pendingScene != null) { var s = pendingScene; pendingScene = null; LoadScene(s); }
+		}
+
+		static void RunDueDestroys()
+		{
+			foreach (var d in destroys.ToArray())
+				if (d.time <= Time.time + 1e-4f) { destroys.Remove(d); if (d.obj) DestroyNow(d.obj); }
 		}
 
 		static void RunStarts()
@@ -291,6 +296,8 @@ namespace UnityEngine
 				suspend++;
 				try { build(); } finally { suspend--; }
 				Wake(SceneRoots());
+				// What a scene destroys while waking goes before its first Start, as in the engine.
+				RunDueDestroys();
 			}
 			finally { loading = false; }
 			if (pendingScene != null) { var s = pendingScene; pendingScene = null; LoadScene(s); }
