@@ -176,7 +176,8 @@ public static class BattlePrefabs
 				var rift = Build.Add<SkeletonAnimation>("Rift " + i, go.transform, false);
 				rift.skeletonDataAsset = data;
 			}
-			var snd = Build.Add<sound_fx_set_player>(go);
+			// On the first rift, so the sound starts when the rifts first show (the pooled root stays active).
+			var snd = Build.Add<sound_fx_set_player>(go.transform.GetChild(0).gameObject);
 			snd.sf_slot00 = true; snd.sfName00 = "Boss_Boom1"; snd.volume00 = 0.3f;
 			return go;
 		});

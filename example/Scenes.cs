@@ -9,7 +9,7 @@ using UnityEngine.SceneManagement;
 
 public static partial class Scenes
 {
-	public const string SavePassword = "vv-rpg-2016";
+	public const string SavePassword = "battle-rpg-save";
 
 	// Integers read from the shipped database (StreamingAssets/game.db) while building: counts the scene files were made for.
 	public static List<int> DbInts(string sql)
@@ -63,7 +63,7 @@ public static partial class Scenes
 		hp.periodRecoverRate = 0.05f;
 
 		Transform title = Build.Panel("Title").transform;
-		Build.Label(title, "Game Title", "VV Battle RPG");
+		Build.Label(title, "Game Title", "Battle RPG");
 		Build.Label(title, "Loading Text", "Loading...");
 		Build.Add<TitleLoader>("Title Loader");
 	}

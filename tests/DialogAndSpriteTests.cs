@@ -1,4 +1,4 @@
-// Jobs 10 and 12 (issue 9): DialogManager in a tiny scene, and a Sprite through Easy Save 2 with ES2_Sprite.
+// Jobs 10 and 12 (issue 9): DialogManager in the main menu, and a Sprite through Easy Save 2 with ES2_Sprite.
 using System;
 using System.IO;
 using System.Linq;
@@ -21,52 +21,25 @@ public class DialogAndSpriteTests : IDisposable
 		try { Directory.Delete(dir, true); } catch (IOException) { }
 	}
 
-	// As the menu scene holds a dialog: 0 frame, 1 title, 2 text, then its buttons wired to OnButtonClick(button).
-	static GameObject Dialog(DialogManager dm, string name, params string[] buttons)
-	{
-		GameObject go = Build.Go(name, dm.transform, false);
-		var ts = go.AddComponent<TweenScale>();
-		ts.from = new Vector3(0.8f, 0.8f, 1f);
-		ts.to = Vector3.one;
-		ts.duration = 0.2f;
-		ts.enabled = false;
-		Build.Sprite(go.transform, name + " Frame");
-		Build.Label(go.transform, name + " Title");
-		Build.Label(go.transform, name + " Text").fontSize = 20;
-		foreach (string b in buttons)
-		{
-			UIButton btn = Build.Button(go.transform, b, b);
-			btn.onClick.Add(new EventDelegate(dm, "OnButtonClick") { parameters = { new EventDelegate.Parameter(btn, "gameObject") } });
-		}
-		return go;
-	}
-
 	[Fact]
 	public void ShowOpensTheDialogSizedToItsTextAndAClickReportsTheButtonIndex()
 	{
-		DialogManager dm = null;
-		EngineHost.RegisterScene("T9 Dialogs", () =>
-		{
-			dm = Build.Add<DialogManager>("Dialogs");
-			dm.ConfirmDialog = Dialog(dm, "Confirm Dialog", "Confirm OK");
-			dm.DicisionDialog = Dialog(dm, "Decision Dialog", "Decision Yes", "Decision No");
-		});
-		EngineHost.LoadScene("T9 Dialogs");
-		EngineHost.Frame();
+		Game.Setup(dir); // the main menu holds the dialogs
+		DialogManager dm = DialogManager.Instance;
 
 		int pressed = -1;
 		// GetDialog maps the Confirm type to the DicisionDialog object (and any other type to ConfirmDialog).
-		DialogManager.Instance.Show("Sell this item?\nFor 5 souls", DialogManager.DialogType.Confirm, i => pressed = i);
+		dm.Show("Sell this item?\nFor 5 souls", DialogManager.DialogType.Confirm, i => pressed = i);
 		GameObject open = dm.DicisionDialog;
 		Assert.True(open.activeSelf);
 		Assert.False(dm.ConfirmDialog.activeSelf);
 		var label = open.transform.GetChild(2).GetComponent<UILabel>();
 		Assert.Equal("Sell this item?\nFor 5 souls", label.text);
-		Assert.Equal((15 * 20, 2 * 20), (label.width, label.height)); // longest line x font size, lines x font size
-		EngineHost.Run(0.3f);
+		Assert.Equal((15 * label.fontSize, 2 * label.fontSize), (label.width, label.height)); // longest line x font size, lines x font size
+		Game.Wait(0.3f);
 		Assert.Equal(Vector3.one, open.transform.localScale); // its scale tween played
 
-		EngineHost.Click(open.transform.GetChild(4).gameObject); // "Decision No"
+		Assert.True(Game.Click("Decision No"));
 		Assert.Equal(4, pressed);
 		Assert.False(open.activeSelf);
 	}
