@@ -30,7 +30,7 @@ public static class Program
 			if (cmd == "quit") break;
 			try
 			{
-				if (Run(cmd, arg)) EngineHost.Run(0.1f);
+				if (Run(cmd, arg)) EngineHost.Run(1f); // a player's beat: what a click starts gets under way
 			}
 			catch (Exception e)
 			{
