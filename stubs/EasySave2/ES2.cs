@@ -19,7 +19,6 @@ public class ES2Settings
 	public EncryptionType encryptionType = EncryptionType.AES128;
 	public string encryptionPassword = "";
 
-	public ES2Settings() { }
 	public ES2Settings(string filename) { this.filename = filename; }
 }
 

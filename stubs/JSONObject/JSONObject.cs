@@ -16,7 +16,6 @@ public class JSONObject
 	public List<string> keys;
 
 	public int Count { get { return list == null ? 0 : list.Count; } }
-	public bool IsNull { get { return type == Type.NULL; } }
 
 	public JSONObject() { }
 	public JSONObject(Type t)
@@ -52,7 +51,6 @@ public class JSONObject
 
 	int IndexOf(string name) { return type == Type.OBJECT ? keys.IndexOf(name) : -1; }
 	public bool HasField(string name) { return IndexOf(name) >= 0; }
-	public JSONObject GetField(string name) { return this[name]; }
 
 	public void Add(JSONObject v)
 	{
@@ -61,7 +59,6 @@ public class JSONObject
 		list.Add(Of(v));
 	}
 	public void Add(float v) { Add(new JSONObject(v)); }
-	public void Add(bool v) { Add(new JSONObject(v)); }
 	public void Add(string v) { Add(CreateStringObject(v)); }
 
 	// Adds the pair at the end (an array turns into an object keyed by index); a repeated name is appended too.
@@ -87,14 +84,6 @@ public class JSONObject
 		if (i >= 0) list[i] = Of(v); else AddField(name, v);
 	}
 	public void SetField(string name, float v) { SetField(name, new JSONObject(v)); }
-	public void SetField(string name, bool v) { SetField(name, new JSONObject(v)); }
-	public void SetField(string name, string v) { SetField(name, CreateStringObject(v)); }
-
-	public void RemoveField(string name)
-	{
-		int i = IndexOf(name);
-		if (i >= 0) { keys.RemoveAt(i); list.RemoveAt(i); }
-	}
 
 	public void Clear()
 	{

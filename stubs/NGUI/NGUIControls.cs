@@ -5,7 +5,7 @@ using System.Reflection;
 using UnityEngine;
 
 // A method to call: a C# callback, or a method of a MonoBehaviour found by name (as the inspector wires it),
-// given the values of `parameters` (constants, or a field/property read from an object at call time).
+// given the values of `parameters` (a field or property read from an object at call time).
 [Serializable]
 public class EventDelegate
 {
@@ -16,17 +16,15 @@ public class EventDelegate
     {
         public UnityEngine.Object obj;
         public string field;
-        public object constant;
 
         Parameter() { }
         public Parameter(UnityEngine.Object obj, string field) { this.obj = obj; this.field = field; }
-        public Parameter(object value) { constant = value; }
 
         public object value
         {
             get
             {
-                if (obj == null || string.IsNullOrEmpty(this.field)) return constant;
+                if (obj == null || string.IsNullOrEmpty(this.field)) return null;
                 const BindingFlags f = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance;
                 PropertyInfo p = obj.GetType().GetProperty(this.field, f);
                 return p != null ? p.GetValue(obj) : obj.GetType().GetField(this.field, f).GetValue(obj);
@@ -167,15 +165,11 @@ public class UICamera : MonoBehaviour
     public static VoidDelegate onClick;
 }
 
-// Lays out the active children in order, cellWidth x cellHeight apart, maxPerLine per line (0: one line).
-public class UIGrid : MonoBehaviour
-{
-    public enum Arrangement { Horizontal, Vertical }
+// UIGrid and UITable lay out their active children on Start and when repositionNow is set.
 
-    public Arrangement arrangement = Arrangement.Horizontal;
-    public int maxPerLine;
-    public float cellWidth = 200f;
-    public float cellHeight = 200f;
+// Lays out the active children in order, cellWidth x cellHeight apart, maxPerLine per line (0: one line).
+public abstract class UIWidgetContainer : MonoBehaviour
+{
     public bool hideInactive = true;
     public bool repositionNow;
 
@@ -188,7 +182,19 @@ public class UIGrid : MonoBehaviour
         Reposition();
     }
 
-    public void Reposition()
+    public abstract void Reposition();
+}
+
+public class UIGrid : UIWidgetContainer
+{
+    public enum Arrangement { Horizontal, Vertical }
+
+    public Arrangement arrangement = Arrangement.Horizontal;
+    public int maxPerLine;
+    public float cellWidth = 200f;
+    public float cellHeight = 200f;
+
+    public override void Reposition()
     {
         int i = 0;
         foreach (Transform t in transform)
@@ -205,23 +211,12 @@ public class UIGrid : MonoBehaviour
 
 // Lays out the active children in rows of `columns` (0: one row); each column is as wide and each row
 // as high as its largest widget, plus padding on both sides.
-public class UITable : MonoBehaviour
+public class UITable : UIWidgetContainer
 {
     public int columns;
     public Vector2 padding;
-    public bool hideInactive = true;
-    public bool repositionNow;
 
-    void Start() { Reposition(); }
-
-    void Update()
-    {
-        if (!repositionNow) return;
-        repositionNow = false;
-        Reposition();
-    }
-
-    public void Reposition()
+    public override void Reposition()
     {
         var cells = new List<Transform>();
         foreach (Transform t in transform)

@@ -3,7 +3,7 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 
-// While enabled, moves tweenFactor from 0 to 1 (or back, when played in reverse) over `duration`
+// While enabled, moves its factor from 0 to 1 (or back, when played in reverse) over `duration`
 // after `delay`, sampling the value between `from` and `to`. Once: at the end it disables itself and
 // runs onFinished. Loop and PingPong keep going.
 public abstract class UITweener : MonoBehaviour
@@ -23,12 +23,6 @@ public abstract class UITweener : MonoBehaviour
     bool started;
     float waited;
 
-    public float tweenFactor
-    {
-        get { return factor; }
-        set { factor = Mathf.Clamp01(value); Sample(factor); }
-    }
-
     public void ResetToBeginning()
     {
         started = false;
@@ -37,8 +31,6 @@ public abstract class UITweener : MonoBehaviour
     }
 
     public void PlayForward() { Play(true); }
-
-    public void PlayReverse() { Play(false); }
 
     public void Play(bool forward)
     {

@@ -31,7 +31,6 @@ public class UILabel : UIWidget
     public string text = "";
     public int fontSize = 16;
     public Color gradientTop = Color.white;
-    public Color gradientBottom = Color.white;
 
     // Hands this label's print settings to NGUIText before a measurement.
     public void UpdateNGUIText()

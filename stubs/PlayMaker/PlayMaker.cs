@@ -36,9 +36,9 @@ namespace HutongGames.PlayMaker
         public override string ToString() { return Value == null ? "" : Value.ToString(); }
     }
 
-    [Serializable] public class FsmInt : FsmVariable<int> { public static implicit operator FsmInt(int v) { return new FsmInt { Value = v }; } }
-    [Serializable] public class FsmFloat : FsmVariable<float> { public static implicit operator FsmFloat(float v) { return new FsmFloat { Value = v }; } }
-    [Serializable] public class FsmBool : FsmVariable<bool> { public static implicit operator FsmBool(bool v) { return new FsmBool { Value = v }; } }
+    [Serializable] public class FsmInt : FsmVariable<int> { }
+    [Serializable] public class FsmFloat : FsmVariable<float> { }
+    [Serializable] public class FsmBool : FsmVariable<bool> { }
     [Serializable] public class FsmGameObject : FsmVariable<UnityEngine.GameObject> { public static implicit operator FsmGameObject(UnityEngine.GameObject v) { return new FsmGameObject { Value = v }; } }
 
     [Serializable]
@@ -109,8 +109,6 @@ namespace HutongGames.PlayMaker
     {
         public Fsm Fsm;
         public bool Finished;
-
-        public GameObject Owner { get { return Fsm != null ? Fsm.GameObject : null; } }
 
         public virtual void Reset() { }
         public virtual void OnEnter() { }

@@ -8,7 +8,6 @@ namespace Spine
     public class ExposedList<T>
     {
         public T[] Items = new T[0];
-        public int Count { get { return Items.Length; } }
 
         public void Add(T item)
         {

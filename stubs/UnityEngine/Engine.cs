@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine (UnityEngine): the player loop (life cycle, coroutines, Invoke, Destroy, scenes) and EngineHost, the host's API.
+// Stand-in for the Unity engine (UnityEngine): the player loop (life cycle, coroutines, Destroy, scenes) and EngineHost, the host's API.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -11,12 +11,10 @@ namespace UnityEngine
 	{
 		internal MonoBehaviour owner;
 		internal IEnumerator routine;
-		internal string methodName;
 		internal bool done, endOfFrame;
 		internal int resumeFrame;
 		internal float resumeTime;
 		internal object waitOn;
-		internal bool Runs(IEnumerator e) => ReferenceEquals(routine, e);
 	}
 
 	static class Engine
@@ -29,8 +27,6 @@ namespace UnityEngine
 		internal static readonly List<MonoBehaviour> startQueue = new List<MonoBehaviour>();
 		internal static readonly List<Coroutine> routines = new List<Coroutine>();
 		internal static readonly List<(Object obj, float time)> destroys = new List<(Object, float)>();
-		internal class Invocation { public MonoBehaviour owner; public string method; public float time, repeat; }
-		internal static readonly List<Invocation> invokes = new List<Invocation>();
 		internal static readonly Dictionary<string, Action> scenes = new Dictionary<string, Action>();
 		internal static readonly Dictionary<string, Object> prefabs = new Dictionary<string, Object>();
 
@@ -98,7 +94,7 @@ namespace UnityEngine
 					mb.live = false;
 					Message(mb, "OnDisable");
 				}
-				if (!mb.go.activeInHierarchy) StopRoutines(mb, c => true);
+				if (!mb.go.activeInHierarchy) StopRoutines(mb);
 			}
 		}
 
@@ -144,22 +140,21 @@ namespace UnityEngine
 			if (c is MonoBehaviour mb)
 			{
 				mb.live = false;
-				StopRoutines(mb, r => true);
-				invokes.RemoveAll(i => i.owner == mb);
+				StopRoutines(mb);
 			}
 		}
 
 		// ---- coroutines
-		internal static Coroutine StartRoutine(MonoBehaviour owner, IEnumerator routine, string methodName)
+		internal static Coroutine StartRoutine(MonoBehaviour owner, IEnumerator routine)
 		{
-			var c = new Coroutine { owner = owner, routine = routine, methodName = methodName };
+			var c = new Coroutine { owner = owner, routine = routine };
 			routines.Add(c);
 			Step(c);
 			return c;
 		}
 
-		internal static void StopRoutines(MonoBehaviour owner, Predicate<Coroutine> which) =>
-			routines.RemoveAll(c => c.owner == owner && which(c) && (c.done = true));
+		internal static void StopRoutines(MonoBehaviour owner) =>
+			routines.RemoveAll(c => c.owner == owner && (c.done = true));
 
 		static void Step(Coroutine c)
 		{
@@ -182,7 +177,7 @@ namespace UnityEngine
 				case WaitForEndOfFrame _: c.endOfFrame = true; c.resumeFrame = inFrame && !inEndOfFrame ? frameCount : frameCount + 1; break;
 				case Coroutine _: case WWW _: case AsyncOperation _: c.waitOn = y; c.resumeFrame = frameCount; break;
 				case IEnumerator e:
-					c.waitOn = c.owner.go.activeInHierarchy ? StartRoutine(c.owner, e, null) : null;
+					c.waitOn = c.owner.go.activeInHierarchy ? StartRoutine(c.owner, e) : null;
 					c.resumeFrame = frameCount;
 					break;
 			}
@@ -205,9 +200,6 @@ namespace UnityEngine
 			foreach (var c in routines.ToArray()) if (Ready(c, endOfFrame)) Step(c);
 		}
 
-		internal static void AddInvoke(MonoBehaviour owner, string method, float time, float repeat) =>
-			invokes.Add(new Invocation { owner = owner, method = method, time = Time.time + time, repeat = repeat });
-
 		// ---- one frame
 		internal static void Frame()
 		{
@@ -227,13 +219,6 @@ namespace UnityEngine
 				inEndOfFrame = true;
 				RunRoutines(true);
 				inEndOfFrame = false;
-				foreach (var i in invokes.ToArray())
-				{
-					if (!invokes.Contains(i) || Time.time < i.time - 1e-4f) continue;
-					if (i.repeat >= 0) i.time += Math.Max(i.repeat, EngineHost.frameTime); else invokes.Remove(i);
-					var m = FindMessage(i.owner.GetType(), i.method);
-					if (m is not null) Call(i.owner, m, null); else Debug.LogError("Trying to Invoke method: " + i.method + " couldn't be called.");
-				}
 				RunDueDestroys();
 			}
 			finally { inFrame = false; inEndOfFrame = false; }
@@ -257,7 +242,7 @@ namespace UnityEngine
 					mb.startQueued = false;
 					if (!mb.live || mb.started || mb.destroyed) continue;
 					mb.started = true;
-					if (Message(mb, "Start") is IEnumerator e && mb.go.activeInHierarchy) StartRoutine(mb, e, "Start");
+					if (Message(mb, "Start") is IEnumerator e && mb.go.activeInHierarchy) StartRoutine(mb, e);
 				}
 			}
 		}
@@ -325,7 +310,6 @@ namespace UnityEngine
 			int n = Math.Max(1, (int)Math.Round(seconds / frameTime));
 			for (int i = 0; i < n; i++) Engine.Frame();
 		}
-		public static int FrameCount => Engine.frameCount;
 		public static IEnumerable<GameObject> Roots => Engine.SceneRoots();
 		public static string ActiveScene => Engine.activeScene;
 		public static void Click(GameObject go) => Dispatch(() => go.SendMessage("OnClick", null, SendMessageOptions.DontRequireReceiver));
@@ -351,7 +335,7 @@ namespace UnityEngine
 			Engine.pendingScene = null;
 			foreach (var root in Engine.SceneRoots()) if (!root.destroyed) Engine.DestroyNow(root);
 			Engine.objects.RemoveAll(g => !g.isAsset);
-			Engine.routines.Clear(); Engine.invokes.Clear(); Engine.destroys.Clear(); Engine.startQueue.Clear();
+			Engine.routines.Clear(); Engine.destroys.Clear(); Engine.startQueue.Clear();
 			Engine.frameCount = 0; Engine.activeScene = "";
 			Time.Reset();
 			PlayerPrefs.Unload();

@@ -1,7 +1,6 @@
-// Stand-in for the Unity engine (UnityEngine): GameObject (components, activity, tags, messages, Find).
+// Stand-in for the Unity engine (UnityEngine): GameObject (components, activity, tags, messages).
 using System;
 using System.Collections.Generic;
-using System.Reflection;
 
 namespace UnityEngine
 {
@@ -15,7 +14,6 @@ namespace UnityEngine
 		public int layer;
 		public Transform transform { get; }
 
-		public GameObject() : this("New Game Object") { }
 		public GameObject(string name, params Type[] components)
 		{
 			this.name = name;
@@ -29,7 +27,6 @@ namespace UnityEngine
 		public GameObject gameObject => this;
 		public bool activeSelf => activeSelfField;
 		public bool activeInHierarchy => !destroyed && !isAsset && activeSelfField && (transform.parent is null || transform.parent.gameObject.activeInHierarchy);
-		public bool CompareTag(string t) => tag == t;
 		public void SetActive(bool value)
 		{
 			if (activeSelfField == value) return;
@@ -58,11 +55,6 @@ namespace UnityEngine
 			foreach (var c in components) if (!c.destroyed && type.IsInstanceOfType(c)) return c;
 			return null;
 		}
-		public Component GetComponent(string type)
-		{
-			foreach (var c in components) if (!c.destroyed && c.GetType().Name == type) return c;
-			return null;
-		}
 		public T[] GetComponents<T>() => Array.ConvertAll(GetComponents(typeof(T)), c => (T)(object)c);
 		public Component[] GetComponents(Type type) => components.FindAll(c => !c.destroyed && type.IsInstanceOfType(c)).ToArray();
 
@@ -86,44 +78,19 @@ namespace UnityEngine
 			foreach (var c in go.components) if (!c.destroyed && type.IsInstanceOfType(c)) list.Add(c);
 			foreach (var ch in go.transform.children) Collect(ch.gameObject, type, inactive, list);
 		}
-		public T GetComponentInParent<T>() => (T)(object)GetComponentInParent(typeof(T));
-		public Component GetComponentInParent(Type type)
-		{
-			for (var t = transform; t is not null; t = t.parent)
-				if (t.gameObject.activeInHierarchy || t.gameObject.isAsset) { var c = t.gameObject.GetComponent(type); if (c is not null) return c; }
-			return null;
-		}
-		public T[] GetComponentsInParent<T>(bool includeInactive = false)
-		{
-			var list = new List<T>();
-			for (var t = transform; t is not null; t = t.parent)
-				if (includeInactive || t.gameObject.activeInHierarchy) list.AddRange(t.gameObject.GetComponents<T>());
-			return list.ToArray();
-		}
-
 		// Messages: every MonoBehaviour of the object with a method of that name (private ones too), 0 or 1 parameter.
 		public void SendMessage(string methodName) => SendMessage(methodName, null, SendMessageOptions.RequireReceiver);
-		public void SendMessage(string methodName, object value) => SendMessage(methodName, value, SendMessageOptions.RequireReceiver);
-		public void SendMessage(string methodName, SendMessageOptions options) => SendMessage(methodName, null, options);
 		public void SendMessage(string methodName, object value, SendMessageOptions options)
 		{
 			if (!Deliver(methodName, value) && options == SendMessageOptions.RequireReceiver)
 				Debug.LogError("SendMessage " + methodName + " has no receiver!");
 		}
-		public void BroadcastMessage(string methodName) => BroadcastMessage(methodName, null, SendMessageOptions.RequireReceiver);
-		public void BroadcastMessage(string methodName, object value) => BroadcastMessage(methodName, value, SendMessageOptions.RequireReceiver);
 		public void BroadcastMessage(string methodName, SendMessageOptions options) => BroadcastMessage(methodName, null, options);
 		public void BroadcastMessage(string methodName, object value, SendMessageOptions options)
 		{
 			bool any = false;
 			foreach (var t in transform.GetComponentsInChildren<Transform>()) any |= t.gameObject.Deliver(methodName, value);
 			if (!any && options == SendMessageOptions.RequireReceiver) Debug.LogError("BroadcastMessage " + methodName + " has no receiver!");
-		}
-		public void SendMessageUpwards(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-		{
-			bool any = false;
-			for (var t = transform; t is not null; t = t.parent) any |= t.gameObject.Deliver(methodName, value);
-			if (!any && options == SendMessageOptions.RequireReceiver) Debug.LogError("SendMessageUpwards " + methodName + " has no receiver!");
 		}
 
 		bool Deliver(string methodName, object value)
@@ -139,37 +106,6 @@ namespace UnityEngine
 				Engine.Call(mb, m, ps.Length == 0 ? null : new[] { value ?? (ps[0].ParameterType.IsValueType ? Activator.CreateInstance(ps[0].ParameterType) : null) });
 			}
 			return any;
-		}
-
-		public static GameObject Find(string name)
-		{
-			bool path = name.Contains('/');
-			foreach (var go in Engine.SceneObjects())
-			{
-				if (!go.activeInHierarchy) continue;
-				if (!path) { if (go.name == name) return go; continue; }
-				var p = name.TrimStart('/');
-				var root = go.transform.root;
-				if (go.transform == root && p.StartsWith(go.name + "/"))
-				{
-					var t = root.Find(p.Substring(go.name.Length + 1));
-					if (t && t.gameObject.activeInHierarchy) return t.gameObject;
-				}
-				else if (go.transform == root && p == go.name) return go;
-			}
-			return null;
-		}
-		public static GameObject FindWithTag(string tag) => FindGameObjectWithTag(tag);
-		public static GameObject FindGameObjectWithTag(string tag)
-		{
-			foreach (var go in Engine.SceneObjects()) if (go.activeInHierarchy && go.tag == tag) return go;
-			return null;
-		}
-		public static GameObject[] FindGameObjectsWithTag(string tag)
-		{
-			var list = new List<GameObject>();
-			foreach (var go in Engine.SceneObjects()) if (go.activeInHierarchy && go.tag == tag) list.Add(go);
-			return list.ToArray();
 		}
 	}
 }

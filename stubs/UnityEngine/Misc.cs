@@ -1,6 +1,5 @@
 // Stand-in for the Unity engine (UnityEngine): Time, Debug, Application, Screen, Resources, Camera, Animator, assets and plain components.
 using System;
-using System.Collections.Generic;
 using System.IO;
 
 namespace UnityEngine
@@ -11,8 +10,6 @@ namespace UnityEngine
 		public static float deltaTime { get; internal set; }
 		public static float unscaledTime { get; internal set; }
 		public static float unscaledDeltaTime { get; internal set; }
-		public static float realtimeSinceStartup => unscaledTime;
-		public static float timeSinceLevelLoad => time;
 		public static int frameCount { get; internal set; }
 		public static float timeScale = 1;
 		internal static void Reset() { time = deltaTime = unscaledTime = unscaledDeltaTime = 0; frameCount = 0; timeScale = 1; }
@@ -30,18 +27,14 @@ namespace UnityEngine
 		}
 		public static void Log(object message) => Write(LogType.Log, message);
 		public static void Log(object message, Object context) => Write(LogType.Log, message);
-		public static void LogFormat(string format, params object[] args) => Write(LogType.Log, string.Format(format, args));
 		public static void LogWarning(object message) => Write(LogType.Warning, message);
 		public static void LogWarning(object message, Object context) => Write(LogType.Warning, message);
 		public static void LogWarningFormat(string format, params object[] args) => Write(LogType.Warning, string.Format(format, args));
 		public static void LogError(object message) => Write(LogType.Error, message);
 		public static void LogError(object message, Object context) => Write(LogType.Error, message);
-		public static void LogErrorFormat(string format, params object[] args) => Write(LogType.Error, string.Format(format, args));
 		public static void LogException(Exception exception) => Write(LogType.Exception, exception);
-		public static void LogException(Exception exception, Object context) => Write(LogType.Exception, exception);
 		public static void Break() { }
 		public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
-		public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration) { }
 	}
 
 	public static class Application
@@ -49,10 +42,9 @@ namespace UnityEngine
 		public static string persistentDataPath { get; internal set; } = Path.Combine(AppContext.BaseDirectory, "PersistentData");
 		public static string streamingAssetsPath { get; internal set; } = Path.Combine(AppContext.BaseDirectory, "StreamingAssets");
 		public static int targetFrameRate = -1;
-		public static bool isPlaying => true;
 	}
 
-	public enum ScreenOrientation { Unknown, Portrait, PortraitUpsideDown, LandscapeLeft, LandscapeRight, AutoRotation, Landscape = LandscapeLeft }
+	public enum ScreenOrientation { Unknown, Portrait, PortraitUpsideDown, LandscapeLeft, LandscapeRight, AutoRotation }
 
 	public static class Screen
 	{
@@ -64,24 +56,13 @@ namespace UnityEngine
 	public static class Resources
 	{
 		public static Object Load(string path) => Engine.prefabs.TryGetValue(path, out var o) && o ? o : null;
-		public static T Load<T>(string path) where T : Object => (T)Load(path, typeof(T));
-		public static Object Load(string path, Type type)
-		{
-			var o = Load(path);
-			if (o is GameObject go && typeof(Component).IsAssignableFrom(type)) return go.GetComponent(type);
-			return type.IsInstanceOfType(o) ? o : null;
-		}
 		public static AsyncOperation UnloadUnusedAssets() => new AsyncOperation();
 	}
 
 	public class Camera : Behaviour
 	{
-		public bool orthographic = true;
-		public float orthographicSize = 1, nearClipPlane = 0.3f, farClipPlane = 1000;
+		public float orthographicSize = 1;
 		public Rect rect = new Rect(0, 0, 1, 1);
-		public Color backgroundColor;
-		public int cullingMask = -1;
-		public float depth;
 		public static Camera main
 		{
 			get
@@ -104,12 +85,6 @@ namespace UnityEngine
 			var c = transform.position; var r = pixelRect;
 			return new Vector3(r.x + (0.5f + (p.x - c.x) / (2 * orthographicSize * aspect)) * r.width, r.y + (0.5f + (p.y - c.y) / (2 * orthographicSize)) * r.height, p.z - c.z);
 		}
-		public Vector3 ScreenToWorldPoint(Vector3 s)
-		{
-			var c = transform.position; var r = pixelRect;
-			return new Vector3(c.x + ((s.x - r.x) / r.width - 0.5f) * 2 * orthographicSize * aspect, c.y + ((s.y - r.y) / r.height - 0.5f) * 2 * orthographicSize, c.z + s.z);
-		}
-		public Vector3 WorldToViewportPoint(Vector3 p) { var s = WorldToScreenPoint(p); var r = pixelRect; return new Vector3((s.x - r.x) / r.width, (s.y - r.y) / r.height, s.z); }
 	}
 
 	public struct AnimatorStateInfo
@@ -133,10 +108,7 @@ namespace UnityEngine
 			if (progress >= 1) { state = "idle"; progress = 0; }
 		}
 		public void SetTrigger(string name) => Play(name);
-		public void ResetTrigger(string name) { }
 		public void Play(string name) { Advance(); state = name; progress = 0; }
-		public void Play(string name, int layer) => Play(name);
-		public void Play(string name, int layer, float normalizedTime) { Play(name); progress = normalizedTime; }
 		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layer)
 		{
 			Advance();
@@ -155,7 +127,6 @@ namespace UnityEngine
 		public Texture2D(int width, int height) { this.width = width; this.height = height; pixels = new Color32[width * height]; }
 		public Color32[] GetPixels32() => (Color32[])pixels.Clone();
 		public void SetPixels32(Color32[] colors) => pixels = (Color32[])colors.Clone();
-		public void Apply() { }
 	}
 
 	public class Sprite : Object
@@ -174,31 +145,16 @@ namespace UnityEngine
 	public class TextAsset : Object
 	{
 		public string text;
-		public TextAsset() { }
 		public TextAsset(string text) { this.text = text; }
-		public byte[] bytes => System.Text.Encoding.UTF8.GetBytes(text ?? "");
 		public override string ToString() => text;
 	}
 
-	public class Material : Object
-	{
-		public Color color = Color.white;
-		public Texture mainTexture;
-	}
-
-	public class Renderer : Component
-	{
-		public bool enabled = true;
-		public Material material, sharedMaterial;
-		public int sortingOrder;
-	}
+	public class Renderer : Component { }
 
 	public class LineRenderer : Renderer
 	{
 		public Vector3[] positions = new Vector3[2];
 		public float startWidth = 1, endWidth = 1;
-		public int positionCount { get => positions.Length; set => Array.Resize(ref positions, value); }
-		public void SetVertexCount(int count) => positionCount = count;
 		public void SetPosition(int index, Vector3 position) => positions[index] = position;
 		public Vector3 GetPosition(int index) => positions[index];
 		public void SetWidth(float start, float end) { startWidth = start; endWidth = end; }
@@ -206,7 +162,7 @@ namespace UnityEngine
 
 	public class ParticleSystemRenderer : Renderer
 	{
-		public float velocityScale, lengthScale = 2;
+		public float velocityScale;
 	}
 
 	public class ParticleSystem : Component
@@ -214,15 +170,9 @@ namespace UnityEngine
 		public float emissionRate = 10;
 	}
 
-	public class ParticleEmitter : Component
-	{
-		public bool enabled = true, emit = true;
-	}
+	public class ParticleEmitter : Component { }
 
-	public class ParticleAnimator : Component
-	{
-		public bool autodestruct;
-	}
+	public class ParticleAnimator : Component { }
 
 	public class Collider : Component
 	{
@@ -231,27 +181,18 @@ namespace UnityEngine
 
 	public class BoxCollider : Collider
 	{
-		public Vector3 center, size = Vector3.one;
+		public Vector3 size = Vector3.one;
 	}
 
-	public class GUIText : Behaviour
-	{
-		public string text = "";
-	}
+	public class GUIText : Behaviour { }
 
 	public enum ThreadPriority { Low, BelowNormal, Normal, High }
 }
 
 namespace UnityEngine.SceneManagement
 {
-	public struct Scene
-	{
-		public string name { get; internal set; }
-	}
-
 	public static class SceneManager
 	{
 		public static void LoadScene(string sceneName) => Engine.LoadScene(sceneName);
-		public static Scene GetActiveScene() => new Scene { name = Engine.activeScene };
 	}
 }

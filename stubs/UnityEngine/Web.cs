@@ -36,8 +36,6 @@ namespace UnityEngine
 		public float progress => isDone ? 1 : 0;
 		public string error => !task.IsCompleted ? null : task.IsFaulted ? (task.Exception.InnerException ?? task.Exception).Message : null;
 		public byte[] bytes => task.IsCompletedSuccessfully ? task.Result : new byte[0];
-		public string text => System.Text.Encoding.UTF8.GetString(bytes);
-		public void Dispose() { }
 	}
 
 	public static class PlayerPrefs
@@ -57,15 +55,10 @@ namespace UnityEngine
 		static void Set(string key, string value) { Prefs[key] = value; Save(); }
 		static string Get(string key, char type) => Prefs.TryGetValue(key, out var v) && v.Length > 0 && v[0] == type ? v.Substring(2) : null;
 
-		public static void SetInt(string key, int value) => Set(key, "i:" + value);
-		public static void SetFloat(string key, float value) => Set(key, "f:" + value.ToString("R", System.Globalization.CultureInfo.InvariantCulture));
 		public static void SetString(string key, string value) => Set(key, "s:" + value);
-		public static int GetInt(string key, int defaultValue = 0) => Get(key, 'i') is string v ? int.Parse(v) : defaultValue;
-		public static float GetFloat(string key, float defaultValue = 0) => Get(key, 'f') is string v ? float.Parse(v, System.Globalization.CultureInfo.InvariantCulture) : defaultValue;
 		public static string GetString(string key, string defaultValue = "") => Get(key, 's') ?? defaultValue;
 		public static bool HasKey(string key) => Prefs.ContainsKey(key);
 		public static void DeleteKey(string key) { if (Prefs.Remove(key)) Save(); }
-		public static void DeleteAll() { Prefs.Clear(); Save(); }
 		public static void Save()
 		{
 			Directory.CreateDirectory(Application.persistentDataPath);
