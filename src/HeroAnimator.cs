@@ -18,7 +18,6 @@ public class HeroAnimator : MonoBehaviour
         public const string ATTACK_STATE = "Attack1";
         public const string HIT_STATE = "Hit";
         public const string DIE_STATE = "Die";
-        public const string IDLE_STATE = "idle";
     }
 
     void Awake()
