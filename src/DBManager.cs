@@ -145,6 +145,8 @@ public class DBManager : MonoBehaviour
 			{
 				if( readMode == ReadMode.Disk)
 					createConnection(filePath);
+				else
+					createMemoryConnection(File.ReadAllBytes(filePath));
 			}
 		}
 		//==============================PersistentDataPath===========================================
@@ -164,6 +166,8 @@ public class DBManager : MonoBehaviour
 			{
 				if( readMode == ReadMode.Disk)
 					createConnection(filePath);
+				else
+					createMemoryConnection(File.ReadAllBytes(filePath));
 			}
 			
 		}
@@ -193,6 +197,8 @@ public class DBManager : MonoBehaviour
 			{
 				if( readMode == ReadMode.Disk)
 					createConnection(filePath);
+				else
+					createMemoryConnection(File.ReadAllBytes(filePath));
 			}
 		}
 		

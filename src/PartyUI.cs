@@ -370,8 +370,8 @@ public class PartyUI : UIScene
         selectedBannerId = -1;
         isBannerAnimated = false;
 
-        // Unsubscribed in AfterBaseHide. Each show must be matched by a hide, or RefreshBannerHP
-        // gets added more than once.
+        // Unsubscribed in AfterBaseHide, or in OnDestroy when a scene change takes the screen away
+        // without a hide. Each show must be matched by a hide, or RefreshBannerHP gets added more than once.
         HPGenerator.instance.GeneratedNotify += RefreshBannerHP;
         TutorialUI.Instance.Display(TutorialSet.TUTORIAL_PARTY_1, OnTutorialFinish);
     }
@@ -385,6 +385,11 @@ public class PartyUI : UIScene
     {
         var hpGenerator = HPGenerator.instance;
         hpGenerator.GeneratedNotify -= RefreshBannerHP;
+    }
+
+    void OnDestroy()
+    {
+        HPGenerator.instance.GeneratedNotify -= RefreshBannerHP;
     }
 
     /////////////////////////////////////////////////////

@@ -108,7 +108,7 @@ public class SkillCalculator
         if (target.gameObject.tag == "Player")
         {
             //-damage per hit is reduced by target's Power multiply by attack speed
-            damage = (int)(Random.Range(caster.atkMin, caster.atkMax) * (caster.power / target.power) * caster.atkSpeed);
+            damage = (int)(Random.Range(caster.atkMin, caster.atkMax) * ((float)caster.power / target.power) * caster.atkSpeed);
         }
 
         return damage;

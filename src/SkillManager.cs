@@ -462,7 +462,7 @@ public class SkillManager : MonoBehaviour
             yield return StartCoroutine(PlayCastingAnimation(null, null, enemy, null));
             foreach (Hero player in alivePlayers)
             {
-                StartCoroutine(AnimateDimension(enemy, player, command));
+                StartCoroutine(AnimateDimension(enemy, player, new JSONObject(JSONObject.Type.OBJECT)));
                 yield return new WaitForSeconds(0.1f);
             }
         }

@@ -123,6 +123,47 @@ public class BattleTests : Play
 	}
 
 	[Fact]
+	public void TheEnemysDimensionHitsEachHeroForItsOwnDamage()
+	{
+		Save.characterList.UnlockNewCharacter(2);
+		Save.characterList.UnlockNewCharacter(3);
+		Save.partyData = new JSONObject("[1,2,3]");
+		UnlockUpTo(4, 1);
+		ToStage(4, 1); // monster 6 casts Dimension
+		Start();
+		CharacterStatusProcess.AddStatus(Battle.enemy, 2, Status.Kind.STUN); // no attacks of its own for 2 s
+		Hero[] heroes = Battle.players;
+		foreach (Hero h in heroes)
+		{
+			h.hpMax = 1000;
+			h.hp = 1000;
+		}
+		int[] expected = heroes.Select(h => 1000 - SkillCalculator.Dimension(Battle.enemy, h)).ToArray();
+		Assert.Equal(3, expected.Distinct().Count()); // the power of each
+		SkillManager.instance.ActivateSkill(Battle.enemy, SkillManager.DIMENSION);
+		Assert.True(Game.WaitFor(() => heroes.All(h => h.hp < 1000), 1.8f));
+		Assert.Equal(expected, heroes.Select(h => h.hp));
+	}
+
+	[Fact]
+	public void TheEnemysFlareIsReducedByItsPowerOverTheTargetsNotZeroed()
+	{
+		ToStage(1, 1);
+		Start();
+		Enemy enemy = Battle.enemy;
+		Hero knight = Hero(0);
+		CharacterStatusProcess.AddStatus(enemy, 2, Status.Kind.STUN);
+		Assert.Equal((1, 10), (enemy.power, knight.power));
+		enemy.atkMin = 400;
+		enemy.atkMax = 400;
+		enemy.atkSpeed = 1;
+		int hp = knight.hp;
+		SkillManager.instance.ActivateSkill(enemy, SkillManager.FLARE);
+		Assert.True(Game.WaitFor(() => knight.hp < hp, 1.8f));
+		Assert.Equal(40, hp - knight.hp); // a tenth of 400
+	}
+
+	[Fact]
 	public void TheSavedPartyAndMpStartTheBattleTapsRaiseMpByTheRatioToTheCapAndSkillsAreRefusedWhenShortStunnedPausedDeadOrBusy()
 	{
 		Save.characterList.UnlockNewCharacter(2);

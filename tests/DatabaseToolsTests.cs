@@ -157,6 +157,22 @@ public class DatabaseToolsTests : IDisposable
 	}
 
 	[Fact]
+	public void MemoryModeReadsTheCopyAlreadyThereIntoMemory()
+	{
+		File.Copy(Path.Combine(Streaming, "game.db"), Copy);
+		DBManager db = Scene(DBManager.PathType.PersistentDataPath, DBManager.ReadMode.Memory);
+		Assert.True(Connect(db));
+		Assert.Equal(3, Cards(db));
+
+		EngineHost.Reset();
+		DBManager.instance = null;
+		PlayerPrefs.SetString("game.db", "1"); // a kept copy of the current version
+		db = Scene(DBManager.PathType.StreamingAssetsPath, DBManager.ReadMode.Memory);
+		Assert.True(Connect(db));
+		Assert.Equal(3, Cards(db));
+	}
+
+	[Fact]
 	public void ReconnectOpensTheSameDatabaseAgainAndDisconnectClosesIt()
 	{
 		DBManager db = Scene(DBManager.PathType.StreamingAssetsPath);

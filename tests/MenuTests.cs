@@ -256,6 +256,26 @@ public class MenuTests : Play
 	}
 
 	[Fact]
+	public void AfterTheStoryButtonTheNewPartyScreensBannersStillFollowRegeneration()
+	{
+		CloseTutorial();
+		Save.storyManager.MarkRead("BSB010100");
+		Game.Toggle("Story Button", true);
+		Assert.True(Game.WaitFor(() =>
+		{
+			Game.Click("Story");
+			return Game.Scene == Game.Menu;
+		}, 5));
+		Assert.True(ToMenuScreen());
+		Game.Toggle("Party Button", true);
+		Hero(1)["hp"].n = 10;
+		Game.Wait(HPGenerator.instance.periodInSeconds + 0.5f);
+		Assert.Equal(15, Hero(1)["hp"].n);
+		Assert.Equal("HP 15", Text("HP 1"));
+		Assert.Empty(EngineHost.Errors);
+	}
+
+	[Fact]
 	public void HeroesRegainHpForThePeriodsSinceTheTimestampUpToFullAndTheBannersAreTold()
 	{
 		HPGenerator gen = HPGenerator.instance;
