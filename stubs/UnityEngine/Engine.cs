@@ -38,14 +38,11 @@ namespace UnityEngine
 		static readonly Dictionary<(Type, string), MethodInfo> methods = new Dictionary<(Type, string), MethodInfo>();
 		internal static MethodInfo FindMessage(Type type, string name)
 		{
-			lock (methods)
-			{
-				if (methods.TryGetValue((type, name), out var m)) return m;
-				for (var t = type; m is null && t != null && t != typeof(MonoBehaviour); t = t.BaseType)
-					foreach (var mi in t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-						if (mi.Name == name && mi.GetParameters().Length <= 1 && !mi.IsGenericMethodDefinition) { m = mi; if (mi.GetParameters().Length == 0) break; }
-				return methods[(type, name)] = m;
-			}
+			if (methods.TryGetValue((type, name), out var m)) return m;
+			for (var t = type; m is null && t != null && t != typeof(MonoBehaviour); t = t.BaseType)
+				foreach (var mi in t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+					if (mi.Name == name && mi.GetParameters().Length <= 1 && !mi.IsGenericMethodDefinition) { m = mi; if (mi.GetParameters().Length == 0) break; }
+			return methods[(type, name)] = m;
 		}
 
 		internal static object Call(MonoBehaviour mb, MethodInfo m, object[] args)
@@ -210,8 +207,6 @@ namespace UnityEngine
 				Time.deltaTime = EngineHost.frameTime * Time.timeScale;
 				Time.unscaledDeltaTime = EngineHost.frameTime;
 				Time.time += Time.deltaTime;
-				Time.unscaledTime += EngineHost.frameTime;
-				Time.frameCount = frameCount;
 				RunStarts();
 				Each("Update");
 				RunRoutines(false);

@@ -11,17 +11,15 @@ namespace UnityEngine
 		internal readonly List<Component> components = new List<Component>();
 		internal bool activeSelfField = true, keepOnLoad, isAsset, dying;
 		public string tag = "Untagged";
-		public int layer;
 		public Transform transform { get; }
 
-		public GameObject(string name, params Type[] components)
+		public GameObject(string name)
 		{
 			this.name = name;
 			isAsset = Engine.assetDepth > 0;
 			transform = new Transform();
 			Attach(transform);
 			Engine.Register(this);
-			foreach (var t in components) AddComponent(t);
 		}
 
 		public GameObject gameObject => this;

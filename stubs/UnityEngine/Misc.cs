@@ -8,11 +8,9 @@ namespace UnityEngine
 	{
 		public static float time { get; internal set; }
 		public static float deltaTime { get; internal set; }
-		public static float unscaledTime { get; internal set; }
 		public static float unscaledDeltaTime { get; internal set; }
-		public static int frameCount { get; internal set; }
 		public static float timeScale = 1;
-		internal static void Reset() { time = deltaTime = unscaledTime = unscaledDeltaTime = 0; frameCount = 0; timeScale = 1; }
+		internal static void Reset() { time = deltaTime = unscaledDeltaTime = 0; timeScale = 1; }
 	}
 
 	public enum LogType { Error, Assert, Warning, Log, Exception }
@@ -90,7 +88,6 @@ namespace UnityEngine
 	public struct AnimatorStateInfo
 	{
 		internal string name;
-		public float normalizedTime, length;
 		public bool IsName(string n) => name == n;
 	}
 
@@ -112,7 +109,7 @@ namespace UnityEngine
 		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layer)
 		{
 			Advance();
-			return new AnimatorStateInfo { name = state, normalizedTime = progress, length = clipLength };
+			return new AnimatorStateInfo { name = state };
 		}
 	}
 
@@ -154,10 +151,9 @@ namespace UnityEngine
 	public class LineRenderer : Renderer
 	{
 		public Vector3[] positions = new Vector3[2];
-		public float startWidth = 1, endWidth = 1;
 		public void SetPosition(int index, Vector3 position) => positions[index] = position;
 		public Vector3 GetPosition(int index) => positions[index];
-		public void SetWidth(float start, float end) { startWidth = start; endWidth = end; }
+		public void SetWidth(float start, float end) { }
 	}
 
 	public class ParticleSystemRenderer : Renderer

@@ -70,7 +70,7 @@ namespace UnityEngine
 
 		static GameObject CopyTree(GameObject src, Dictionary<object, object> map)
 		{
-			var go = new GameObject(src.name) { tag = src.tag, layer = src.layer };
+			var go = new GameObject(src.name) { tag = src.tag };
 			go.activeSelfField = src.activeSelf;
 			map[src] = go;
 			map[src.transform] = go.transform;
@@ -94,19 +94,16 @@ namespace UnityEngine
 		// The serialized fields: public or [SerializeField], not static, readonly or [NonSerialized]; all fields of engine types.
 		static FieldInfo[] Fields(Type type)
 		{
-			lock (fieldCache)
+			if (fieldCache.TryGetValue(type, out var fs)) return fs;
+			var list = new List<FieldInfo>();
+			for (var t = type; t != null && t != typeof(object) && t != typeof(MonoBehaviour) && t != typeof(Behaviour) && t != typeof(Component) && t != typeof(Object); t = t.BaseType)
 			{
-				if (fieldCache.TryGetValue(type, out var fs)) return fs;
-				var list = new List<FieldInfo>();
-				for (var t = type; t != null && t != typeof(object) && t != typeof(MonoBehaviour) && t != typeof(Behaviour) && t != typeof(Component) && t != typeof(Object); t = t.BaseType)
-				{
-					bool engine = t.Assembly == typeof(Object).Assembly && t.Namespace == "UnityEngine";
-					foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-						if (engine || ((f.IsPublic || f.IsDefined(typeof(SerializeField), true)) && !f.IsInitOnly && !f.IsDefined(typeof(NonSerializedAttribute), false) && !f.IsLiteral))
-							list.Add(f);
-				}
-				return fieldCache[type] = list.ToArray();
+				bool engine = t.Assembly == typeof(Object).Assembly && t.Namespace == "UnityEngine";
+				foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+					if (engine || ((f.IsPublic || f.IsDefined(typeof(SerializeField), true)) && !f.IsInitOnly && !f.IsDefined(typeof(NonSerializedAttribute), false) && !f.IsLiteral))
+						list.Add(f);
 			}
+			return fieldCache[type] = list.ToArray();
 		}
 
 		internal static void CopyFields(object src, object dst, Dictionary<object, object> map)

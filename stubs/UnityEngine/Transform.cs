@@ -77,16 +77,6 @@ namespace UnityEngine
 		public Vector3 localEulerAngles { get => localRotation.eulerAngles; set => localRotation = Quaternion.Euler(value); }
 		public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
 		public Vector3 lossyScale => parentField is null ? localScale : Vector3.Scale(parentField.lossyScale, localScale);
-		public Vector3 up { get => rotation * Vector3.up; set => rotation = FromTo(Vector3.up, value); }
-
-		static Quaternion FromTo(Vector3 a, Vector3 b)
-		{
-			a = a.normalized; b = b.normalized;
-			var c = Vector3.Cross(a, b); float d = Vector3.Dot(a, b);
-			if (d < -0.999999f) return Quaternion.AngleAxis(180, Mathf.Abs(a.x) < 0.9f ? Vector3.Cross(a, Vector3.right) : Vector3.Cross(a, Vector3.up));
-			var q = new Quaternion(c.x, c.y, c.z, 1 + d);
-			float m = Mathf.Sqrt(q.x * q.x + q.y * q.y + q.z * q.z + q.w * q.w);
-			return new Quaternion(q.x / m, q.y / m, q.z / m, q.w / m);
-		}
+		public Vector3 up => rotation * Vector3.up;
 	}
 }

@@ -32,8 +32,9 @@ namespace UnityEngine
 				catch (Exception e) { task = Task.FromException<byte[]>(e); }
 			}
 		}
-		public bool isDone => task.IsCompleted;
-		public float progress => isDone ? 1 : 0;
+		// While the request is in flight, each check lets up to one frame's real time pass: frames don't outrun a download.
+		public bool isDone => task.IsCompleted || Task.WaitAny(new Task[] { task }, TimeSpan.FromSeconds(EngineHost.frameTime)) == 0;
+		public float progress => task.IsCompleted ? 1 : 0;
 		public string error => !task.IsCompleted ? null : task.IsFaulted ? (task.Exception.InnerException ?? task.Exception).Message : null;
 		public byte[] bytes => task.IsCompletedSuccessfully ? task.Result : new byte[0];
 	}
@@ -52,11 +53,9 @@ namespace UnityEngine
 			}
 		}
 		internal static void Unload() => prefs = null;
-		static void Set(string key, string value) { Prefs[key] = value; Save(); }
-		static string Get(string key, char type) => Prefs.TryGetValue(key, out var v) && v.Length > 0 && v[0] == type ? v.Substring(2) : null;
 
-		public static void SetString(string key, string value) => Set(key, "s:" + value);
-		public static string GetString(string key, string defaultValue = "") => Get(key, 's') ?? defaultValue;
+		public static void SetString(string key, string value) { Prefs[key] = value; Save(); }
+		public static string GetString(string key, string defaultValue = "") => Prefs.TryGetValue(key, out var v) ? v : defaultValue;
 		public static bool HasKey(string key) => Prefs.ContainsKey(key);
 		public static void DeleteKey(string key) { if (Prefs.Remove(key)) Save(); }
 		public static void Save()
