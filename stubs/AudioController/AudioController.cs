@@ -5,7 +5,6 @@ using UnityEngine;
 public class AudioItem
 {
 	public string Name;
-	public string category;
 }
 
 public class AudioObject
@@ -28,9 +27,8 @@ public static class AudioController
 
 	public static AudioObject Play(string name, float volume = 1f, float delay = 0f, float startTime = 0f)
 	{
-		var o = new AudioObject { audioItem = new AudioItem { Name = name, category = "FX" }, volume = volume * GetCategoryVolume("FX"), startedAt = Time.time + delay - startTime };
+		var o = new AudioObject { audioItem = new AudioItem { Name = name }, volume = volume * GetCategoryVolume("FX"), startedAt = Time.time + delay - startTime };
 		sounds.Add(o);
-		if (sounds.Count > 16) sounds.RemoveAt(0);
 		return o;
 	}
 
@@ -38,7 +36,7 @@ public static class AudioController
 	{
 		currentMusic = name;
 		musicPaused = false;
-		return new AudioObject { audioItem = new AudioItem { Name = name, category = "BGM" }, volume = volume * GetCategoryVolume("BGM"), startedAt = Time.time + delay - startTime };
+		return new AudioObject { audioItem = new AudioItem { Name = name }, volume = volume * GetCategoryVolume("BGM"), startedAt = Time.time + delay - startTime };
 	}
 
 	public static void StopMusic(float fadeOut = 0f) { currentMusic = null; musicPaused = false; }

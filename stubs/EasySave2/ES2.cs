@@ -72,9 +72,7 @@ public class ES2Writer
 		else if (t == typeof(float)) w.Write((float)o);
 		else if (t == typeof(bool)) w.Write((bool)o);
 		else if (t == typeof(long)) w.Write((long)o);
-		else if (t == typeof(double)) w.Write((double)o);
 		else if (t == typeof(string)) { w.Write(o != null); if (o != null) w.Write((string)o); }
-		else if (t == typeof(byte[])) { var b = (byte[])o; w.Write(b.Length); w.Write(b); }
 		else if (t == typeof(Vector2)) { var v = (Vector2)o; w.Write(v.x); w.Write(v.y); }
 		else if (t == typeof(Rect)) { var r = (Rect)o; w.Write(r.x); w.Write(r.y); w.Write(r.width); w.Write(r.height); }
 		else if (t == typeof(Texture2D))
@@ -106,9 +104,7 @@ public class ES2Reader
 		if (t == typeof(float)) return r.ReadSingle();
 		if (t == typeof(bool)) return r.ReadBoolean();
 		if (t == typeof(long)) return r.ReadInt64();
-		if (t == typeof(double)) return r.ReadDouble();
 		if (t == typeof(string)) return r.ReadBoolean() ? r.ReadString() : null;
-		if (t == typeof(byte[])) return r.ReadBytes(r.ReadInt32());
 		if (t == typeof(Vector2)) return new Vector2(r.ReadSingle(), r.ReadSingle());
 		if (t == typeof(Rect)) return new Rect(r.ReadSingle(), r.ReadSingle(), r.ReadSingle(), r.ReadSingle());
 		if (t == typeof(Texture2D))

@@ -35,7 +35,6 @@ public class EventDelegate
     public MonoBehaviour target;
     public string methodName;
     public List<Parameter> parameters = new List<Parameter>();
-    public bool oneShot;
     readonly Callback callback;
 
     EventDelegate() { }
@@ -63,7 +62,6 @@ public class EventDelegate
         {
             if (d == null) continue;
             d.Execute();
-            if (d.oneShot) list.Remove(d);
         }
     }
 }
@@ -72,42 +70,26 @@ public class UIButtonColor : MonoBehaviour
 {
     public enum State { Normal, Hover, Pressed, Disabled }
 
-    State mState;
-
-    public State state
-    {
-        get { return mState; }
-        set { SetState(value, false); }
-    }
-
-    public virtual void SetState(State state, bool instant)
-    {
-        mState = state;
-    }
+    public virtual void SetState(State state, bool instant) { }
 }
 
 // The engine's "OnClick" message (the host's click) runs what is wired to onClick.
 public class UIButton : UIButtonColor
 {
-    public static UIButton current;
     public string normalSprite;
     public List<EventDelegate> onClick = new List<EventDelegate>();
 
     void OnClick()
     {
         if (!enabled) return;
-        UIButton previous = current;
-        current = this;
         EventDelegate.Execute(onClick);
-        current = previous;
     }
 }
 
 // Checkbox / radio button. startsActive is taken as the value (silently) when first enabled and
-// whenever it was changed since; setting value runs onChange, with UIToggle.current set.
+// whenever it was changed since; setting value runs onChange.
 public class UIToggle : MonoBehaviour
 {
-    public static UIToggle current;
     static readonly List<UIToggle> enabledToggles = new List<UIToggle>();
 
     public int group;
@@ -151,10 +133,7 @@ public class UIToggle : MonoBehaviour
             foreach (UIToggle t in enabledToggles.ToArray())
                 if (t != this && t.group == group) t.Set(false, notify);
         if (!notify) return;
-        UIToggle previous = current;
-        current = this;
         EventDelegate.Execute(onChange);
-        current = previous;
     }
 }
 
@@ -166,11 +145,8 @@ public class UICamera : MonoBehaviour
 }
 
 // UIGrid and UITable lay out their active children on Start and when repositionNow is set.
-
-// Lays out the active children in order, cellWidth x cellHeight apart, maxPerLine per line (0: one line).
 public abstract class UIWidgetContainer : MonoBehaviour
 {
-    public bool hideInactive = true;
     public bool repositionNow;
 
     void Start() { Reposition(); }
@@ -185,12 +161,13 @@ public abstract class UIWidgetContainer : MonoBehaviour
     public abstract void Reposition();
 }
 
+// Lays out the active children in order on one line: a row cellWidth apart, or (Vertical) a column
+// cellHeight apart.
 public class UIGrid : UIWidgetContainer
 {
     public enum Arrangement { Horizontal, Vertical }
 
     public Arrangement arrangement = Arrangement.Horizontal;
-    public int maxPerLine;
     public float cellWidth = 200f;
     public float cellHeight = 200f;
 
@@ -199,28 +176,25 @@ public class UIGrid : UIWidgetContainer
         int i = 0;
         foreach (Transform t in transform)
         {
-            if (hideInactive && !t.gameObject.activeSelf) continue;
-            int along = maxPerLine > 0 ? i % maxPerLine : i;
-            int across = maxPerLine > 0 ? i / maxPerLine : 0;
+            if (!t.gameObject.activeSelf) continue;
             bool h = arrangement == Arrangement.Horizontal;
-            t.localPosition = new Vector3((h ? along : across) * cellWidth, -(h ? across : along) * cellHeight, t.localPosition.z);
+            t.localPosition = new Vector3(h ? i * cellWidth : 0f, h ? 0f : -i * cellHeight, t.localPosition.z);
             i++;
         }
     }
 }
 
 // Lays out the active children in rows of `columns` (0: one row); each column is as wide and each row
-// as high as its largest widget, plus padding on both sides.
+// as high as its largest widget.
 public class UITable : UIWidgetContainer
 {
     public int columns;
-    public Vector2 padding;
 
     public override void Reposition()
     {
         var cells = new List<Transform>();
         foreach (Transform t in transform)
-            if (!hideInactive || t.gameObject.activeSelf) cells.Add(t);
+            if (t.gameObject.activeSelf) cells.Add(t);
         int cols = columns > 0 ? columns : Math.Max(cells.Count, 1);
         var colWidth = new float[cols];
         var rowHeight = new float[(cells.Count + cols - 1) / cols];
@@ -233,9 +207,9 @@ public class UITable : UIWidgetContainer
         }
         for (int i = 0; i < cells.Count; i++)
         {
-            float x = padding.x, y = padding.y;
-            for (int c = 0; c < i % cols; c++) x += colWidth[c] + 2f * padding.x;
-            for (int r = 0; r < i / cols; r++) y += rowHeight[r] + 2f * padding.y;
+            float x = 0f, y = 0f;
+            for (int c = 0; c < i % cols; c++) x += colWidth[c];
+            for (int r = 0; r < i / cols; r++) y += rowHeight[r];
             cells[i].localPosition = new Vector3(x, -y, cells[i].localPosition.z);
         }
     }

@@ -1,21 +1,14 @@
 // Stand-in for NGUI tweens: UITweener and TweenScale, TweenAlpha, TweenPosition, TweenColor, TweenOrthoSize.
-using System;
 using System.Collections.Generic;
 using UnityEngine;
 
 // While enabled, moves its factor from 0 to 1 (or back, when played in reverse) over `duration`
-// after `delay`, sampling the value between `from` and `to`. Once: at the end it disables itself and
-// runs onFinished. Loop and PingPong keep going.
+// after `delay`, sampling the value between `from` and `to`. At the end it disables itself and
+// runs onFinished.
 public abstract class UITweener : MonoBehaviour
 {
-    public enum Style { Once, Loop, PingPong }
-
-    public static UITweener current;
-
-    public Style style = Style.Once;
     public float delay;
     public float duration = 1f;
-    public bool ignoreTimeScale = true;
     public List<EventDelegate> onFinished = new List<EventDelegate>();
 
     float factor;
@@ -42,7 +35,7 @@ public abstract class UITweener : MonoBehaviour
 
     void Update()
     {
-        float dt = ignoreTimeScale ? Time.unscaledDeltaTime : Time.deltaTime;
+        float dt = Time.unscaledDeltaTime;
         if (!started) { started = true; waited = 0f; }
         if (waited < delay)
         {
@@ -51,25 +44,12 @@ public abstract class UITweener : MonoBehaviour
             dt = waited - delay;
         }
         factor += duration > 0f ? direction * dt / duration : direction;
-        if (style == Style.Loop)
-        {
-            if (factor > 1f) factor -= (float)Math.Floor(factor);
-            else if (factor < 0f) factor += (float)Math.Ceiling(-factor);
-        }
-        else if (style == Style.PingPong)
-        {
-            if (factor > 1f) { factor = Mathf.Clamp01(2f - factor); direction = -direction; }
-            else if (factor < 0f) { factor = Mathf.Clamp01(-factor); direction = -direction; }
-        }
-        else if (direction > 0f ? factor >= 1f : factor <= 0f)
+        if (direction > 0f ? factor >= 1f : factor <= 0f)
         {
             factor = Mathf.Clamp01(factor);
             Sample(factor);
             enabled = false;
-            UITweener previous = current;
-            current = this;
             EventDelegate.Execute(onFinished);
-            current = previous;
             return;
         }
         Sample(factor);

@@ -43,8 +43,6 @@ public class UILabel : UIWidget
 public static class NGUIText
 {
     public static int fontSize = 16;
-    public static float spacingX;
-    public static float spacingY;
 
     public static void Update() { }
 
@@ -56,7 +54,7 @@ public static class NGUIText
         string[] lines = text.Split('\n');
         int longest = 0;
         foreach (string line in lines) longest = Math.Max(longest, line.TrimEnd('\r').Length);
-        return new Vector2(longest * (fontSize + spacingX), lines.Length * fontSize + (lines.Length - 1) * spacingY);
+        return new Vector2(longest * fontSize, lines.Length * fontSize);
     }
 }
 
@@ -89,7 +87,6 @@ public class UI2DSpriteAnimation : MonoBehaviour
     public int framesPerSecond = 20;
     public Sprite[] frames;
     public bool loop = true;
-    public bool ignoreTimeScale = true;
 
     int index;
     float elapsed;
@@ -120,7 +117,7 @@ public class UI2DSpriteAnimation : MonoBehaviour
     {
         if (!active || framesPerSecond <= 0) return;
         int count = frames == null ? 0 : frames.Length;
-        elapsed += ignoreTimeScale ? Time.unscaledDeltaTime : Time.deltaTime;
+        elapsed += Time.unscaledDeltaTime;
         float step = 1f / framesPerSecond;
         while (active && elapsed >= step)
         {

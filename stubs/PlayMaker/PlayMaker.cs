@@ -9,8 +9,7 @@ namespace HutongGames.PlayMaker
     [AttributeUsage(AttributeTargets.Class)]
     public sealed class ActionCategoryAttribute : Attribute
     {
-        public readonly string Category;
-        public ActionCategoryAttribute(string category) { Category = category; }
+        public ActionCategoryAttribute(string category) { }
     }
 
     [AttributeUsage(AttributeTargets.Field)]
@@ -19,8 +18,7 @@ namespace HutongGames.PlayMaker
     [AttributeUsage(AttributeTargets.Field)]
     public sealed class CheckForComponentAttribute : Attribute
     {
-        public readonly Type Type0;
-        public CheckForComponentAttribute(Type type) { Type0 = type; }
+        public CheckForComponentAttribute(Type type) { }
     }
 
     [Serializable]
@@ -83,7 +81,6 @@ namespace HutongGames.PlayMaker
     public class Fsm
     {
         public PlayMakerFSM Owner;
-        public string Name;
         public FsmVariables Variables = new FsmVariables();
         public List<FsmEventActions> Events = new List<FsmEventActions>();
 
@@ -134,7 +131,7 @@ public class PlayMakerFSM : MonoBehaviour
 
     public HutongGames.PlayMaker.Fsm Fsm
     {
-        get { return fsm ?? (fsm = new HutongGames.PlayMaker.Fsm { Owner = this, Name = FsmName }); }
+        get { return fsm ?? (fsm = new HutongGames.PlayMaker.Fsm { Owner = this }); }
     }
 
     public HutongGames.PlayMaker.FsmVariables FsmVariables { get { return Fsm.Variables; } }

@@ -6,17 +6,13 @@ using UnityEngine;
 
 public class iTween : MonoBehaviour
 {
-    public enum EaseType
-    {
-        linear, easeInQuad, easeOutQuad, easeInOutQuad, easeInCubic, easeOutCubic, easeInOutCubic,
-        easeInSine, easeOutSine, easeInOutSine, easeInExpo, easeOutExpo, easeInOutExpo, easeOutBounce
-    }
+    public enum EaseType { linear, easeOutExpo, easeOutBounce }
 
     string kind;
     Hashtable args;
     float time, delay, waited, elapsed;
     EaseType ease;
-    bool local, running, unscaled;
+    bool local, running;
     Vector3 start, end;
     Vector3[] path;
 
@@ -44,7 +40,6 @@ public class iTween : MonoBehaviour
         t.time = a.ContainsKey("time") ? Convert.ToSingle(a["time"]) : 1f;
         t.delay = a.ContainsKey("delay") ? Convert.ToSingle(a["delay"]) : 0f;
         t.local = a.ContainsKey("islocal") && (bool)a["islocal"];
-        t.unscaled = a.ContainsKey("ignoretimescale") && (bool)a["ignoretimescale"];
         object easing = a["easetype"];
         EaseType parsed;
         t.ease = easing is EaseType ? (EaseType)easing
@@ -77,14 +72,13 @@ public class iTween : MonoBehaviour
         if (kind == "rotate")
         {
             start = Euler;
-            object r = args["rotation"];
-            end = Axes(r is Transform ? (local ? ((Transform)r).localEulerAngles : ((Transform)r).eulerAngles) : r is Vector3 ? (Vector3)r : start);
+            end = Axes(start);
             return;
         }
         start = Position;
         if (kind == "shake")
         {
-            end = args["amount"] is Vector3 ? (Vector3)args["amount"] : Axes(Vector3.zero);
+            end = Axes(Vector3.zero);
             return;
         }
         var points = args["path"] as Vector3[];
@@ -97,13 +91,13 @@ public class iTween : MonoBehaviour
             return;
         }
         object p = args["position"];
-        end = Axes(p is Transform ? (local ? ((Transform)p).localPosition : ((Transform)p).position) : p is Vector3 ? (Vector3)p : start);
+        end = Axes(p is Vector3 ? (Vector3)p : start);
     }
 
     void Update()
     {
         if (kind == null) return;
-        float dt = unscaled ? Time.unscaledDeltaTime : Time.deltaTime;
+        float dt = Time.deltaTime;
         if (waited < delay)
         {
             waited += dt;
@@ -163,21 +157,9 @@ public class iTween : MonoBehaviour
 
     static float Ease(EaseType type, float t)
     {
-        const float halfPi = (float)(Math.PI / 2);
         switch (type)
         {
-            case EaseType.easeInQuad: return t * t;
-            case EaseType.easeOutQuad: return t * (2f - t);
-            case EaseType.easeInOutQuad: return t < 0.5f ? 2f * t * t : 1f - 2f * (1f - t) * (1f - t);
-            case EaseType.easeInCubic: return t * t * t;
-            case EaseType.easeOutCubic: return 1f - (1f - t) * (1f - t) * (1f - t);
-            case EaseType.easeInOutCubic: return t < 0.5f ? 4f * t * t * t : 1f - 4f * (1f - t) * (1f - t) * (1f - t);
-            case EaseType.easeInSine: return 1f - (float)Math.Cos(t * halfPi);
-            case EaseType.easeOutSine: return (float)Math.Sin(t * halfPi);
-            case EaseType.easeInOutSine: return 0.5f - 0.5f * (float)Math.Cos(t * Math.PI);
-            case EaseType.easeInExpo: return t <= 0f ? 0f : (float)Math.Pow(2, 10 * (t - 1));
             case EaseType.easeOutExpo: return t >= 1f ? 1f : 1f - (float)Math.Pow(2, -10 * t);
-            case EaseType.easeInOutExpo: return t < 0.5f ? Ease(EaseType.easeInExpo, 2f * t) / 2f : 0.5f + Ease(EaseType.easeOutExpo, 2f * t - 1f) / 2f;
             case EaseType.easeOutBounce:
                 if (t < 1f / 2.75f) return 7.5625f * t * t;
                 if (t < 2f / 2.75f) { t -= 1.5f / 2.75f; return 7.5625f * t * t + 0.75f; }
