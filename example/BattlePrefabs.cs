@@ -103,13 +103,12 @@ public static class BattlePrefabs
 		Register("Hero/" + code, () =>
 		{
 			var go = Build.Go(code);
-			go.tag = "Player";
 			Build.Add<Hero>(go);
 			var body = Build.Go("Body", go);
 			var anim = Build.Add<HeroAnimator>(body); // with its Animator and UI2DSprite
-			anim.ui2d = body.GetComponent<UI2DSprite>();
-			anim.ui2d.sprite2D = Build.BlankSprite(code);
-			anim.ui2d.width = anim.ui2d.height = 128;
+			var sprite = body.GetComponent<UI2DSprite>();
+			sprite.sprite2D = Build.BlankSprite(code);
+			sprite.width = sprite.height = 128;
 			anim.fxTransform = Build.Go("FX", body).transform;
 			anim.messageTransform = Build.Go("Message Anchor", body).transform;
 			anim.messageTransform.localPosition = new Vector3(0, 90, 0);

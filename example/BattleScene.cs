@@ -13,30 +13,17 @@ public static class BattleScene
 		EngineHost.RegisterScene(Name, BuildScene);
 	}
 
-	static T Off<T>(T b) where T : Behaviour { return BattlePrefabs.Off(b); }
-
-	// A button as NGUI has it (collider, UIButton) telling `target` to run `message` when clicked.
-	static GameObject Send(Transform parent, string name, string text, MonoBehaviour target, string message, bool active = true)
-	{
-		var go = Build.Button(parent, name, text).gameObject;
-		var s = Build.Add<SendMessageToMono>(go);
-		s.target = target.gameObject;
-		s.message = message;
-		go.SetActive(active);
-		return go;
-	}
-
 	// A row of status icons (StatusDisplay on a UIGrid), each icon with its scale and alpha tweens.
 	static StatusDisplay Statuses(Transform parent, string name)
 	{
 		var go = Build.Go(name, parent);
-		var grid = Off(Build.Add<UIGrid>(go));
+		var grid = BattlePrefabs.Off(Build.Add<UIGrid>(go));
 		grid.cellWidth = grid.cellHeight = 40;
 		for (int i = 1; i <= 5; i++)
 		{
 			var icon = Build.Sprite(go.transform, name + " Icon " + i);
-			Off(Build.Add<TweenScale>(icon.gameObject)).duration = 0.3f;
-			Off(Build.Add<TweenAlpha>(icon.gameObject)).duration = 0.3f;
+			BattlePrefabs.Off(Build.Add<TweenScale>(icon.gameObject)).duration = 0.3f;
+			BattlePrefabs.Off(Build.Add<TweenAlpha>(icon.gameObject)).duration = 0.3f;
 		}
 		return Build.Add<StatusDisplay>(go);
 	}
@@ -51,7 +38,7 @@ public static class BattleScene
 		var camGo = Build.Go("Camera", root);
 		camGo.tag = "MainCamera";
 		var cam = Build.Add<Camera>(camGo);
-		var ortho = Off(Build.Add<TweenOrthoSize>(camGo));
+		var ortho = BattlePrefabs.Off(Build.Add<TweenOrthoSize>(camGo));
 		ortho.from = 1f; ortho.to = 0.6f; ortho.duration = 0.3f;
 
 		var bm = Build.Add<BattleManager>("Battle Manager");
@@ -123,10 +110,10 @@ public static class BattleScene
 		Build.Label(auto.transform, "Auto Text", "AUTO");
 
 		// The pause button is hidden when the battle ends (QuitDialogGo).
-		ui.QuitDialogGo = Send(hud, "Pause Button", "II", ui, "DisplayQuitDialog");
+		ui.QuitDialogGo = Build.Send(hud, "Pause Button", "II", ui.gameObject, "DisplayQuitDialog");
 
 		// Skill buttons: laid out by the grid once SkillManager has set up those of the party.
-		var grid = Off(Build.Add<UIGrid>("Skill Grid", hud));
+		var grid = BattlePrefabs.Off(Build.Add<UIGrid>("Skill Grid", hud));
 		grid.cellWidth = 160;
 		At(grid.transform, -240, -220);
 		var skillButtons = new SkillBtn[4];
@@ -147,9 +134,9 @@ public static class BattleScene
 		for (int i = 1; i <= 12; i++)
 		{
 			var label = Build.Label(ui.dmgLabelGroup, "Damage " + i);
-			var tp = Off(Build.Add<TweenPosition>(label.gameObject));
+			var tp = BattlePrefabs.Off(Build.Add<TweenPosition>(label.gameObject));
 			tp.to = new Vector3(0, 150, 0);
-			var ts = Off(Build.Add<TweenScale>(label.gameObject));
+			var ts = BattlePrefabs.Off(Build.Add<TweenScale>(label.gameObject));
 			ts.from = Vector3.one; ts.to = Vector3.zero;
 			var dmg = Build.Add<DmgLabelAnimation>(label.gameObject);
 			dmg.uiLabel = label;
@@ -170,16 +157,17 @@ public static class BattleScene
 
 		var dialog = Build.Sprite(root, "Quit Dialog", "dialog");
 		dialog.gameObject.SetActive(false);
-		ui.quitDialog = Off(Build.Add<TweenScale>(dialog.gameObject));
+		ui.quitDialog = BattlePrefabs.Off(Build.Add<TweenScale>(dialog.gameObject));
 		ui.quitDialog.from = new Vector3(0.1f, 0.1f, 1); ui.quitDialog.duration = 0.2f;
 		Build.Label(dialog.transform, "Quit Text", "Leave the battle?");
-		Send(dialog.transform, "Quit Button", "Quit", ui, "QuitBattle");
-		Send(dialog.transform, "Cancel Button", "Cancel", ui, "QuitCancel");
+		Build.Send(dialog.transform, "Quit Button", "Quit", ui.gameObject, "QuitBattle");
+		Build.Send(dialog.transform, "Cancel Button", "Cancel", ui.gameObject, "QuitCancel");
 
 		// Tap to start: StartBattle plays its scale tween, whose end hides the panel.
-		var start = Send(root, "Tap To Start", null, bm, "StartBattle", false);
+		var start = Build.Send(root, "Tap To Start", null, bm.gameObject, "StartBattle");
+		start.SetActive(false);
 		Build.Label(start.transform, "Tap To Start Text", "TAP TO START");
-		var startTween = Off(Build.Add<TweenScale>(start));
+		var startTween = BattlePrefabs.Off(Build.Add<TweenScale>(start));
 		startTween.to = new Vector3(0.01f, 0.01f, 1); startTween.duration = 0.3f;
 		startTween.onFinished.Add(new EventDelegate(bm, "OnTapToStartTweenFinish"));
 		ui.tapToStartPanel = start.transform;

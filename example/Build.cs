@@ -82,6 +82,16 @@ public static class Build
 		return button;
 	}
 
+	// A button telling `target` to run `message` when clicked (SendMessageToMono, as the scene files wire it).
+	public static GameObject Send(Transform parent, string name, string text, GameObject target, string message)
+	{
+		var go = Button(parent, name, text).gameObject;
+		var s = go.AddComponent<SendMessageToMono>();
+		s.target = target;
+		s.message = message;
+		return go;
+	}
+
 	public static Texture2D BlankTexture() { return new Texture2D(1, 1); }
 
 	public static Sprite BlankSprite(string name = "blank")

@@ -132,8 +132,7 @@ public static partial class Scenes
 
 	static string ItemName(int id)
 	{
-		var name = DBManager.instance.fetchOne("SELECT name FROM db_equipment WHERE equipment_id=?", "name", new ArrayList { id }) as string;
-		return name ?? "Item " + id;
+		return DBManager.instance.fetchOne("SELECT name FROM db_equipment WHERE equipment_id=?", "name", new ArrayList { id }) as string;
 	}
 
 	// The status screen: MainObject and its FSM "FSM" as the PlayMaker asset holds them (hero page, bag, item detail, equip and sell).
@@ -251,7 +250,7 @@ public static partial class Scenes
 		}));
 		mainFsm.AddAction("DEBUG", new DebugSetHeroData());
 		mainFsm.AddAction("DEBUG", new Do(f => mainFsm.SendEvent("RESET")));
-		Build.OnClick(Build.Button(main.transform, "Clear Bag", "Clear bag (debug)"), () => mainFsm.SendEvent("DEBUG"));
+		Build.OnClick(Build.Button(main.transform, "Debug Set Hero Data", "Set hero data (debug)"), () => mainFsm.SendEvent("DEBUG"));
 
 		// Item detail (the item manager FSM) and the two confirm dialogs.
 		Transform d = detail.transform;
@@ -343,8 +342,7 @@ public static partial class Scenes
 			GameObject board = Build.Go("World " + w, boards, false);
 			Build.Label(board.transform, "World " + w + " Title", "WORLD " + w);
 			var list = Build.Add<UIGrid>("World " + w + " Stages", board.transform);
-			int count = w <= stages.Count ? stages[w - 1] : 3;
-			for (int s = 1; s <= count; s++)
+			for (int s = 1; s <= stages[w - 1]; s++)
 			{
 				UIButton b = Build.Button(list.transform, "Stage " + w + "-" + s);
 				Build.Sprite(b.transform, "Stage Art", "stage");
@@ -368,25 +366,17 @@ public static partial class Scenes
 		LocalLabel(o.SoundToggle.transform, "Label", "SOUND");
 		o.SoundToggle.onChange.Add(new EventDelegate(o, "SoundButton_Clicked") { parameters = { new EventDelegate.Parameter(o.SoundToggle, "value") } });
 
-		GameObject reset = Build.Button(go.transform, "Reset Tutorial", "Reset tutorial").gameObject;
-		Message(reset, go, "ResetTutorialButton_Clicked");
+		GameObject reset = Build.Send(go.transform, "Reset Tutorial", "Reset tutorial", go, "ResetTutorialButton_Clicked");
 		GameObject tools = Build.Go("Debug Tools", go.transform);
-		Message(Build.Button(tools.transform, "Add Souls", "Souls x9999999").gameObject, go, "Add9999KSoulButton_Clicked");
-		Message(Build.Button(tools.transform, "Add Items", "One of every item").gameObject, go, "AddAllItemButton_Clicked");
-		Message(Build.Button(tools.transform, "Reset Story", "Reset stories").gameObject, go, "ResetStory_Clicked");
+		Build.Send(tools.transform, "Add Souls", "Souls x9999999", go, "Add9999KSoulButton_Clicked");
+		Build.Send(tools.transform, "Add Items", "One of every item", go, "AddAllItemButton_Clicked");
+		Build.Send(tools.transform, "Reset Story", "Reset stories", go, "ResetStory_Clicked");
 		o.ResetTutorialButton = reset;
 		o.DebugTools = tools;
 		// The hidden developer switch (NGUI's UIButtonActivate in the scene file) shows the tools.
 		Build.OnClick(Build.Button(go.transform, "Developer", "Developer"), () => { reset.SetActive(true); tools.SetActive(true); });
 		Build.Label(go.transform, "Version").gameObject.AddComponent<VersionDisplay>();
 		return o;
-	}
-
-	static void Message(GameObject button, GameObject target, string message)
-	{
-		var s = button.AddComponent<SendMessageToMono>();
-		s.target = target;
-		s.message = message;
 	}
 
 	static IndicatorRenderer BuildIndicator(Transform root)

@@ -16,7 +16,6 @@ public static partial class Scenes
 	{
 		var list = new List<int>();
 		string path = Path.Combine(Application.streamingAssetsPath, "game.db");
-		if (!File.Exists(path)) return list;
 		var db = new SQLiteDB();
 		db.Open(path);
 		var q = new SQLiteQuery(db, sql);
@@ -28,7 +27,7 @@ public static partial class Scenes
 
 	public static int CharacterCount
 	{
-		get { var n = DbInts("SELECT COUNT(*) AS n FROM db_character"); return n.Count > 0 ? n[0] : 4; }
+		get { return DbInts("SELECT COUNT(*) AS n FROM db_character")[0]; }
 	}
 
 	public static void RegisterPrefabs()
@@ -93,9 +92,7 @@ public static partial class Scenes
 
 	public static PlayMakerFSM AddFsm(GameObject go)
 	{
-		var fsm = go.AddComponent<PlayMakerFSM>();
-		fsm.FsmName = "FSM";
-		return fsm;
+		return go.AddComponent<PlayMakerFSM>();
 	}
 }
 

@@ -53,10 +53,6 @@ public class HPGenerator : MonoBehaviour
         {
             catchUp = false;
             double seconds = (DateTime.Now - save.hpGeneratateTimestamp).TotalSeconds;
-            if (seconds < 0)
-            {
-                seconds = 0;
-            }
             periods = (int)(seconds / periodInSeconds);
             save.hpGeneratateTimestamp = save.hpGeneratateTimestamp.AddSeconds(periods * (double)periodInSeconds);
             elapsed = (float)(seconds - periods * (double)periodInSeconds);

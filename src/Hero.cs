@@ -14,8 +14,6 @@ public class Hero : Unit
     public SkillBtn skillBtn;
 
     private const string PLAYER_TAG = "Player";
-    private const string MP_COST_COLUMN = "mp_cost";
-    private const string MP_COST_QUERY = "SELECT mp_cost FROM db_skill WHERE skill_id=?";
 
     /// <summary>
     /// Order matters: the stats are worked out first, so the saved hp is clamped to the total max hp
@@ -63,14 +61,12 @@ public class Hero : Unit
     private void AssignSkill(JSONObject data)
     {
         int skillId = (int)data["skill_id"].n;
-        ArrayList param = new ArrayList();
-        param.Add(skillId);
-        object mpCost = DBManager.instance.fetchOne(MP_COST_QUERY, MP_COST_COLUMN, param);
+        Hashtable skillInfo = SaveGameManager.instance.characterList.GetSkillInfo(skillId);
 
         activeSkillIds = new int[] { skillId };
         activeSkillList = new string[] { data["skill_codename"].str };
         activeSkillCD = new float[] { data["skill_cooldown"].n };
-        activeSkillMpCosts = new int[] { System.Convert.ToInt32(mpCost) };
+        activeSkillMpCosts = new int[] { System.Convert.ToInt32(skillInfo["mp_cost"]) };
     }
 
     /// <summary>
@@ -129,7 +125,7 @@ public class Hero : Unit
         }
 
         int recoverHp = (int)cmd["recoverHp"].n;
-        hp = Mathf.Clamp(hp + recoverHp, 0, hpMax);
+        hp += recoverHp;
         BattleManager.instance.DisplayDmg(heroAnim.transform, recoverHp, cmd);
         UpdateHpUI();
     }
@@ -158,7 +154,7 @@ public class Hero : Unit
     /// </summary>
     public void ShowDead()
     {
-        heroAnim.SetDeadColor(true);
+        heroAnim.SetDeadColor();
         if (skillBtn != null)
         {
             skillBtn.OnHeroDie();

@@ -35,10 +35,10 @@ public class HeroAnimator : MonoBehaviour
     }
 
     /// <summary>
-    /// A fallen hero is drawn darkened; a living one in its normal colour.
+    /// A fallen hero is drawn darkened.
     /// </summary>
-    public void SetDeadColor(bool isDead)
+    public void SetDeadColor()
     {
-        ui2d.color = isDead ? DeadColor : Color.white;
+        ui2d.color = DeadColor;
     }
 }

@@ -42,12 +42,4 @@ public class Player : BaseMonoBehaviour
             }
         }
     }
-
-    /// <summary>
-    /// Drops a hero who fell or got stunned since the last refresh.
-    /// </summary>
-    public override void UpdateProcess()
-    {
-        attackers.RemoveAll(hero => hero.IsDead || CharacterStatusProcess.IsBlockNormalAttack(hero));
-    }
 }

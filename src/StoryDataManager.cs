@@ -26,7 +26,7 @@ public class StoryDataManager
 
     public StoryDataManager(JSONObject input)
     {
-        rawData = input ?? new JSONObject(JSONObject.Type.ARRAY);
+        rawData = input;
     }
 
     public JSONObject RawData
@@ -44,10 +44,6 @@ public class StoryDataManager
     /// </summary>
     public Hashtable GetStory(string storyId)
     {
-        if (string.IsNullOrEmpty(storyId))
-        {
-            return null;
-        }
         ArrayList binding = new ArrayList();
         binding.Add(storyId);
         Hashtable[] rows = DBManager.instance.fetchAll(queryStory, binding, storyFields);
@@ -80,9 +76,6 @@ public class StoryDataManager
     public void Reset()
     {
         rawData.Clear();
-        if (SaveGameManager.instance != null && SaveGameManager.instance.storyManager == this)
-        {
-            SaveGameManager.instance.SaveGame();
-        }
+        SaveGameManager.instance.SaveGame();
     }
 }

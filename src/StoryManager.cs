@@ -75,10 +75,7 @@ public class StoryManager : MonoBehaviour
 
     void ShowPage()
     {
-        if (titleLabel != null)
-        {
-            titleLabel.text = titles[page];
-        }
+        titleLabel.text = titles[page];
         textLabel.text = pages[page];
     }
 

@@ -19,6 +19,15 @@ public class BattleTests : Play
 
 	static bool ToMenu(float seconds) => Game.WaitFor(() => { if (Game.Scene == Game.Story) Game.Click("Story"); return Game.Scene == Game.Menu; }, seconds);
 
+	// After a battle lost or left: a restart finds the Knight's hp and the mp saved, and the next stage still locked.
+	void RestartKeepsHpAndMpAndLocks(int hp, int mp, int world, int stage)
+	{
+		Assert.Empty(EngineHost.Errors);
+		Game.Setup(dir);
+		Assert.Equal((hp, mp), ((int)SavedHero(1)["hp"].n, Save.mp));
+		Assert.False(new MissionInfo(Save.availableStage).isUnlock(world, stage));
+	}
+
 	[Fact]
 	public void WinningStageOneOneByTapsUnlocksTheNextStageAndKeepsCoinsAndItems()
 	{
@@ -198,10 +207,7 @@ public class BattleTests : Play
 		Assert.Equal(hp, (int)SavedHero(1)["hp"].n);
 		Assert.True(Game.WaitFor(() => Game.Find("Game Over") != null, 2));
 		Assert.True(ToMenu(10));
-		Assert.Empty(EngineHost.Errors);
-		Game.Setup(dir);
-		Assert.Equal((hp, mpLeft), ((int)SavedHero(1)["hp"].n, Save.mp));
-		Assert.False(new MissionInfo(Save.availableStage).isUnlock(5, 2));
+		RestartKeepsHpAndMpAndLocks(hp, mpLeft, 5, 2);
 	}
 
 	[Fact]
@@ -230,10 +236,7 @@ public class BattleTests : Play
 		int hp = Hero(0).hp, mpLeft = Battle.mpManager.MP;
 		Game.Click("Quit Button");
 		Assert.True(Game.WaitFor(() => Game.Scene == Game.Menu, 5));
-		Assert.Empty(EngineHost.Errors);
-		Game.Setup(dir);
-		Assert.Equal((hp, mpLeft), ((int)SavedHero(1)["hp"].n, Save.mp));
-		Assert.False(new MissionInfo(Save.availableStage).isUnlock(1, 2));
+		RestartKeepsHpAndMpAndLocks(hp, mpLeft, 1, 2);
 	}
 
 	[Fact]

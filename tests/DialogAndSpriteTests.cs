@@ -2,6 +2,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Runtime.CompilerServices;
 using UnityEngine;
 using Xunit;
 
@@ -47,7 +48,7 @@ public class DialogAndSpriteTests : IDisposable
 	[Fact]
 	public void SpriteSavedAndLoadedKeepsTextureRectPivotPixelsPerUnitAndName()
 	{
-		Assert.NotNull(typeof(ES2_Sprite)); // loads the assembly where Easy Save 2 finds the type
+		RuntimeHelpers.RunClassConstructor(typeof(ES2_Sprite).TypeHandle); // loads the assembly where Easy Save 2 finds the type
 		var pixels = Enumerable.Range(0, 8).Select(i => new Color32((byte)(i * 30), 7, (byte)(255 - i), 255)).ToArray();
 		var texture = new Texture2D(4, 2) { name = "atlas" };
 		texture.SetPixels32(pixels);

@@ -149,7 +149,7 @@ public class MenuTests : Play
 	}
 
 	[Fact]
-	public void MapPagesThroughUnlockedWorldsAndAStageFadesIntoItsUnreadStoryThenTheBattle()
+	public void MapPagesThroughUnlockedWorldsAndAStageOpensItsUnreadStoryThenTheBattle()
 	{
 		CloseTutorial();
 		var map = new MissionInfo(Save.availableStage);
@@ -170,8 +170,6 @@ public class MenuTests : Play
 
 		Game.Click("Stage 1-1");
 		Assert.Equal((1, 1), (Save.battleWorld, Save.battleStage));
-		Game.Wait(0.2f);
-		Assert.Contains(Game.Find("Fading Indicator").GetComponentsInChildren<UISprite>(), block => block.alpha > 0);
 		Assert.True(Game.WaitFor(() => Game.Scene == Game.Story && Text("Story Title") == "The Journey Begins", 2));
 		Game.Click("Story");
 		Game.Click("Story");
