@@ -184,7 +184,13 @@ public static class BattlePrefabs
 		Register("Skill/Vanish", () =>
 		{
 			var go = Build.Go("Vanish", (Transform)null, false);
-			Build.Add<sound_fx_boss_death>(go);
+			// Four booms a third of a second apart, then the big one as the damage lands (1.4 s in).
+			var snd = Build.Add<sound_fx_boss_death>(go);
+			snd.volume00 = 0.6f; snd.delay00 = 0f;
+			snd.volume01 = 0.6f; snd.delay01 = 0.35f;
+			snd.volume02 = 0.6f; snd.delay02 = 0.7f;
+			snd.volume03 = 0.6f; snd.delay03 = 1.05f;
+			snd.volume04 = 1f; snd.delay04 = 1.4f;
 			var flash = Build.Sprite(go.transform, "Vanish Flash", "flash");
 			var ts = Off(Build.Add<TweenScale>(flash.gameObject));
 			ts.from = Vector3.one; ts.to = new Vector3(8, 8, 1); ts.duration = 2f;

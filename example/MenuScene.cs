@@ -13,7 +13,6 @@ public static partial class Scenes
 		GameObject cam = Build.Go("Main Camera");
 		cam.tag = "MainCamera";
 		menuCamera = cam.AddComponent<Camera>();
-		Build.Add<NoDestroyObject>("Audio Listener");
 
 		GameObject rootGo = Build.Go("UI Root");
 		Transform root = rootGo.transform;

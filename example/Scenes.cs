@@ -61,6 +61,8 @@ public static partial class Scenes
 		hp.periodInSeconds = 60f;
 		hp.periodRecoverRate = 0.05f;
 
+		Build.Add<NoDestroyObject>("Audio Listener");
+
 		Transform title = Build.Panel("Title").transform;
 		Build.Label(title, "Game Title", "Battle RPG");
 		Build.Label(title, "Loading Text", "Loading...");
