@@ -103,13 +103,12 @@ public static class BattlePrefabs
 		Register("Hero/" + code, () =>
 		{
 			var go = Build.Go(code);
-			go.tag = "Player";
 			Build.Add<Hero>(go);
 			var body = Build.Go("Body", go);
 			var anim = Build.Add<HeroAnimator>(body); // with its Animator and UI2DSprite
-			anim.ui2d = body.GetComponent<UI2DSprite>();
-			anim.ui2d.sprite2D = Build.BlankSprite(code);
-			anim.ui2d.width = anim.ui2d.height = 128;
+			var sprite = body.GetComponent<UI2DSprite>();
+			sprite.sprite2D = Build.BlankSprite(code);
+			sprite.width = sprite.height = 128;
 			anim.fxTransform = Build.Go("FX", body).transform;
 			anim.messageTransform = Build.Go("Message Anchor", body).transform;
 			anim.messageTransform.localPosition = new Vector3(0, 90, 0);
@@ -185,7 +184,13 @@ public static class BattlePrefabs
 		Register("Skill/Vanish", () =>
 		{
 			var go = Build.Go("Vanish", (Transform)null, false);
-			Build.Add<sound_fx_boss_death>(go);
+			// Four booms a third of a second apart, then the big one as the damage lands (1.4 s in).
+			var snd = Build.Add<sound_fx_boss_death>(go);
+			snd.volume00 = 0.6f; snd.delay00 = 0f;
+			snd.volume01 = 0.6f; snd.delay01 = 0.35f;
+			snd.volume02 = 0.6f; snd.delay02 = 0.7f;
+			snd.volume03 = 0.6f; snd.delay03 = 1.05f;
+			snd.volume04 = 1f; snd.delay04 = 1.4f;
 			var flash = Build.Sprite(go.transform, "Vanish Flash", "flash");
 			var ts = Off(Build.Add<TweenScale>(flash.gameObject));
 			ts.from = Vector3.one; ts.to = new Vector3(8, 8, 1); ts.duration = 2f;
