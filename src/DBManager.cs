@@ -378,9 +378,13 @@ public class DBManager : MonoBehaviour
 		if(connection!=null)
 		{
 			// disconnect clears the names, so they are kept for the new connection.
-			string keptPath = path, keptFileName = fileName, keptVersion = version;
+			string keptPath = path;
+			string keptFileName = fileName;
+			string keptVersion = version;
 			disconnect();
-			path = keptPath; fileName = keptFileName; version = keptVersion;
+			path = keptPath;
+			fileName = keptFileName;
+			version = keptVersion;
 			StartCoroutine(connectDBProcess());
 		}
 	}
