@@ -6,50 +6,89 @@ using UnityEngine;
 public static class BattlePrefabs
 {
 	// Prefabs the scene's fields point at (not loaded by path).
-	public static GameObject HitFx, CriticalFx, Message, ChargeFx, ItemDrop, Block;
+	public static GameObject HitFx;
+	public static GameObject CriticalFx;
+	public static GameObject Message;
+	public static GameObject ChargeFx;
+	public static GameObject ItemDrop;
+	public static GameObject Block;
 
 	public static void Register()
 	{
-		for (int i = 1; i <= 9; i++) Monster("Mob" + i.ToString("000"), i == 9 ? 3 : 1, false, 256);
+		for (int i = 1; i <= 9; i++)
+		{
+			Monster("Mob" + i.ToString("000"), i == 9 ? 3 : 1, false, 256);
+		}
 		Monster("Mob061", 1, true, 512);
 		Monster("Mob071", 1, false, 512);
-		for (int i = 1; i <= 4; i++) Hero("Hero" + i.ToString("000"));
+		for (int i = 1; i <= 4; i++)
+		{
+			Hero("Hero" + i.ToString("000"));
+		}
 		Skills();
-		for (int w = 1; w <= 5; w++) Background(w);
+		for (int w = 1; w <= 5; w++)
+		{
+			Background(w);
+		}
 
 		HitFx = Prefab(() => HitSprite("Hit FX", 6));
 		CriticalFx = Prefab(() => HitSprite("Critical FX", 8));
 		Message = Prefab(MessageBubble);
 		ChargeFx = Prefab(Charge);
-		ItemDrop = Prefab(() => { var go = Build.Go("Item Drop"); Build.Add<ItemDrop>(go).GetComponent<UISprite>().width = 64; return go; });
+		ItemDrop = Prefab(() =>
+		{
+			var go = Build.Go("Item Drop");
+			Build.Add<ItemDrop>(go).GetComponent<UISprite>().width = 64;
+			return go;
+		});
 		Block = Prefab(() =>
 		{
 			var s = Build.Sprite(null, "Block", "black");
-			s.width = 320; s.height = 240; s.color = Color.black;
+			s.width = 320;
+			s.height = 240;
+			s.color = Color.black;
 			var t = Off(Build.Add<TweenAlpha>(s.gameObject));
-			t.from = 1f; t.to = 0f; t.duration = 0.4f;
+			t.from = 1f;
+			t.to = 0f;
+			t.duration = 0.4f;
 			return s.gameObject;
 		});
 	}
 
-	static GameObject Prefab(System.Func<GameObject> build) { return EngineHost.BuildPrefab(build); }
+	static GameObject Prefab(System.Func<GameObject> build)
+	{
+		return EngineHost.BuildPrefab(build);
+	}
 
-	static void Register(string path, System.Func<GameObject> build) { EngineHost.RegisterPrefab(path, Prefab(build)); }
+	static void Register(string path, System.Func<GameObject> build)
+	{
+		EngineHost.RegisterPrefab(path, Prefab(build));
+	}
 
-	public static T Off<T>(T b) where T : Behaviour { b.enabled = false; return b; }
+	public static T Off<T>(T b) where T : Behaviour
+	{
+		b.enabled = false;
+		return b;
+	}
 
 	// A UI2DSprite stepping through `frames` blank frames at `fps` on `go`.
 	static UI2DSpriteAnimation Anim(GameObject go, int frames, int fps, bool loop, int size = 128)
 	{
 		var s = go.GetComponent<UI2DSprite>();
-		if (s == null) s = Build.Add<UI2DSprite>(go);
+		if (s == null)
+		{
+			s = Build.Add<UI2DSprite>(go);
+		}
 		s.sprite2D = Build.BlankSprite(go.name);
 		s.width = s.height = size;
 		var a = Build.Add<UI2DSpriteAnimation>(go);
 		a.framesPerSecond = fps;
 		a.loop = loop;
 		a.frames = new Sprite[frames];
-		for (int i = 0; i < frames; i++) a.frames[i] = Build.BlankSprite(go.name + " " + i);
+		for (int i = 0; i < frames; i++)
+		{
+			a.frames[i] = Build.BlankSprite(go.name + " " + i);
+		}
 		return a;
 	}
 
@@ -76,7 +115,14 @@ public static class BattlePrefabs
 		Register("Monster/" + code, () =>
 		{
 			var go = Build.Go(code);
-			if (lastBoss) Build.Add<LastBoss>(go); else Build.Add<Enemy>(go);
+			if (lastBoss)
+			{
+				Build.Add<LastBoss>(go);
+			}
+			else
+			{
+				Build.Add<Enemy>(go);
+			}
 			for (int m = 0; m < members; m++)
 			{
 				var member = Build.Go(members == 1 ? "Body" : "Member " + (m + 1), go);
@@ -91,7 +137,10 @@ public static class BattlePrefabs
 				snd.soundName = "W_attack";
 				snd.volume = 1f;
 				anim.attackFX = fx;
-				if (lastBoss && m == 0) Build.Go("Vanish FX", member.transform).transform.localPosition = new Vector3(0, 60, 0);
+				if (lastBoss && m == 0)
+				{
+					Build.Go("Vanish FX", member.transform).transform.localPosition = new Vector3(0, 60, 0);
+				}
 			}
 			return go;
 		});
@@ -123,7 +172,10 @@ public static class BattlePrefabs
 		{
 			var go = HitSprite("Heal", 8, null, false);
 			var snd = Build.Add<sound_fx_set_player>(go);
-			snd.sf_slot00 = true; snd.sfName00 = "heal"; snd.volume00 = 0.5f; snd.delay00 = 0.2f;
+			snd.sf_slot00 = true;
+			snd.sfName00 = "heal";
+			snd.volume00 = 0.5f;
+			snd.delay00 = 0.2f;
 			return go;
 		});
 		Register("Skill/Bash", () =>
@@ -131,7 +183,9 @@ public static class BattlePrefabs
 			var go = Build.Go("Bash", (Transform)null, false);
 			Anim(go, 12, 24, true);
 			var snd = Build.Add<sound_fx_play>(go);
-			snd.soundName = "W_attack"; snd.volume = 1f; snd.delay = 0.4f;
+			snd.soundName = "W_attack";
+			snd.volume = 1f;
+			snd.delay = 0.4f;
 			return go;
 		});
 		Register("Skill/Shield", () =>
@@ -158,9 +212,14 @@ public static class BattlePrefabs
 			var blood = Build.Sprite(go.transform, "Blood", "blood");
 			var spawn = Build.Add<randomSpawnEffect>(go);
 			spawn.effectA = blood.gameObject;
-			spawn.randomMin = 0.05f; spawn.randomMax = 0.15f;
-			spawn.playableDurationMin = 0.1f; spawn.playableDurationMax = 0.2f;
-			spawn.randomPosXmin = -40; spawn.randomPosXmax = 40; spawn.randomPosYmin = -40; spawn.randomPosYmax = 40;
+			spawn.randomMin = 0.05f;
+			spawn.randomMax = 0.15f;
+			spawn.playableDurationMin = 0.1f;
+			spawn.playableDurationMax = 0.2f;
+			spawn.randomPosXmin = -40;
+			spawn.randomPosXmax = 40;
+			spawn.randomPosYmin = -40;
+			spawn.randomPosYmax = 40;
 			return go;
 		});
 		// Dimension stays active in the pool: its DimensionAnimation caches the skeletons when it starts.
@@ -177,7 +236,9 @@ public static class BattlePrefabs
 			}
 			// On the first rift, so the sound starts when the rifts first show (the pooled root stays active).
 			var snd = Build.Add<sound_fx_set_player>(go.transform.GetChild(0).gameObject);
-			snd.sf_slot00 = true; snd.sfName00 = "Boss_Boom1"; snd.volume00 = 0.3f;
+			snd.sf_slot00 = true;
+			snd.sfName00 = "Boss_Boom1";
+			snd.volume00 = 0.3f;
 			return go;
 		});
 		// Vanish: child 0 the flash with its tweens, child 1 the skeleton.
@@ -186,16 +247,25 @@ public static class BattlePrefabs
 			var go = Build.Go("Vanish", (Transform)null, false);
 			// Four booms a third of a second apart, then the big one as the damage lands (1.4 s in).
 			var snd = Build.Add<sound_fx_boss_death>(go);
-			snd.volume00 = 0.6f; snd.delay00 = 0f;
-			snd.volume01 = 0.6f; snd.delay01 = 0.35f;
-			snd.volume02 = 0.6f; snd.delay02 = 0.7f;
-			snd.volume03 = 0.6f; snd.delay03 = 1.05f;
-			snd.volume04 = 1f; snd.delay04 = 1.4f;
+			snd.volume00 = 0.6f;
+			snd.delay00 = 0f;
+			snd.volume01 = 0.6f;
+			snd.delay01 = 0.35f;
+			snd.volume02 = 0.6f;
+			snd.delay02 = 0.7f;
+			snd.volume03 = 0.6f;
+			snd.delay03 = 1.05f;
+			snd.volume04 = 1f;
+			snd.delay04 = 1.4f;
 			var flash = Build.Sprite(go.transform, "Vanish Flash", "flash");
 			var ts = Off(Build.Add<TweenScale>(flash.gameObject));
-			ts.from = Vector3.one; ts.to = new Vector3(8, 8, 1); ts.duration = 2f;
+			ts.from = Vector3.one;
+			ts.to = new Vector3(8, 8, 1);
+			ts.duration = 2f;
 			var ta = Off(Build.Add<TweenAlpha>(flash.gameObject));
-			ta.from = 1f; ta.to = 0f; ta.duration = 1f;
+			ta.from = 1f;
+			ta.to = 0f;
+			ta.duration = 1f;
 			var spine = Build.Add<SkeletonAnimation>("Vanish Spine", go.transform, false);
 			spine.skeletonDataAsset = new SkeletonDataAsset();
 			spine.skeletonDataAsset.skeletonData.animations.Add(new Spine.Animation("animation", 3f));
@@ -210,8 +280,12 @@ public static class BattlePrefabs
 		var go = Build.Go(SkillManager.FLARE, (Transform)null, false);
 		Particles(go, 40f);
 		var st = Build.Add<stretcheRenderingEffect>(go);
-		st.velocityScaleSpeedMin = 0.1f; st.velocityScaleSpeedMax = 0.6f;
-		st.emissionRateMin = 20; st.emissionRateMax = 60; st.delayRegenTimeRenderer = 6; st.delayRegenTimeSys = 4;
+		st.velocityScaleSpeedMin = 0.1f;
+		st.velocityScaleSpeedMax = 0.6f;
+		st.emissionRateMin = 20;
+		st.emissionRateMax = 60;
+		st.delayRegenTimeRenderer = 6;
+		st.delayRegenTimeSys = 4;
 
 		var origin = Build.Go("Flare Origin", go).transform;
 		origin.localPosition = new Vector3(0, 400, 0);
@@ -219,7 +293,8 @@ public static class BattlePrefabs
 		var beam = Build.Go("Flare Beam", go);
 		Build.Add<LineRenderer>(beam);
 		var line = Build.Add<line2pos>(beam);
-		line.origin = origin; line.destination = target;
+		line.origin = origin;
+		line.destination = target;
 
 		var rays = Build.Go("Flare Rays", go);
 		rays.transform.localPosition = new Vector3(0, -1, 0);
@@ -249,8 +324,12 @@ public static class BattlePrefabs
 		sparks.transform.localPosition = new Vector3(0, -40, 0);
 		Particles(sparks, 30f);
 		var e = Build.Add<randomEmitterEditEffect>(sparks);
-		e.velocityScaleSpeedMin = 0.2f; e.velocityScaleSpeedMax = 1f;
-		e.emissionRateMin = 10; e.emissionRateMax = 40; e.delayRegenTimeRenderer = 6; e.delayRegenTimeSys = 4;
+		e.velocityScaleSpeedMin = 0.2f;
+		e.velocityScaleSpeedMax = 1f;
+		e.emissionRateMin = 10;
+		e.emissionRateMax = 40;
+		e.delayRegenTimeRenderer = 6;
+		e.delayRegenTimeSys = 4;
 
 		var orbs = Build.Go("Charge Orbs", go);
 		var m = Build.Add<moveToPathLoop>(orbs);
@@ -269,10 +348,13 @@ public static class BattlePrefabs
 		var go = Build.Go("Message");
 		var msg = Build.Add<CharacterMessage>(go);
 		msg.background = Build.Sprite(go.transform, "Message Background", "bubble");
-		msg.background.width = 120; msg.background.height = 80;
+		msg.background.width = 120;
+		msg.background.height = 80;
 		msg.uiText = Build.Label(go.transform, "Message Text");
 		msg.tweener = Off(Build.Add<TweenScale>(go));
-		msg.tweener.from = new Vector3(0.1f, 0.1f, 1); msg.tweener.to = Vector3.one; msg.tweener.duration = 0.2f;
+		msg.tweener.from = new Vector3(0.1f, 0.1f, 1);
+		msg.tweener.to = Vector3.one;
+		msg.tweener.duration = 0.2f;
 		return go;
 	}
 
@@ -284,15 +366,31 @@ public static class BattlePrefabs
 		{
 			var go = Build.Go(code);
 			var bg = Build.Sprite2D(go.transform, "Background");
-			bg.width = 1280; bg.height = 720;
+			bg.width = 1280;
+			bg.height = 720;
 			var t = go.transform;
 			switch (world)
 			{
-				case 1: Fireflies(t); Leaves(t); break;
-				case 2: Clouds(t); SunRays(t); break;
-				case 3: Storm(t); Rain(t); break;
-				case 4: Torches(t); Bird(t, "Crow"); break;
-				default: Storm(t); Bird(t, "Spirit"); break;
+				case 1:
+					Fireflies(t);
+					Leaves(t);
+					break;
+				case 2:
+					Clouds(t);
+					SunRays(t);
+					break;
+				case 3:
+					Storm(t);
+					Rain(t);
+					break;
+				case 4:
+					Torches(t);
+					Bird(t, "Crow");
+					break;
+				default:
+					Storm(t);
+					Bird(t, "Spirit");
+					break;
 			}
 			return go;
 		});
@@ -303,8 +401,14 @@ public static class BattlePrefabs
 		var go = Build.Go("Fireflies", parent);
 		var e = Build.Add<randomEnableEffect>(go);
 		e.effectA = Build.Sprite(go.transform, "Firefly", "firefly").gameObject;
-		e.randomMin = 0.5f; e.randomMax = 2f; e.playableDurationMin = 0.5f; e.playableDurationMax = 1.5f;
-		e.randomPosXmin = -500; e.randomPosXmax = 500; e.randomPosYmin = -200; e.randomPosYmax = 200;
+		e.randomMin = 0.5f;
+		e.randomMax = 2f;
+		e.playableDurationMin = 0.5f;
+		e.playableDurationMax = 1.5f;
+		e.randomPosXmin = -500;
+		e.randomPosXmax = 500;
+		e.randomPosYmin = -200;
+		e.randomPosYmax = 200;
 	}
 
 	static void Leaves(Transform parent)
@@ -312,8 +416,14 @@ public static class BattlePrefabs
 		var go = Build.Go("Leaves", parent);
 		var e = Build.Add<randomSpawnEffect>(go);
 		e.effectA = Build.Sprite(go.transform, "Leaf", "leaf").gameObject;
-		e.randomMin = 1f; e.randomMax = 3f; e.playableDurationMin = 1f; e.playableDurationMax = 2f;
-		e.randomPosXmin = -600; e.randomPosXmax = 600; e.randomPosYmin = 100; e.randomPosYmax = 300;
+		e.randomMin = 1f;
+		e.randomMax = 3f;
+		e.playableDurationMin = 1f;
+		e.playableDurationMax = 2f;
+		e.randomPosXmin = -600;
+		e.randomPosXmax = 600;
+		e.randomPosYmin = 100;
+		e.randomPosYmax = 300;
 	}
 
 	static void Clouds(Transform parent)
@@ -341,10 +451,16 @@ public static class BattlePrefabs
 	static void Storm(Transform parent)
 	{
 		var go = Build.Go("Storm", parent);
-		for (int i = 1; i <= 3; i++) Build.Sprite(go.transform, "Lightning " + i, "lightning").transform.localPosition = new Vector3(-400 + 400 * (i - 1), 200, 0);
+		for (int i = 1; i <= 3; i++)
+		{
+			Build.Sprite(go.transform, "Lightning " + i, "lightning").transform.localPosition = new Vector3(-400 + 400 * (i - 1), 200, 0);
+		}
 		var e = Build.Add<randomEnableLightingEffect>(go);
-		e.playableDurationMin = 2f; e.playableDurationMax = 5f;
-		e.lightingEnableTime = 1000; e.timeActionA = 60f; e.destroyTime = 0f;
+		e.playableDurationMin = 2f;
+		e.playableDurationMax = 5f;
+		e.lightingEnableTime = 1000;
+		e.timeActionA = 60f;
+		e.destroyTime = 0f;
 	}
 
 	static void Rain(Transform parent)
@@ -352,8 +468,12 @@ public static class BattlePrefabs
 		var go = Build.Go("Rain", parent);
 		Particles(go, 100f);
 		var e = Build.Add<randomEmitterEditEffect>(go);
-		e.velocityScaleSpeedMin = 0.5f; e.velocityScaleSpeedMax = 1.5f;
-		e.emissionRateMin = 60; e.emissionRateMax = 150; e.delayRegenTimeRenderer = 10; e.delayRegenTimeSys = 8;
+		e.velocityScaleSpeedMin = 0.5f;
+		e.velocityScaleSpeedMax = 1.5f;
+		e.emissionRateMin = 60;
+		e.emissionRateMax = 150;
+		e.delayRegenTimeRenderer = 10;
+		e.delayRegenTimeSys = 8;
 	}
 
 	static void Torches(Transform parent)
@@ -365,7 +485,8 @@ public static class BattlePrefabs
 		// The smoke of the entrance clears away after a few seconds.
 		var smoke = Build.Sprite(parent, "Intro Smoke", "smoke").gameObject;
 		var d = Build.Add<destroyEffect>(smoke);
-		d.timeActionA = 2f; d.destroyTime = 0.5f;
+		d.timeActionA = 2f;
+		d.destroyTime = 0.5f;
 	}
 
 	static void Bird(Transform parent, string name)
@@ -373,6 +494,10 @@ public static class BattlePrefabs
 		var go = Build.Go(name + " Path", parent);
 		var m = Build.Add<moveToPathLoop01>(go);
 		m.pathObject = Build.Sprite(go.transform, name, name.ToLowerInvariant()).gameObject;
-		m.width = 500; m.height = 250; m.speed = 120; m.timeRotate = 0.5f; m.rangeRotate = 20;
+		m.width = 500;
+		m.height = 250;
+		m.speed = 120;
+		m.timeRotate = 0.5f;
+		m.rangeRotate = 20;
 	}
 }

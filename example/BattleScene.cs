@@ -28,7 +28,11 @@ public static class BattleScene
 		return Build.Add<StatusDisplay>(go);
 	}
 
-	static Transform At(Transform t, float x, float y) { t.localPosition = new Vector3(x, y, 0); return t; }
+	static Transform At(Transform t, float x, float y)
+	{
+		t.localPosition = new Vector3(x, y, 0);
+		return t;
+	}
 
 	static void BuildScene()
 	{
@@ -39,7 +43,9 @@ public static class BattleScene
 		camGo.tag = "MainCamera";
 		var cam = Build.Add<Camera>(camGo);
 		var ortho = BattlePrefabs.Off(Build.Add<TweenOrthoSize>(camGo));
-		ortho.from = 1f; ortho.to = 0.6f; ortho.duration = 0.3f;
+		ortho.from = 1f;
+		ortho.to = 0.6f;
+		ortho.duration = 0.3f;
 
 		var bm = Build.Add<BattleManager>("Battle Manager");
 		var player = Build.Add<Player>(bm.gameObject);
@@ -91,7 +97,9 @@ public static class BattleScene
 		string[] coins = { "Melee Souls", "Range Souls", "Magic Souls" };
 		ui.currencyLabel = new NumberAnimation[coins.Length];
 		for (int i = 0; i < coins.Length; i++)
+		{
 			ui.currencyLabel[i] = Build.Add<NumberAnimation>(At(Build.Label(hud, coins[i], "0").transform, -560 + 160 * i, 320).gameObject);
+		}
 		ui.itemPool = At(Build.Go("Item Pool", hud).transform, -100, 320);
 		ui.itemPrototype = BattlePrefabs.ItemDrop;
 		ui.itemDropList = new List<ItemDrop>();
@@ -137,7 +145,8 @@ public static class BattleScene
 			var tp = BattlePrefabs.Off(Build.Add<TweenPosition>(label.gameObject));
 			tp.to = new Vector3(0, 150, 0);
 			var ts = BattlePrefabs.Off(Build.Add<TweenScale>(label.gameObject));
-			ts.from = Vector3.one; ts.to = Vector3.zero;
+			ts.from = Vector3.one;
+			ts.to = Vector3.zero;
 			var dmg = Build.Add<DmgLabelAnimation>(label.gameObject);
 			dmg.uiLabel = label;
 			tp.onFinished.Add(new EventDelegate(dmg, "AnimateComplete"));
@@ -148,7 +157,9 @@ public static class BattleScene
 
 		// ---- panels over the battle
 		var black = Build.Sprite(root, "Black Screen", "black");
-		black.color = Color.black; black.width = 1280; black.height = 720;
+		black.color = Color.black;
+		black.width = 1280;
+		black.height = 720;
 		ui.blackScreenSprite = black.gameObject;
 		ui.missionCompleteUI = Build.Go("Mission Complete", root, false).transform;
 		Build.Label(ui.missionCompleteUI, "Mission Complete Text", "MISSION COMPLETE");
@@ -158,7 +169,8 @@ public static class BattleScene
 		var dialog = Build.Sprite(root, "Quit Dialog", "dialog");
 		dialog.gameObject.SetActive(false);
 		ui.quitDialog = BattlePrefabs.Off(Build.Add<TweenScale>(dialog.gameObject));
-		ui.quitDialog.from = new Vector3(0.1f, 0.1f, 1); ui.quitDialog.duration = 0.2f;
+		ui.quitDialog.from = new Vector3(0.1f, 0.1f, 1);
+		ui.quitDialog.duration = 0.2f;
 		Build.Label(dialog.transform, "Quit Text", "Leave the battle?");
 		Build.Send(dialog.transform, "Quit Button", "Quit", ui.gameObject, "QuitBattle");
 		Build.Send(dialog.transform, "Cancel Button", "Cancel", ui.gameObject, "QuitCancel");
@@ -168,7 +180,8 @@ public static class BattleScene
 		start.SetActive(false);
 		Build.Label(start.transform, "Tap To Start Text", "TAP TO START");
 		var startTween = BattlePrefabs.Off(Build.Add<TweenScale>(start));
-		startTween.to = new Vector3(0.01f, 0.01f, 1); startTween.duration = 0.3f;
+		startTween.to = new Vector3(0.01f, 0.01f, 1);
+		startTween.duration = 0.3f;
 		startTween.onFinished.Add(new EventDelegate(bm, "OnTapToStartTweenFinish"));
 		ui.tapToStartPanel = start.transform;
 
@@ -208,7 +221,9 @@ public static class BattleScene
 
 		// The groups the host's `show` prints as panels.
 		foreach (string p in new[] { "Battle Panel", "Enemy HUD", "Party HUD", "Battle HUD", "Damage Labels", "Mission Complete", "Game Over", "Quit Dialog", "Tap To Start", "Fading Indicator", "Tutorial UI" })
+		{
 			Build.Panels.Add(p);
+		}
 
 		bm.playerRoot = playerRoot;
 		bm.playerController = player;

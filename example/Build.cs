@@ -15,17 +15,32 @@ public static class Build
 	public static GameObject Go(string name, Transform parent = null, bool active = true)
 	{
 		var go = new GameObject(name);
-		if (parent != null) go.transform.SetParent(parent, false);
-		if (!active) go.SetActive(false);
+		if (parent != null)
+		{
+			go.transform.SetParent(parent, false);
+		}
+		if (!active)
+		{
+			go.SetActive(false);
+		}
 		return go;
 	}
 
-	public static GameObject Go(string name, GameObject parent, bool active = true) { return Go(name, parent != null ? parent.transform : null, active); }
+	public static GameObject Go(string name, GameObject parent, bool active = true)
+	{
+		return Go(name, parent != null ? parent.transform : null, active);
+	}
 
-	public static T Add<T>(GameObject go) where T : Component { return go.AddComponent<T>(); }
+	public static T Add<T>(GameObject go) where T : Component
+	{
+		return go.AddComponent<T>();
+	}
 
 	// A new object named `name` under `parent` carrying a T.
-	public static T Add<T>(string name, Transform parent = null, bool active = true) where T : Component { return Go(name, parent, active).AddComponent<T>(); }
+	public static T Add<T>(string name, Transform parent = null, bool active = true) where T : Component
+	{
+		return Go(name, parent, active).AddComponent<T>();
+	}
 
 	public static UILabel Label(Transform parent, string name, string text = "")
 	{
@@ -71,7 +86,10 @@ public static class Build
 		var go = Go(name, parent);
 		go.AddComponent<BoxCollider>();
 		var b = go.AddComponent<UIButton>();
-		if (text != null) Label(go.transform, "Label", text);
+		if (text != null)
+		{
+			Label(go.transform, "Label", text);
+		}
 		return b;
 	}
 
@@ -92,7 +110,10 @@ public static class Build
 		return go;
 	}
 
-	public static Texture2D BlankTexture() { return new Texture2D(1, 1); }
+	public static Texture2D BlankTexture()
+	{
+		return new Texture2D(1, 1);
+	}
 
 	public static Sprite BlankSprite(string name = "blank")
 	{

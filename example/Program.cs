@@ -13,9 +13,19 @@ public static class Program
 		string data = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), ".battle-rpg");
 		for (int i = 0; i < args.Length; i++)
 		{
-			if (args[i] == "--data" && i + 1 < args.Length) data = args[++i];
-			else if (args[i] == "--verbose") EngineHost.verbose = true;
-			else { Console.WriteLine("usage: Example [--data DIR] [--verbose]"); return 2; }
+			if (args[i] == "--data" && i + 1 < args.Length)
+			{
+				data = args[++i];
+			}
+			else if (args[i] == "--verbose")
+			{
+				EngineHost.verbose = true;
+			}
+			else
+			{
+				Console.WriteLine("usage: Example [--data DIR] [--verbose]");
+				return 2;
+			}
 		}
 		Console.WriteLine("data folder: " + Path.GetFullPath(data));
 		Game.Setup(data);
@@ -24,13 +34,23 @@ public static class Program
 		while ((line = Console.ReadLine()) != null)
 		{
 			line = line.Trim();
-			if (line.Length == 0 || line.StartsWith("#")) continue;
+			if (line.Length == 0 || line.StartsWith("#"))
+			{
+				continue;
+			}
 			int sp = line.IndexOf(' ');
-			string cmd = sp < 0 ? line : line.Substring(0, sp), arg = sp < 0 ? "" : line.Substring(sp + 1).Trim();
-			if (cmd == "quit") break;
+			string cmd = sp < 0 ? line : line.Substring(0, sp);
+			string arg = sp < 0 ? "" : line.Substring(sp + 1).Trim();
+			if (cmd == "quit")
+			{
+				break;
+			}
 			try
 			{
-				if (Run(cmd, arg)) EngineHost.Run(1f); // a player's beat: what a click starts gets under way
+				if (Run(cmd, arg))
+				{
+					EngineHost.Run(1f); // a player's beat: what a click starts gets under way
+				}
 			}
 			catch (Exception e)
 			{
@@ -48,19 +68,33 @@ public static class Program
 		switch (cmd)
 		{
 			case "click":
-				if (Game.Click(arg)) return true;
+				if (Game.Click(arg))
+				{
+					return true;
+				}
 				Console.WriteLine("no active object named '" + arg + "'");
 				return false;
 			case "toggle":
 				int sp = arg.LastIndexOf(' ');
 				string state = sp < 0 ? "" : arg.Substring(sp + 1);
-				if (state != "on" && state != "off") { Console.WriteLine("usage: toggle NAME on/off"); return false; }
-				if (Game.Toggle(arg.Substring(0, sp).Trim(), state == "on")) return true;
+				if (state != "on" && state != "off")
+				{
+					Console.WriteLine("usage: toggle NAME on/off");
+					return false;
+				}
+				if (Game.Toggle(arg.Substring(0, sp).Trim(), state == "on"))
+				{
+					return true;
+				}
 				Console.WriteLine("no active toggle named '" + arg.Substring(0, sp).Trim() + "'");
 				return false;
 			case "wait":
 				float s;
-				if (!float.TryParse(arg, NumberStyles.Float, CultureInfo.InvariantCulture, out s) || s < 0) { Console.WriteLine("usage: wait SECONDS"); return false; }
+				if (!float.TryParse(arg, NumberStyles.Float, CultureInfo.InvariantCulture, out s) || s < 0)
+				{
+					Console.WriteLine("usage: wait SECONDS");
+					return false;
+				}
 				Game.Wait(s);
 				return true;
 			case "show":
