@@ -76,7 +76,10 @@ public static partial class Scenes
 		mb.StoryButton = Build.Toggle(g, "Story Button");
 		string[] keys = { "PARTY", "MISSION", "OPTION", "STORY" };
 		int i = 0;
-		foreach (Transform t in g) LocalLabel(t, "Label", keys[i++]);
+		foreach (Transform t in g)
+		{
+			LocalLabel(t, "Label", keys[i++]);
+		}
 		mb.GoToPartyButton = LocalButton(go.transform, "Back To Party", "BACK").gameObject;
 		mb.GoToPartyButton.SetActive(false);
 		return mb;
@@ -102,7 +105,10 @@ public static partial class Scenes
 			var submenu = Build.Add<UIGrid>("Submenu " + i, banner.transform);
 			submenu.cellWidth = 110;
 			AddTween(submenu.gameObject);
-			foreach (string s in subs) LocalButton(submenu.transform, s + " " + i, s.ToUpperInvariant());
+			foreach (string s in subs)
+			{
+				LocalButton(submenu.transform, s + " " + i, s.ToUpperInvariant());
+			}
 
 			GameObject body = Build.Button(banner.transform, "Banner " + i).gameObject;
 			AddTween(body);
@@ -146,7 +152,8 @@ public static partial class Scenes
 
 		GameObject portrait = Build.Go("Hero Portrait", main.transform);
 		status.Hero = portrait;
-		Transform tl = Build.Go("Portrait Top Left", portrait.transform).transform, br = Build.Go("Portrait Bottom Right", portrait.transform).transform;
+		Transform tl = Build.Go("Portrait Top Left", portrait.transform).transform;
+		Transform br = Build.Go("Portrait Bottom Right", portrait.transform).transform;
 		tl.localPosition = new Vector3(-0.5f, 0.5f, 0);
 		br.localPosition = new Vector3(0.5f, -0.5f, 0);
 		GameObject vpGo = Build.Go("Portrait Camera", main.transform);
@@ -157,22 +164,42 @@ public static partial class Scenes
 		vp.bottomRight = br;
 
 		Transform info = Build.Go("Hero Info", main.transform).transform;
-		UILabel name = Build.Label(info, "Hero Name"), level = Build.Label(info, "Hero Level"), hp = Build.Label(info, "Hero HP"),
-			power = Build.Label(info, "Hero Power"), speed = Build.Label(info, "Hero Speed"), crit = Build.Label(info, "Hero Critical"),
-			skill = Build.Label(info, "Hero Skill"), passive = Build.Label(info, "Hero Passive"), countdown = Build.Label(info, "HP Countdown");
+		UILabel name = Build.Label(info, "Hero Name");
+		UILabel level = Build.Label(info, "Hero Level");
+		UILabel hp = Build.Label(info, "Hero HP");
+		UILabel power = Build.Label(info, "Hero Power");
+		UILabel speed = Build.Label(info, "Hero Speed");
+		UILabel crit = Build.Label(info, "Hero Critical");
+		UILabel skill = Build.Label(info, "Hero Skill");
+		UILabel passive = Build.Label(info, "Hero Passive");
+		UILabel countdown = Build.Label(info, "HP Countdown");
 
-		UILabel blue = Build.Label(main.transform, "Status Blue Souls"), orange = Build.Label(main.transform, "Status Orange Souls"), purple = Build.Label(main.transform, "Status Purple Souls");
+		UILabel blue = Build.Label(main.transform, "Status Blue Souls");
+		UILabel orange = Build.Label(main.transform, "Status Orange Souls");
+		UILabel purple = Build.Label(main.transform, "Status Purple Souls");
 		UISprite eq = Build.Sprite(main.transform, "Equipped Icon");
 		PlayMakerFSM eqFsm = AddFsm(eq.gameObject);
 		UILabel eqName = Build.Label(main.transform, "Equipped Item");
-		eqFsm.AddAction("RELOAD", new Do(f => { int id = eqFsm.FsmVariables.GetFsmInt("nEquipmentId").Value; eqFsm.FsmVariables.GetFsmString("sSprite").Value = id > 0 ? "item-" + id.ToString("000") : "item-none"; }));
+		eqFsm.AddAction("RELOAD", new Do(f =>
+		{
+			int id = eqFsm.FsmVariables.GetFsmInt("nEquipmentId").Value;
+			eqFsm.FsmVariables.GetFsmString("sSprite").Value = id > 0 ? "item-" + id.ToString("000") : "item-none";
+		}));
 		eqFsm.AddAction("RELOAD", new NguiChangeSprite { gameObject = new FsmOwnerDefault(), spriteName = eqFsm.FsmVariables.GetFsmString("sSprite") });
-		eqFsm.AddAction("RELOAD", new Do(f => { int id = eqFsm.FsmVariables.GetFsmInt("nEquipmentId").Value; eqName.text = "EQUIPPED " + (id > 0 ? ItemName(id) : "-"); }));
+		eqFsm.AddAction("RELOAD", new Do(f =>
+		{
+			int id = eqFsm.FsmVariables.GetFsmInt("nEquipmentId").Value;
+			eqName.text = "EQUIPPED " + (id > 0 ? ItemName(id) : "-");
+		}));
 
 		// The bag: one choice per item id, spread over the three groups.
 		var groups = new GameObject[3];
-		for (int i = 0; i < 3; i++) groups[i] = Build.Add<UIGrid>("Items " + new[] { "I", "II", "III" }[i], main.transform).gameObject;
-		int first = (int)ItemIndex.MELEE_SOUL, last = (int)ItemIndex.BONUS_POINT_X2;
+		for (int i = 0; i < 3; i++)
+		{
+			groups[i] = Build.Add<UIGrid>("Items " + new[] { "I", "II", "III" }[i], main.transform).gameObject;
+		}
+		int first = (int)ItemIndex.MELEE_SOUL;
+		int last = (int)ItemIndex.BONUS_POINT_X2;
 		var choices = new List<PlayMakerFSM>();
 
 		GameObject detail = Build.Panel("Item Detail", main.transform, false);
@@ -216,7 +243,10 @@ public static partial class Scenes
 				JSONObject c;
 				int id = mv.GetFsmInt("nCharacterId").Value;
 				SaveGameManager.instance.characterList.GetCharacterData(id, out c);
-				if (c == null) return;
+				if (c == null)
+				{
+					return;
+				}
 				name.text = Language.Get("Character" + id.ToString("000"), "CHARACTER_NAME");
 				level.text = "LEVEL " + c["level"].n + " / " + c["level_max"].n;
 				hp.text = "HP " + (int)c["hp"].n + " / " + (int)(c["hp_max"].n + c["bonus_hp"].n);
@@ -237,7 +267,11 @@ public static partial class Scenes
 			new GetHPRefreshDelay { gameObject = new FsmOwnerDefault(), delay = mv.GetFsmFloat("fDelay"), countdownString = mv.GetFsmString("sCountdown") },
 			new Do(f => countdown.text = mv.GetFsmString("sCountdown").Value),
 		};
-		foreach (var a in reload) { mainFsm.AddAction("RELOAD", a); mainFsm.AddAction("RESET", a); }
+		foreach (var a in reload)
+		{
+			mainFsm.AddAction("RELOAD", a);
+			mainFsm.AddAction("RESET", a);
+		}
 		mainFsm.AddAction("RESET", new Do(f =>
 		{
 			foreach (PlayMakerFSM c in choices)
@@ -255,20 +289,34 @@ public static partial class Scenes
 		Transform d = detail.transform;
 		UILabel stock = Build.Label(d, "Item Stock");
 		Transform sc = sellConfirm.transform;
-		UILabel sellAmount = Build.Label(sc, "Sell Amount"), sellTotal = Build.Label(sc, "Sell Total");
-		SetEquipmentData SetData(bool imageOnly) => new SetEquipmentData
+		UILabel sellAmount = Build.Label(sc, "Sell Amount");
+		UILabel sellTotal = Build.Label(sc, "Sell Total");
+		SetEquipmentData SetData(bool imageOnly)
 		{
-			gameObject = new FsmOwnerDefault(), statusManager = main, confirmSellManager = sellConfirm, imageOnly = imageOnly,
-			labelName = Find(d, "Item Name"), labelDesc = Find(d, "Item Description"), labelHP = Find(d, "Item HP"), labelPower = Find(d, "Item Power"),
-			labelCriChance = Find(d, "Item Critical"), labelCriDamage = Find(d, "Item Critical Damage"), labelASPD = Find(d, "Item Speed"),
-			labelEquipped = Find(d, "Equipped"), sprIcon = Find(d, "Item Icon", true), labelSellValue = Find(d, "Sell Price"), sprSellIcon = Find(d, "Sell Price Icon", true),
-			sprConfirmIcon = Find(sc, "Sell Item Icon", true), labelSellConfirmValue = sellTotal.gameObject, sprSellConfirmIcon = Find(sc, "Sell Soul Icon", true),
-			labelSellAmount = sellAmount.gameObject,
-		};
-		detailFsm.AddAction("SHOW", new Do(f => { detail.SetActive(true); equipConfirm.SetActive(false); sellConfirm.SetActive(false); }));
+			return new SetEquipmentData
+			{
+				gameObject = new FsmOwnerDefault(), statusManager = main, confirmSellManager = sellConfirm, imageOnly = imageOnly,
+				labelName = Find(d, "Item Name"), labelDesc = Find(d, "Item Description"), labelHP = Find(d, "Item HP"), labelPower = Find(d, "Item Power"),
+				labelCriChance = Find(d, "Item Critical"), labelCriDamage = Find(d, "Item Critical Damage"), labelASPD = Find(d, "Item Speed"),
+				labelEquipped = Find(d, "Equipped"), sprIcon = Find(d, "Item Icon", true), labelSellValue = Find(d, "Sell Price"), sprSellIcon = Find(d, "Sell Price Icon", true),
+				sprConfirmIcon = Find(sc, "Sell Item Icon", true), labelSellConfirmValue = sellTotal.gameObject, sprSellConfirmIcon = Find(sc, "Sell Soul Icon", true),
+				labelSellAmount = sellAmount.gameObject,
+			};
+		}
+		detailFsm.AddAction("SHOW", new Do(f =>
+		{
+			detail.SetActive(true);
+			equipConfirm.SetActive(false);
+			sellConfirm.SetActive(false);
+		}));
 		detailFsm.AddAction("SHOW", SetData(false));
 		detailFsm.AddAction("SHOW", new Do(f => stock.text = "IN BAG x" + SaveGameManager.instance.bag.GetAmount(dv.GetFsmInt("nEquipmentId").Value)));
-		detailFsm.AddAction("RESET", new Do(f => { detail.SetActive(false); equipConfirm.SetActive(false); sellConfirm.SetActive(false); }));
+		detailFsm.AddAction("RESET", new Do(f =>
+		{
+			detail.SetActive(false);
+			equipConfirm.SetActive(false);
+			sellConfirm.SetActive(false);
+		}));
 		detailFsm.AddAction("EQUIP", new EquipItem
 		{
 			gameObject = Target(main), fsmEquipment = eq.gameObject, equipmentId = dv.GetFsmInt("nEquipmentId"),
@@ -310,22 +358,47 @@ public static partial class Scenes
 			sellTotal.text = (amount * sv.GetFsmInt("nSellPrice").Value).ToString();
 		}));
 		sellFsm.AddAction("SELL", new SellItem { gameObject = Target(main), fsmItemManager = detail, fsmEquipment = eq.gameObject, fsmConfirmSell = sellConfirm });
-		sellFsm.AddAction("SELL", new Do(f => { sellConfirm.SetActive(false); if (detail.activeSelf) detailFsm.SendEvent("SHOW"); }));
-		Build.OnClick(Build.Button(sc, "Sell Plus", "+"), () => { sv.GetFsmInt("nAmount").Value++; sellFsm.SendEvent("CHANGE"); });
-		Build.OnClick(Build.Button(sc, "Sell Minus", "-"), () => { sv.GetFsmInt("nAmount").Value--; sellFsm.SendEvent("CHANGE"); });
+		sellFsm.AddAction("SELL", new Do(f =>
+		{
+			sellConfirm.SetActive(false);
+			if (detail.activeSelf)
+			{
+				detailFsm.SendEvent("SHOW");
+			}
+		}));
+		Build.OnClick(Build.Button(sc, "Sell Plus", "+"), () =>
+		{
+			sv.GetFsmInt("nAmount").Value++;
+			sellFsm.SendEvent("CHANGE");
+		});
+		Build.OnClick(Build.Button(sc, "Sell Minus", "-"), () =>
+		{
+			sv.GetFsmInt("nAmount").Value--;
+			sellFsm.SendEvent("CHANGE");
+		});
 		Build.OnClick(Build.Button(sc, "Sell Yes", "Sell"), () => sellFsm.SendEvent("SELL"));
 		Build.OnClick(Build.Button(sc, "Sell No", "Cancel"), () => sellConfirm.SetActive(false));
 		return status;
 	}
 
-	static string Bonus(float v, string unit) { return v > 0 ? " (+" + v + unit + ")" : ""; }
+	static string Bonus(float v, string unit)
+	{
+		return v > 0 ? " (+" + v + unit + ")" : "";
+	}
 
 	// The named child of the item detail / confirm dialogs, made on first use (label, or sprite for icons).
 	static GameObject Find(Transform parent, string name, bool sprite = false)
 	{
 		Transform t = parent.Find(name);
-		if (t != null) return t.gameObject;
-		if (name == "Equipped") { GameObject e = Build.Label(parent, name, "EQUIPPED").gameObject; return e; }
+		if (t != null)
+		{
+			return t.gameObject;
+		}
+		if (name == "Equipped")
+		{
+			GameObject e = Build.Label(parent, name, "EQUIPPED").gameObject;
+			return e;
+		}
 		return sprite ? Build.Sprite(parent, name).gameObject : Build.Label(parent, name).gameObject;
 	}
 
@@ -373,7 +446,11 @@ public static partial class Scenes
 		o.ResetTutorialButton = reset;
 		o.DebugTools = tools;
 		// The hidden developer switch (NGUI's UIButtonActivate in the scene file) shows the tools.
-		Build.OnClick(Build.Button(go.transform, "Developer", "Developer"), () => { reset.SetActive(true); tools.SetActive(true); });
+		Build.OnClick(Build.Button(go.transform, "Developer", "Developer"), () =>
+		{
+			reset.SetActive(true);
+			tools.SetActive(true);
+		});
 		Build.Label(go.transform, "Version").gameObject.AddComponent<VersionDisplay>();
 		return o;
 	}

@@ -19,7 +19,10 @@ public static partial class Scenes
 		var db = new SQLiteDB();
 		db.Open(path);
 		var q = new SQLiteQuery(db, sql);
-		while (q.Step()) list.Add(q.GetInteger("n"));
+		while (q.Step())
+		{
+			list.Add(q.GetInteger("n"));
+		}
 		q.Release();
 		db.Close();
 		return list;
@@ -103,7 +106,10 @@ public class TitleLoader : MonoBehaviour
 {
 	IEnumerator Start()
 	{
-		while (DBManager.instance == null || SaveGameManager.instance == null) yield return null;
+		while (DBManager.instance == null || SaveGameManager.instance == null)
+		{
+			yield return null;
+		}
 		yield return new WaitForSeconds(0.5f);
 		SceneManager.LoadScene(SceneConfiguration.MAIN_MENU_SCENE);
 	}
@@ -113,6 +119,14 @@ public class TitleLoader : MonoBehaviour
 public class Do : FsmStateAction
 {
 	readonly Action<Fsm> action;
-	public Do(Action<Fsm> action) { this.action = action; }
-	public override void OnEnter() { action(Fsm); Finish(); }
+	public Do(Action<Fsm> action)
+	{
+		this.action = action;
+	}
+
+	public override void OnEnter()
+	{
+		action(Fsm);
+		Finish();
+	}
 }
