@@ -11,7 +11,8 @@ namespace UnityEngine
 	{
 		internal MonoBehaviour owner;
 		internal IEnumerator routine;
-		internal bool done, endOfFrame;
+		internal bool done;
+		internal bool endOfFrame;
 		internal int resumeFrame;
 		internal float resumeTime;
 		internal object waitOn;
@@ -19,10 +20,15 @@ namespace UnityEngine
 
 	static class Engine
 	{
-		internal static int suspend, assetDepth, frameCount;
+		internal static int suspend;
+		internal static int assetDepth;
+		internal static int frameCount;
 		internal static int busy;
-		internal static bool inFrame, inEndOfFrame, loading;
-		internal static string pendingScene, activeScene = "";
+		internal static bool inFrame;
+		internal static bool inEndOfFrame;
+		internal static bool loading;
+		internal static string pendingScene;
+		internal static string activeScene = "";
 		internal static readonly List<GameObject> objects = new List<GameObject>();
 		internal static readonly List<MonoBehaviour> startQueue = new List<MonoBehaviour>();
 		internal static readonly List<Coroutine> routines = new List<Coroutine>();
@@ -30,25 +36,55 @@ namespace UnityEngine
 		internal static readonly Dictionary<string, Action> scenes = new Dictionary<string, Action>();
 		internal static readonly Dictionary<string, Object> prefabs = new Dictionary<string, Object>();
 
-		internal static void Register(GameObject go) => objects.Add(go);
-		internal static List<GameObject> SceneObjects() => objects.FindAll(g => !g.isAsset && !g.destroyed);
-		internal static List<GameObject> SceneRoots() => objects.FindAll(g => !g.isAsset && !g.destroyed && g.transform.parent is null);
+		internal static void Register(GameObject go)
+		{
+			objects.Add(go);
+		}
+		internal static List<GameObject> SceneObjects()
+		{
+			return objects.FindAll(g => !g.isAsset && !g.destroyed);
+		}
+		internal static List<GameObject> SceneRoots()
+		{
+			return objects.FindAll(g => !g.isAsset && !g.destroyed && g.transform.parent is null);
+		}
 
 		// ---- reflection of the message methods, cached per type and name
 		static readonly Dictionary<(Type, string), MethodInfo> methods = new Dictionary<(Type, string), MethodInfo>();
 		internal static MethodInfo FindMessage(Type type, string name)
 		{
-			if (methods.TryGetValue((type, name), out var m)) return m;
+			if (methods.TryGetValue((type, name), out var m))
+			{
+				return m;
+			}
 			for (var t = type; m is null && t != null && t != typeof(MonoBehaviour); t = t.BaseType)
+			{
 				foreach (var mi in t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-					if (mi.Name == name && mi.GetParameters().Length <= 1 && !mi.IsGenericMethodDefinition) { m = mi; if (mi.GetParameters().Length == 0) break; }
+				{
+					if (mi.Name == name && mi.GetParameters().Length <= 1 && !mi.IsGenericMethodDefinition)
+					{
+						m = mi;
+						if (mi.GetParameters().Length == 0)
+						{
+							break;
+						}
+					}
+				}
+			}
 			return methods[(type, name)] = m;
 		}
 
 		internal static object Call(MonoBehaviour mb, MethodInfo m, object[] args)
 		{
-			try { return m.Invoke(mb, BindingFlags.DoNotWrapExceptions, null, args, null); }
-			catch (Exception e) { Debug.LogException(e); return null; }
+			try
+			{
+				return m.Invoke(mb, BindingFlags.DoNotWrapExceptions, null, args, null);
+			}
+			catch (Exception e)
+			{
+				Debug.LogException(e);
+				return null;
+			}
 		}
 		static object Message(MonoBehaviour mb, string name, params object[] args)
 		{
@@ -59,31 +95,65 @@ namespace UnityEngine
 		// ---- life cycle: Awake for every behaviour now active in the hierarchy, then OnEnable/OnDisable where that changed
 		static void Collect(GameObject go, List<MonoBehaviour> list)
 		{
-			foreach (var c in go.components) if (c is MonoBehaviour mb) list.Add(mb);
-			foreach (var t in go.transform.children) Collect(t.gameObject, list);
+			foreach (var c in go.components)
+			{
+				if (c is MonoBehaviour mb)
+				{
+					list.Add(mb);
+				}
+			}
+			foreach (var t in go.transform.children)
+			{
+				Collect(t.gameObject, list);
+			}
 		}
 
 		internal static void Wake(IEnumerable<GameObject> roots)
 		{
-			if (suspend > 0) return;
+			if (suspend > 0)
+			{
+				return;
+			}
 			var list = new List<MonoBehaviour>();
-			foreach (var go in roots) if (!go.isAsset && !go.destroyed) Collect(go, list);
+			foreach (var go in roots)
+			{
+				if (!go.isAsset && !go.destroyed)
+				{
+					Collect(go, list);
+				}
+			}
 			Apply(list);
 		}
 
 		internal static void Apply(List<MonoBehaviour> list)
 		{
-			if (suspend > 0) return;
-			foreach (var mb in list)
-				if (!mb.awoken && !mb.destroyed && mb.go.activeInHierarchy) { mb.awoken = true; Message(mb, "Awake"); }
+			if (suspend > 0)
+			{
+				return;
+			}
 			foreach (var mb in list)
 			{
-				if (mb.go.isAsset) continue;
+				if (!mb.awoken && !mb.destroyed && mb.go.activeInHierarchy)
+				{
+					mb.awoken = true;
+					Message(mb, "Awake");
+				}
+			}
+			foreach (var mb in list)
+			{
+				if (mb.go.isAsset)
+				{
+					continue;
+				}
 				bool want = !mb.destroyed && mb.awoken && mb.enabledField && mb.go.activeInHierarchy;
 				if (want && !mb.live)
 				{
 					mb.live = true;
-					if (!mb.started && !mb.startQueued) { mb.startQueued = true; startQueue.Add(mb); }
+					if (!mb.started && !mb.startQueued)
+					{
+						mb.startQueued = true;
+						startQueue.Add(mb);
+					}
 					Message(mb, "OnEnable");
 				}
 				else if (!want && mb.live)
@@ -91,30 +161,60 @@ namespace UnityEngine
 					mb.live = false;
 					Message(mb, "OnDisable");
 				}
-				if (!mb.go.activeInHierarchy) StopRoutines(mb);
+				if (!mb.go.activeInHierarchy)
+				{
+					StopRoutines(mb);
+				}
 			}
 		}
 
 		// ---- destroying
-		internal static void ScheduleDestroy(Object obj, float t) => destroys.Add((obj, Time.time + t));
+		internal static void ScheduleDestroy(Object obj, float t)
+		{
+			destroys.Add((obj, Time.time + t));
+		}
 
 		internal static void DestroyNow(Object obj)
 		{
-			if (obj is Transform) { Debug.LogError("Destroying the transform component is not allowed."); return; }
+			if (obj is Transform)
+			{
+				Debug.LogError("Destroying the transform component is not allowed.");
+				return;
+			}
 			if (obj is GameObject go)
 			{
 				var list = new List<MonoBehaviour>();
 				Collect(go, list);
 				var gos = go.transform.GetComponentsInChildren<Transform>(true);
-				if (go.dying) return;
+				if (go.dying)
+				{
+					return;
+				}
 				go.dying = true;
-				foreach (var mb in list) if (mb.live) { mb.live = false; Message(mb, "OnDisable"); }
-				foreach (var mb in list) if (mb.awoken) { mb.awoken = false; Message(mb, "OnDestroy"); }
+				foreach (var mb in list)
+				{
+					if (mb.live)
+					{
+						mb.live = false;
+						Message(mb, "OnDisable");
+					}
+				}
+				foreach (var mb in list)
+				{
+					if (mb.awoken)
+					{
+						mb.awoken = false;
+						Message(mb, "OnDestroy");
+					}
+				}
 				go.transform.parent?.children.Remove(go.transform);
 				foreach (var t in gos)
 				{
 					t.go.destroyed = true;
-					foreach (var c in t.go.components) Forget(c);
+					foreach (var c in t.go.components)
+					{
+						Forget(c);
+					}
 					objects.Remove(t.go);
 				}
 			}
@@ -122,13 +222,23 @@ namespace UnityEngine
 			{
 				if (c is MonoBehaviour mb)
 				{
-					if (mb.live) { mb.live = false; Message(mb, "OnDisable"); }
-					if (mb.awoken) Message(mb, "OnDestroy");
+					if (mb.live)
+					{
+						mb.live = false;
+						Message(mb, "OnDisable");
+					}
+					if (mb.awoken)
+					{
+						Message(mb, "OnDestroy");
+					}
 				}
 				c.go.components.Remove(c);
 				Forget(c);
 			}
-			else obj.destroyed = true;
+			else
+			{
+				obj.destroyed = true;
+			}
 		}
 
 		static void Forget(Component c)
@@ -150,29 +260,60 @@ namespace UnityEngine
 			return c;
 		}
 
-		internal static void StopRoutines(MonoBehaviour owner) =>
+		internal static void StopRoutines(MonoBehaviour owner)
+		{
 			routines.RemoveAll(c => c.owner == owner && (c.done = true));
+		}
 
 		static void Step(Coroutine c)
 		{
 			bool more;
-			try { more = c.routine.MoveNext(); }
-			catch (Exception e) { Debug.LogException(e); more = false; }
-			if (c.done) return;
+			try
+			{
+				more = c.routine.MoveNext();
+			}
+			catch (Exception e)
+			{
+				Debug.LogException(e);
+				more = false;
+			}
+			if (c.done)
+			{
+				return;
+			}
 			if (!more)
 			{
-				c.done = true; routines.Remove(c);
-				foreach (var p in routines.ToArray()) if (p.waitOn == c && Ready(p, false)) Step(p);
+				c.done = true;
+				routines.Remove(c);
+				foreach (var p in routines.ToArray())
+				{
+					if (p.waitOn == c && Ready(p, false))
+					{
+						Step(p);
+					}
+				}
 				return;
 			}
 			var y = c.routine.Current;
-			c.waitOn = null; c.endOfFrame = false; c.resumeTime = 0;
+			c.waitOn = null;
+			c.endOfFrame = false;
+			c.resumeTime = 0;
 			c.resumeFrame = frameCount + 1;
 			switch (y)
 			{
-				case WaitForSeconds w: c.resumeTime = Time.time + w.seconds; break;
-				case WaitForEndOfFrame _: c.endOfFrame = true; c.resumeFrame = inFrame && !inEndOfFrame ? frameCount : frameCount + 1; break;
-				case Coroutine _: case WWW _: case AsyncOperation _: c.waitOn = y; c.resumeFrame = frameCount; break;
+				case WaitForSeconds w:
+					c.resumeTime = Time.time + w.seconds;
+					break;
+				case WaitForEndOfFrame _:
+					c.endOfFrame = true;
+					c.resumeFrame = inFrame && !inEndOfFrame ? frameCount : frameCount + 1;
+					break;
+				case Coroutine _:
+				case WWW _:
+				case AsyncOperation _:
+					c.waitOn = y;
+					c.resumeFrame = frameCount;
+					break;
 				case IEnumerator e:
 					c.waitOn = c.owner.go.activeInHierarchy ? StartRoutine(c.owner, e) : null;
 					c.resumeFrame = frameCount;
@@ -182,19 +323,31 @@ namespace UnityEngine
 
 		static bool Ready(Coroutine c, bool endOfFrame)
 		{
-			if (c.done || c.endOfFrame != endOfFrame || frameCount < c.resumeFrame || Time.time < c.resumeTime - 1e-4f) return false;
+			if (c.done || c.endOfFrame != endOfFrame || frameCount < c.resumeFrame || Time.time < c.resumeTime - 1e-4f)
+			{
+				return false;
+			}
 			switch (c.waitOn)
 			{
-				case Coroutine w: return w.done;
-				case WWW w: return w.isDone;
-				case AsyncOperation a: return a.isDone;
+				case Coroutine w:
+					return w.done;
+				case WWW w:
+					return w.isDone;
+				case AsyncOperation a:
+					return a.isDone;
 			}
 			return true;
 		}
 
 		static void RunRoutines(bool endOfFrame)
 		{
-			foreach (var c in routines.ToArray()) if (Ready(c, endOfFrame)) Step(c);
+			foreach (var c in routines.ToArray())
+			{
+				if (Ready(c, endOfFrame))
+				{
+					Step(c);
+				}
+			}
 		}
 
 		// ---- one frame
@@ -216,14 +369,32 @@ namespace UnityEngine
 				inEndOfFrame = false;
 				RunDueDestroys();
 			}
-			finally { inFrame = false; inEndOfFrame = false; }
-			if (pendingScene != null) { var s = pendingScene; pendingScene = null; LoadScene(s); }
+			finally
+			{
+				inFrame = false;
+				inEndOfFrame = false;
+			}
+			if (pendingScene != null)
+			{
+				var s = pendingScene;
+				pendingScene = null;
+				LoadScene(s);
+			}
 		}
 
 		static void RunDueDestroys()
 		{
 			foreach (var d in destroys.ToArray())
-				if (d.time <= Time.time + 1e-4f) { destroys.Remove(d); if (d.obj) DestroyNow(d.obj); }
+			{
+				if (d.time <= Time.time + 1e-4f)
+				{
+					destroys.Remove(d);
+					if (d.obj)
+					{
+						DestroyNow(d.obj);
+					}
+				}
+			}
 		}
 
 		static void RunStarts()
@@ -235,9 +406,15 @@ namespace UnityEngine
 				foreach (var mb in list)
 				{
 					mb.startQueued = false;
-					if (!mb.live || mb.started || mb.destroyed) continue;
+					if (!mb.live || mb.started || mb.destroyed)
+					{
+						continue;
+					}
 					mb.started = true;
-					if (Message(mb, "Start") is IEnumerator e && mb.go.activeInHierarchy) StartRoutine(mb, e);
+					if (Message(mb, "Start") is IEnumerator e && mb.go.activeInHierarchy)
+					{
+						StartRoutine(mb, e);
+					}
 				}
 			}
 		}
@@ -247,40 +424,99 @@ namespace UnityEngine
 		{
 			each.Clear();
 			foreach (var go in objects)
+			{
 				if (!go.isAsset)
+				{
 					foreach (var c in go.components)
-						if (c is MonoBehaviour mb && mb.live && mb.started && FindMessage(mb.GetType(), name) is not null) each.Add(mb);
-			foreach (var mb in each.ToArray()) if (mb.live) Message(mb, name);
+					{
+						if (c is MonoBehaviour mb && mb.live && mb.started && FindMessage(mb.GetType(), name) is not null)
+						{
+							each.Add(mb);
+						}
+					}
+				}
+			}
+			foreach (var mb in each.ToArray())
+			{
+				if (mb.live)
+				{
+					Message(mb, name);
+				}
+			}
 		}
 
 		internal static void Broadcast(string name, params object[] args)
 		{
 			each.Clear();
 			foreach (var go in objects)
+			{
 				if (!go.isAsset)
+				{
 					foreach (var c in go.components)
-						if (c is MonoBehaviour mb && mb.awoken && FindMessage(mb.GetType(), name) is not null) each.Add(mb);
-			foreach (var mb in each.ToArray()) if (!mb.destroyed) Message(mb, name, args);
+					{
+						if (c is MonoBehaviour mb && mb.awoken && FindMessage(mb.GetType(), name) is not null)
+						{
+							each.Add(mb);
+						}
+					}
+				}
+			}
+			foreach (var mb in each.ToArray())
+			{
+				if (!mb.destroyed)
+				{
+					Message(mb, name, args);
+				}
+			}
 		}
 
 		// ---- scenes
 		internal static void LoadScene(string name)
 		{
-			if (inFrame || loading || busy > 0) { pendingScene = name; return; }
-			if (!scenes.TryGetValue(name, out var build)) { Debug.LogError("Scene '" + name + "' couldn't be loaded because it has not been registered."); return; }
+			if (inFrame || loading || busy > 0)
+			{
+				pendingScene = name;
+				return;
+			}
+			if (!scenes.TryGetValue(name, out var build))
+			{
+				Debug.LogError("Scene '" + name + "' couldn't be loaded because it has not been registered.");
+				return;
+			}
 			loading = true;
 			try
 			{
-				foreach (var root in SceneRoots()) if (!root.keepOnLoad && !root.destroyed) DestroyNow(root);
+				foreach (var root in SceneRoots())
+				{
+					if (!root.keepOnLoad && !root.destroyed)
+					{
+						DestroyNow(root);
+					}
+				}
 				activeScene = name;
 				suspend++;
-				try { build(); } finally { suspend--; }
+				try
+				{
+					build();
+				}
+				finally
+				{
+					suspend--;
+				}
 				Wake(SceneRoots());
 				// What a scene destroys while waking goes before its first Start, as in the engine.
 				RunDueDestroys();
 			}
-			finally { loading = false; }
-			if (pendingScene != null) { var s = pendingScene; pendingScene = null; LoadScene(s); }
+			finally
+			{
+				loading = false;
+			}
+			if (pendingScene != null)
+			{
+				var s = pendingScene;
+				pendingScene = null;
+				LoadScene(s);
+			}
 		}
 	}
 
@@ -291,31 +527,80 @@ namespace UnityEngine
 		public static bool verbose;
 		public static readonly List<string> Errors = new List<string>();
 
-		public static void RegisterScene(string name, Action build) => Engine.scenes[name] = build;
-		public static void RegisterPrefab(string path, Object prefab) => Engine.prefabs[path] = prefab;
+		public static void RegisterScene(string name, Action build)
+		{
+			Engine.scenes[name] = build;
+		}
+		public static void RegisterPrefab(string path, Object prefab)
+		{
+			Engine.prefabs[path] = prefab;
+		}
 		public static GameObject BuildPrefab(Func<GameObject> build)
 		{
 			Engine.assetDepth++;
-			try { return build(); } finally { Engine.assetDepth--; }
+			try
+			{
+				return build();
+			}
+			finally
+			{
+				Engine.assetDepth--;
+			}
 		}
-		public static void LoadScene(string name) => SceneManager.LoadScene(name);
-		public static void Frame() => Engine.Frame();
+		public static void LoadScene(string name)
+		{
+			SceneManager.LoadScene(name);
+		}
+		public static void Frame()
+		{
+			Engine.Frame();
+		}
 		public static void Run(float seconds)
 		{
 			int n = Math.Max(1, (int)Math.Round(seconds / frameTime));
-			for (int i = 0; i < n; i++) Engine.Frame();
+			for (int i = 0; i < n; i++)
+			{
+				Engine.Frame();
+			}
 		}
-		public static IEnumerable<GameObject> Roots => Engine.SceneRoots();
-		public static string ActiveScene => Engine.activeScene;
-		public static void Click(GameObject go) => Dispatch(() => go.SendMessage("OnClick", null, SendMessageOptions.DontRequireReceiver));
-		public static void Pause(bool paused) => Dispatch(() => Engine.Broadcast("OnApplicationPause", paused));
-		public static void Quit() => Dispatch(() => Engine.Broadcast("OnApplicationQuit"));
+		public static IEnumerable<GameObject> Roots
+		{
+			get { return Engine.SceneRoots(); }
+		}
+		public static string ActiveScene
+		{
+			get { return Engine.activeScene; }
+		}
+		public static void Click(GameObject go)
+		{
+			Dispatch(() => go.SendMessage("OnClick", null, SendMessageOptions.DontRequireReceiver));
+		}
+		public static void Pause(bool paused)
+		{
+			Dispatch(() => Engine.Broadcast("OnApplicationPause", paused));
+		}
+		public static void Quit()
+		{
+			Dispatch(() => Engine.Broadcast("OnApplicationQuit"));
+		}
 		// Runs host code that calls into scripts; a scene load they ask for happens when it returns, as at the end of a frame.
 		public static void Dispatch(Action action)
 		{
 			Engine.busy++;
-			try { action(); } finally { Engine.busy--; }
-			if (Engine.busy == 0 && !Engine.inFrame && Engine.pendingScene != null) { var s = Engine.pendingScene; Engine.pendingScene = null; Engine.LoadScene(s); }
+			try
+			{
+				action();
+			}
+			finally
+			{
+				Engine.busy--;
+			}
+			if (Engine.busy == 0 && !Engine.inFrame && Engine.pendingScene != null)
+			{
+				var s = Engine.pendingScene;
+				Engine.pendingScene = null;
+				Engine.LoadScene(s);
+			}
 		}
 		public static void SetPaths(string persistentDataPath, string streamingAssetsPath)
 		{
@@ -328,10 +613,19 @@ namespace UnityEngine
 		public static void Reset()
 		{
 			Engine.pendingScene = null;
-			foreach (var root in Engine.SceneRoots()) if (!root.destroyed) Engine.DestroyNow(root);
+			foreach (var root in Engine.SceneRoots())
+			{
+				if (!root.destroyed)
+				{
+					Engine.DestroyNow(root);
+				}
+			}
 			Engine.objects.RemoveAll(g => !g.isAsset);
-			Engine.routines.Clear(); Engine.destroys.Clear(); Engine.startQueue.Clear();
-			Engine.frameCount = 0; Engine.activeScene = "";
+			Engine.routines.Clear();
+			Engine.destroys.Clear();
+			Engine.startQueue.Clear();
+			Engine.frameCount = 0;
+			Engine.activeScene = "";
 			Time.Reset();
 			PlayerPrefs.Unload();
 			Errors.Clear();
