@@ -12,31 +12,83 @@ namespace UnityEngine
 		public Quaternion localRotation = Quaternion.identity;
 		public Vector3 localScale = Vector3.one;
 
-		public Transform parent { get => parentField; set => SetParent(value, true); }
+		public Transform parent
+		{
+			get { return parentField; }
+			set { SetParent(value, true); }
+		}
 		public void SetParent(Transform p, bool worldPositionStays)
 		{
-			if (ReferenceEquals(p, parentField)) return;
-			Vector3 wp = position, ws = lossyScale; Quaternion wr = rotation;
+			if (ReferenceEquals(p, parentField))
+			{
+				return;
+			}
+			Vector3 wp = position;
+			Vector3 ws = lossyScale;
+			Quaternion wr = rotation;
 			parentField?.children.Remove(this);
 			parentField = p;
 			p?.children.Add(this);
 			if (worldPositionStays)
 			{
-				rotation = wr; position = wp;
+				rotation = wr;
+				position = wp;
 				var ps = p is null ? Vector3.one : p.lossyScale;
 				localScale = new Vector3(Div(ws.x, ps.x), Div(ws.y, ps.y), Div(ws.z, ps.z));
 			}
-			if (p is not null && p.go.isAsset) foreach (var t in GetComponentsInChildren<Transform>(true)) t.go.isAsset = true;
+			if (p is not null && p.go.isAsset)
+			{
+				foreach (var t in GetComponentsInChildren<Transform>(true))
+				{
+					t.go.isAsset = true;
+				}
+			}
 			Engine.Wake(new[] { go });
 		}
-		static float Div(float a, float b) => b == 0 ? 0 : a / b;
+		static float Div(float a, float b)
+		{
+			return b == 0 ? 0 : a / b;
+		}
 
-		public Transform root { get { var t = this; while (t.parentField is not null) t = t.parentField; return t; } }
-		public int childCount => children.Count;
-		public Transform GetChild(int index) => children[index];
-		public IEnumerator GetEnumerator() => children.ToArray().GetEnumerator();
-		public int GetSiblingIndex() => parentField is null ? Engine.SceneRoots().IndexOf(go) : parentField.children.IndexOf(this);
-		public bool IsChildOf(Transform p) { for (var t = this; t is not null; t = t.parentField) if (t == p) return true; return false; }
+		public Transform root
+		{
+			get
+			{
+				var t = this;
+				while (t.parentField is not null)
+				{
+					t = t.parentField;
+				}
+				return t;
+			}
+		}
+		public int childCount
+		{
+			get { return children.Count; }
+		}
+		public Transform GetChild(int index)
+		{
+			return children[index];
+		}
+		public IEnumerator GetEnumerator()
+		{
+			return children.ToArray().GetEnumerator();
+		}
+		public int GetSiblingIndex()
+		{
+			return parentField is null ? Engine.SceneRoots().IndexOf(go) : parentField.children.IndexOf(this);
+		}
+		public bool IsChildOf(Transform p)
+		{
+			for (var t = this; t is not null; t = t.parentField)
+			{
+				if (t == p)
+				{
+					return true;
+				}
+			}
+			return false;
+		}
 
 		// Finds a descendant by a path of names separated by '/'.
 		public Transform Find(string path)
@@ -45,13 +97,26 @@ namespace UnityEngine
 			foreach (var part in path.Split('/'))
 			{
 				Transform next = null;
-				foreach (var c in t.children) if (c.go.name == part) { next = c; break; }
-				if (next is null) return null;
+				foreach (var c in t.children)
+				{
+					if (c.go.name == part)
+					{
+						next = c;
+						break;
+					}
+				}
+				if (next is null)
+				{
+					return null;
+				}
 				t = next;
 			}
 			return t;
 		}
-		public Transform FindChild(string path) => Find(path);
+		public Transform FindChild(string path)
+		{
+			return Find(path);
+		}
 
 		public Vector3 TransformPoint(Vector3 p)
 		{
@@ -66,17 +131,31 @@ namespace UnityEngine
 
 		public Vector3 position
 		{
-			get => parentField is null ? localPosition : parentField.TransformPoint(localPosition);
-			set => localPosition = parentField is null ? value : parentField.InverseTransformPoint(value);
+			get { return parentField is null ? localPosition : parentField.TransformPoint(localPosition); }
+			set { localPosition = parentField is null ? value : parentField.InverseTransformPoint(value); }
 		}
 		public Quaternion rotation
 		{
-			get => parentField is null ? localRotation : parentField.rotation * localRotation;
-			set => localRotation = parentField is null ? value : Quaternion.Inverse(parentField.rotation) * value;
+			get { return parentField is null ? localRotation : parentField.rotation * localRotation; }
+			set { localRotation = parentField is null ? value : Quaternion.Inverse(parentField.rotation) * value; }
 		}
-		public Vector3 localEulerAngles { get => localRotation.eulerAngles; set => localRotation = Quaternion.Euler(value); }
-		public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
-		public Vector3 lossyScale => parentField is null ? localScale : Vector3.Scale(parentField.lossyScale, localScale);
-		public Vector3 up => rotation * Vector3.up;
+		public Vector3 localEulerAngles
+		{
+			get { return localRotation.eulerAngles; }
+			set { localRotation = Quaternion.Euler(value); }
+		}
+		public Vector3 eulerAngles
+		{
+			get { return rotation.eulerAngles; }
+			set { rotation = Quaternion.Euler(value); }
+		}
+		public Vector3 lossyScale
+		{
+			get { return parentField is null ? localScale : Vector3.Scale(parentField.lossyScale, localScale); }
+		}
+		public Vector3 up
+		{
+			get { return rotation * Vector3.up; }
+		}
 	}
 }
