@@ -19,7 +19,10 @@ public class ES2Settings
 	public EncryptionType encryptionType = EncryptionType.AES128;
 	public string encryptionPassword = "";
 
-	public ES2Settings(string filename) { this.filename = filename; }
+	public ES2Settings(string filename)
+	{
+		this.filename = filename;
+	}
 }
 
 // Writes and reads one custom type; ES2 finds every subclass in the loaded assemblies by reflection.
@@ -27,7 +30,10 @@ public abstract class ES2Type
 {
 	public Type type;
 	public byte key;
-	protected ES2Type(Type type) { this.type = type; }
+	protected ES2Type(Type type)
+	{
+		this.type = type;
+	}
 	public abstract void Write(object data, ES2Writer writer);
 	public abstract object Read(ES2Reader reader);
 
@@ -37,7 +43,10 @@ public abstract class ES2Type
 	internal static ES2Type For(Type t)
 	{
 		ES2Type es2;
-		if (registry.TryGetValue(t, out es2)) return es2;
+		if (registry.TryGetValue(t, out es2))
+		{
+			return es2;
+		}
 		var assemblies = AppDomain.CurrentDomain.GetAssemblies();
 		if (assemblies.Length != scannedAssemblies)
 		{
@@ -45,16 +54,28 @@ public abstract class ES2Type
 			foreach (var a in assemblies)
 			{
 				Type[] types;
-				try { types = a.GetTypes(); } catch (System.Reflection.ReflectionTypeLoadException e) { types = e.Types; }
+				try
+				{
+					types = a.GetTypes();
+				}
+				catch (System.Reflection.ReflectionTypeLoadException e)
+				{
+					types = e.Types;
+				}
 				foreach (var c in types)
+				{
 					if (c != null && !c.IsAbstract && typeof(ES2Type).IsAssignableFrom(c) && c.GetConstructor(Type.EmptyTypes) != null)
 					{
 						var inst = (ES2Type)Activator.CreateInstance(c);
 						registry[inst.type] = inst;
 					}
+				}
 			}
 		}
-		if (registry.TryGetValue(t, out es2)) return es2;
+		if (registry.TryGetValue(t, out es2))
+		{
+			return es2;
+		}
 		throw new NotSupportedException("ES2: no ES2Type for " + t);
 	}
 }
@@ -62,31 +83,82 @@ public abstract class ES2Type
 public class ES2Writer
 {
 	readonly BinaryWriter w;
-	internal ES2Writer(BinaryWriter w) { this.w = w; }
+	internal ES2Writer(BinaryWriter w)
+	{
+		this.w = w;
+	}
 
-	public void Write<T>(T data) { WriteObject(data, typeof(T)); }
+	public void Write<T>(T data)
+	{
+		WriteObject(data, typeof(T));
+	}
 
 	void WriteObject(object o, Type t)
 	{
-		if (t == typeof(int)) w.Write((int)o);
-		else if (t == typeof(float)) w.Write((float)o);
-		else if (t == typeof(bool)) w.Write((bool)o);
-		else if (t == typeof(long)) w.Write((long)o);
-		else if (t == typeof(string)) { w.Write(o != null); if (o != null) w.Write((string)o); }
-		else if (t == typeof(Vector2)) { var v = (Vector2)o; w.Write(v.x); w.Write(v.y); }
-		else if (t == typeof(Rect)) { var r = (Rect)o; w.Write(r.x); w.Write(r.y); w.Write(r.width); w.Write(r.height); }
+		if (t == typeof(int))
+		{
+			w.Write((int)o);
+		}
+		else if (t == typeof(float))
+		{
+			w.Write((float)o);
+		}
+		else if (t == typeof(bool))
+		{
+			w.Write((bool)o);
+		}
+		else if (t == typeof(long))
+		{
+			w.Write((long)o);
+		}
+		else if (t == typeof(string))
+		{
+			w.Write(o != null);
+			if (o != null)
+			{
+				w.Write((string)o);
+			}
+		}
+		else if (t == typeof(Vector2))
+		{
+			var v = (Vector2)o;
+			w.Write(v.x);
+			w.Write(v.y);
+		}
+		else if (t == typeof(Rect))
+		{
+			var r = (Rect)o;
+			w.Write(r.x);
+			w.Write(r.y);
+			w.Write(r.width);
+			w.Write(r.height);
+		}
 		else if (t == typeof(Texture2D))
 		{
 			var tex = (Texture2D)o;
 			w.Write(tex != null);
-			if (tex == null) return;
-			w.Write(tex.name ?? ""); w.Write(tex.width); w.Write(tex.height);
-			foreach (var c in tex.GetPixels32()) { w.Write(c.r); w.Write(c.g); w.Write(c.b); w.Write(c.a); }
+			if (tex == null)
+			{
+				return;
+			}
+			w.Write(tex.name ?? "");
+			w.Write(tex.width);
+			w.Write(tex.height);
+			foreach (var c in tex.GetPixels32())
+			{
+				w.Write(c.r);
+				w.Write(c.g);
+				w.Write(c.b);
+				w.Write(c.a);
+			}
 		}
 		else
 		{
 			w.Write(o != null);
-			if (o != null) ES2Type.For(t).Write(o, this);
+			if (o != null)
+			{
+				ES2Type.For(t).Write(o, this);
+			}
 		}
 	}
 }
@@ -94,27 +166,60 @@ public class ES2Writer
 public class ES2Reader
 {
 	readonly BinaryReader r;
-	internal ES2Reader(BinaryReader r) { this.r = r; }
+	internal ES2Reader(BinaryReader r)
+	{
+		this.r = r;
+	}
 
-	public T Read<T>() { return (T)ReadObject(typeof(T)); }
+	public T Read<T>()
+	{
+		return (T)ReadObject(typeof(T));
+	}
 
 	object ReadObject(Type t)
 	{
-		if (t == typeof(int)) return r.ReadInt32();
-		if (t == typeof(float)) return r.ReadSingle();
-		if (t == typeof(bool)) return r.ReadBoolean();
-		if (t == typeof(long)) return r.ReadInt64();
-		if (t == typeof(string)) return r.ReadBoolean() ? r.ReadString() : null;
-		if (t == typeof(Vector2)) return new Vector2(r.ReadSingle(), r.ReadSingle());
-		if (t == typeof(Rect)) return new Rect(r.ReadSingle(), r.ReadSingle(), r.ReadSingle(), r.ReadSingle());
+		if (t == typeof(int))
+		{
+			return r.ReadInt32();
+		}
+		if (t == typeof(float))
+		{
+			return r.ReadSingle();
+		}
+		if (t == typeof(bool))
+		{
+			return r.ReadBoolean();
+		}
+		if (t == typeof(long))
+		{
+			return r.ReadInt64();
+		}
+		if (t == typeof(string))
+		{
+			return r.ReadBoolean() ? r.ReadString() : null;
+		}
+		if (t == typeof(Vector2))
+		{
+			return new Vector2(r.ReadSingle(), r.ReadSingle());
+		}
+		if (t == typeof(Rect))
+		{
+			return new Rect(r.ReadSingle(), r.ReadSingle(), r.ReadSingle(), r.ReadSingle());
+		}
 		if (t == typeof(Texture2D))
 		{
-			if (!r.ReadBoolean()) return null;
+			if (!r.ReadBoolean())
+			{
+				return null;
+			}
 			string name = r.ReadString();
 			var tex = new Texture2D(r.ReadInt32(), r.ReadInt32());
 			tex.name = name;
 			var pixels = new Color32[tex.width * tex.height];
-			for (int i = 0; i < pixels.Length; i++) pixels[i] = new Color32(r.ReadByte(), r.ReadByte(), r.ReadByte(), r.ReadByte());
+			for (int i = 0; i < pixels.Length; i++)
+			{
+				pixels[i] = new Color32(r.ReadByte(), r.ReadByte(), r.ReadByte(), r.ReadByte());
+			}
 			tex.SetPixels32(pixels);
 			return tex;
 		}
@@ -124,16 +229,24 @@ public class ES2Reader
 
 public static class ES2
 {
-	const int SaltSize = 16, Iterations = 10000;
+	const int SaltSize = 16;
+	const int Iterations = 10000;
 
 	public static void Save<T>(T data, string identifier, ES2Settings settings)
 	{
-		string file, tag;
+		string file;
+		string tag;
 		Parse(identifier, settings, out file, out tag);
 		var ms = new MemoryStream();
-		using (var bw = new BinaryWriter(ms, Encoding.UTF8, true)) new ES2Writer(bw).Write(data);
+		using (var bw = new BinaryWriter(ms, Encoding.UTF8, true))
+		{
+			new ES2Writer(bw).Write(data);
+		}
 		byte[] value = ms.ToArray();
-		if (settings.encrypt) value = Encrypt(value, settings.encryptionPassword);
+		if (settings.encrypt)
+		{
+			value = Encrypt(value, settings.encryptionPassword);
+		}
 		var tags = ReadFile(file);
 		tags[tag] = value;
 		WriteFile(file, tags);
@@ -141,17 +254,28 @@ public static class ES2
 
 	public static T Load<T>(string identifier, ES2Settings settings)
 	{
-		string file, tag;
+		string file;
+		string tag;
 		Parse(identifier, settings, out file, out tag);
 		byte[] value;
-		if (!ReadFile(file).TryGetValue(tag, out value)) throw new KeyNotFoundException("ES2: no tag '" + tag + "' in " + file);
-		if (settings.encrypt) value = Decrypt(value, settings.encryptionPassword);
-		using (var br = new BinaryReader(new MemoryStream(value), Encoding.UTF8)) return new ES2Reader(br).Read<T>();
+		if (!ReadFile(file).TryGetValue(tag, out value))
+		{
+			throw new KeyNotFoundException("ES2: no tag '" + tag + "' in " + file);
+		}
+		if (settings.encrypt)
+		{
+			value = Decrypt(value, settings.encryptionPassword);
+		}
+		using (var br = new BinaryReader(new MemoryStream(value), Encoding.UTF8))
+		{
+			return new ES2Reader(br).Read<T>();
+		}
 	}
 
 	public static bool Exists(string identifier, ES2Settings settings)
 	{
-		string file, tag;
+		string file;
+		string tag;
 		Parse(identifier, settings, out file, out tag);
 		return ReadFile(file).ContainsKey(tag);
 	}
@@ -163,22 +287,44 @@ public static class ES2
 		file = q < 0 ? identifier : identifier.Substring(0, q);
 		tag = "";
 		if (q >= 0)
+		{
 			foreach (var part in identifier.Substring(q + 1).Split('&'))
-				if (part.StartsWith("tag=")) tag = part.Substring(4);
-		if (file.Length == 0) file = settings.filename;
+			{
+				if (part.StartsWith("tag="))
+				{
+					tag = part.Substring(4);
+				}
+			}
+		}
+		if (file.Length == 0)
+		{
+			file = settings.filename;
+		}
 	}
 
-	public static string FilePath(string file) { return Path.Combine(Application.persistentDataPath, file); }
+	public static string FilePath(string file)
+	{
+		return Path.Combine(Application.persistentDataPath, file);
+	}
 
 	// File layout: int count, then per tag: string tag, int length, value bytes.
 	static Dictionary<string, byte[]> ReadFile(string file)
 	{
 		var tags = new Dictionary<string, byte[]>();
 		byte[] bytes;
-		if (!File.Exists(FilePath(file))) return tags;
+		if (!File.Exists(FilePath(file)))
+		{
+			return tags;
+		}
 		bytes = File.ReadAllBytes(FilePath(file));
 		using (var br = new BinaryReader(new MemoryStream(bytes), Encoding.UTF8))
-			for (int i = br.ReadInt32(); i > 0; i--) { string tag = br.ReadString(); tags[tag] = br.ReadBytes(br.ReadInt32()); }
+		{
+			for (int i = br.ReadInt32(); i > 0; i--)
+			{
+				string tag = br.ReadString();
+				tags[tag] = br.ReadBytes(br.ReadInt32());
+			}
+		}
 		return tags;
 	}
 
@@ -188,7 +334,12 @@ public static class ES2
 		using (var bw = new BinaryWriter(ms, Encoding.UTF8, true))
 		{
 			bw.Write(tags.Count);
-			foreach (var kv in tags) { bw.Write(kv.Key); bw.Write(kv.Value.Length); bw.Write(kv.Value); }
+			foreach (var kv in tags)
+			{
+				bw.Write(kv.Key);
+				bw.Write(kv.Value.Length);
+				bw.Write(kv.Value);
+			}
 		}
 		Directory.CreateDirectory(Path.GetDirectoryName(Path.GetFullPath(FilePath(file))));
 		File.WriteAllBytes(FilePath(file), ms.ToArray());

@@ -10,8 +10,15 @@ public static class Language
 	public static string Get(string key, string sheet)
 	{
 		TextAsset asset = Resources.Load(ResourcePath) as TextAsset;
-		if (asset == null) return string.Empty;
-		if (asset != source) { source = asset; sheets = new JSONObject(asset.text); }
+		if (asset == null)
+		{
+			return string.Empty;
+		}
+		if (asset != source)
+		{
+			source = asset;
+			sheets = new JSONObject(asset.text);
+		}
 		JSONObject s = key == null || sheet == null ? null : sheets[sheet];
 		JSONObject v = s == null ? null : s[key];
 		return v == null || v.type != JSONObject.Type.STRING ? string.Empty : v.str;

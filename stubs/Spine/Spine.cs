@@ -21,7 +21,11 @@ namespace Spine
         public string name;
         public float duration;
 
-        public Animation(string name, float duration) { this.name = name; this.duration = duration; }
+        public Animation(string name, float duration)
+        {
+            this.name = name;
+            this.duration = duration;
+        }
     }
 
     public class SkeletonData
@@ -36,7 +40,10 @@ namespace Spine.Unity
     {
         public SkeletonData skeletonData = new SkeletonData();
 
-        public SkeletonData GetSkeletonData(bool quiet) { return skeletonData; }
+        public SkeletonData GetSkeletonData(bool quiet)
+        {
+            return skeletonData;
+        }
     }
 
     public class SkeletonAnimation : MonoBehaviour
