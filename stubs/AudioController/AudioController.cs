@@ -14,7 +14,11 @@ public class AudioObject
 	public float startedAt; // Time.time at which it becomes audible (after its delay)
 	public bool stopped;
 	public string audioID { get { return audioItem.Name; } }
-	public bool IsPlaying() { return !stopped && Time.time < startedAt + AudioController.clipLength; }
+
+	public bool IsPlaying()
+	{
+		return !stopped && Time.time < startedAt + AudioController.clipLength;
+	}
 }
 
 public static class AudioController
@@ -39,22 +43,59 @@ public static class AudioController
 		return new AudioObject { audioItem = new AudioItem { Name = name }, volume = volume * GetCategoryVolume("BGM"), startedAt = Time.time + delay - startTime };
 	}
 
-	public static void StopMusic(float fadeOut = 0f) { currentMusic = null; musicPaused = false; }
-	public static void PauseMusic() { if (currentMusic != null) musicPaused = true; }
+	public static void StopMusic(float fadeOut = 0f)
+	{
+		currentMusic = null;
+		musicPaused = false;
+	}
+
+	public static void PauseMusic()
+	{
+		if (currentMusic != null)
+		{
+			musicPaused = true;
+		}
+	}
 
 	public static void Stop(string name)
 	{
-		if (name == currentMusic) StopMusic();
-		foreach (var o in sounds) if (o.audioID == name) o.stopped = true;
+		if (name == currentMusic)
+		{
+			StopMusic();
+		}
+		foreach (var o in sounds)
+		{
+			if (o.audioID == name)
+			{
+				o.stopped = true;
+			}
+		}
 	}
 
-	public static void SetCategoryVolume(string category, float volume) { categoryVolumes[category] = volume; }
-	public static float GetCategoryVolume(string category) { float v; return categoryVolumes.TryGetValue(category, out v) ? v : 1f; }
+	public static void SetCategoryVolume(string category, float volume)
+	{
+		categoryVolumes[category] = volume;
+	}
+
+	public static float GetCategoryVolume(string category)
+	{
+		float v;
+		return categoryVolumes.TryGetValue(category, out v) ? v : 1f;
+	}
 
 	public static bool IsPlaying(string name)
 	{
-		if (name == currentMusic && !musicPaused) return true;
-		foreach (var o in sounds) if (o.audioID == name && o.IsPlaying()) return true;
+		if (name == currentMusic && !musicPaused)
+		{
+			return true;
+		}
+		foreach (var o in sounds)
+		{
+			if (o.audioID == name && o.IsPlaying())
+			{
+				return true;
+			}
+		}
 		return false;
 	}
 }

@@ -17,14 +17,24 @@ public class EventDelegate
         public UnityEngine.Object obj;
         public string field;
 
-        Parameter() { }
-        public Parameter(UnityEngine.Object obj, string field) { this.obj = obj; this.field = field; }
+        Parameter()
+        {
+        }
+
+        public Parameter(UnityEngine.Object obj, string field)
+        {
+            this.obj = obj;
+            this.field = field;
+        }
 
         public object value
         {
             get
             {
-                if (obj == null || string.IsNullOrEmpty(this.field)) return null;
+                if (obj == null || string.IsNullOrEmpty(this.field))
+                {
+                    return null;
+                }
                 const BindingFlags f = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance;
                 PropertyInfo p = obj.GetType().GetProperty(this.field, f);
                 return p != null ? p.GetValue(obj) : obj.GetType().GetField(this.field, f).GetValue(obj);
@@ -37,17 +47,38 @@ public class EventDelegate
     public List<Parameter> parameters = new List<Parameter>();
     readonly Callback callback;
 
-    EventDelegate() { }
-    public EventDelegate(Callback call) { callback = call; }
-    public EventDelegate(MonoBehaviour target, string methodName) { this.target = target; this.methodName = methodName; }
+    EventDelegate()
+    {
+    }
+
+    public EventDelegate(Callback call)
+    {
+        callback = call;
+    }
+
+    public EventDelegate(MonoBehaviour target, string methodName)
+    {
+        this.target = target;
+        this.methodName = methodName;
+    }
 
     public void Execute()
     {
-        if (callback != null) { callback(); return; }
-        if (target == null) return;
+        if (callback != null)
+        {
+            callback();
+            return;
+        }
+        if (target == null)
+        {
+            return;
+        }
         foreach (MethodInfo m in target.GetType().GetMethods(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance))
         {
-            if (m.Name != methodName || m.GetParameters().Length != parameters.Count) continue;
+            if (m.Name != methodName || m.GetParameters().Length != parameters.Count)
+            {
+                continue;
+            }
             object[] args = parameters.ConvertAll(p => p.value).ToArray();
             m.Invoke(target, args);
             return;
@@ -57,10 +88,16 @@ public class EventDelegate
 
     public static void Execute(List<EventDelegate> list)
     {
-        if (list == null) return;
+        if (list == null)
+        {
+            return;
+        }
         foreach (EventDelegate d in list.ToArray())
         {
-            if (d == null) continue;
+            if (d == null)
+            {
+                continue;
+            }
             d.Execute();
         }
     }
@@ -68,9 +105,17 @@ public class EventDelegate
 
 public class UIButtonColor : MonoBehaviour
 {
-    public enum State { Normal, Hover, Pressed, Disabled }
+    public enum State
+    {
+        Normal,
+        Hover,
+        Pressed,
+        Disabled
+    }
 
-    public virtual void SetState(State state, bool instant) { }
+    public virtual void SetState(State state, bool instant)
+    {
+    }
 }
 
 // The engine's "OnClick" message (the host's click) runs what is wired to onClick.
@@ -81,7 +126,10 @@ public class UIButton : UIButtonColor
 
     void OnClick()
     {
-        if (!enabled) return;
+        if (!enabled)
+        {
+            return;
+        }
         EventDelegate.Execute(onClick);
     }
 }
@@ -109,7 +157,10 @@ public class UIToggle : MonoBehaviour
     void OnEnable()
     {
         enabledToggles.Add(this);
-        if (applied && appliedStart == startsActive) return;
+        if (applied && appliedStart == startsActive)
+        {
+            return;
+        }
         applied = true;
         appliedStart = startsActive;
         Set(startsActive, false);
@@ -122,17 +173,33 @@ public class UIToggle : MonoBehaviour
 
     void OnClick()
     {
-        if (enabled && (group == 0 || !mValue)) value = !mValue;
+        if (enabled && (group == 0 || !mValue))
+        {
+            value = !mValue;
+        }
     }
 
     void Set(bool state, bool notify)
     {
-        if (mValue == state) return;
+        if (mValue == state)
+        {
+            return;
+        }
         mValue = state;
         if (state && group != 0)
+        {
             foreach (UIToggle t in enabledToggles.ToArray())
-                if (t != this && t.group == group) t.Set(false, notify);
-        if (!notify) return;
+            {
+                if (t != this && t.group == group)
+                {
+                    t.Set(false, notify);
+                }
+            }
+        }
+        if (!notify)
+        {
+            return;
+        }
         EventDelegate.Execute(onChange);
     }
 }
@@ -149,11 +216,17 @@ public abstract class UIWidgetContainer : MonoBehaviour
 {
     public bool repositionNow;
 
-    void Start() { Reposition(); }
+    void Start()
+    {
+        Reposition();
+    }
 
     void Update()
     {
-        if (!repositionNow) return;
+        if (!repositionNow)
+        {
+            return;
+        }
         repositionNow = false;
         Reposition();
     }
@@ -165,7 +238,11 @@ public abstract class UIWidgetContainer : MonoBehaviour
 // cellHeight apart.
 public class UIGrid : UIWidgetContainer
 {
-    public enum Arrangement { Horizontal, Vertical }
+    public enum Arrangement
+    {
+        Horizontal,
+        Vertical
+    }
 
     public Arrangement arrangement = Arrangement.Horizontal;
     public float cellWidth = 200f;
@@ -176,7 +253,10 @@ public class UIGrid : UIWidgetContainer
         int i = 0;
         foreach (Transform t in transform)
         {
-            if (!t.gameObject.activeSelf) continue;
+            if (!t.gameObject.activeSelf)
+            {
+                continue;
+            }
             bool h = arrangement == Arrangement.Horizontal;
             t.localPosition = new Vector3(h ? i * cellWidth : 0f, h ? 0f : -i * cellHeight, t.localPosition.z);
             i++;
@@ -194,22 +274,37 @@ public class UITable : UIWidgetContainer
     {
         var cells = new List<Transform>();
         foreach (Transform t in transform)
-            if (t.gameObject.activeSelf) cells.Add(t);
+        {
+            if (t.gameObject.activeSelf)
+            {
+                cells.Add(t);
+            }
+        }
         int cols = columns > 0 ? columns : Math.Max(cells.Count, 1);
         var colWidth = new float[cols];
         var rowHeight = new float[(cells.Count + cols - 1) / cols];
         for (int i = 0; i < cells.Count; i++)
         {
             UIWidget w = cells[i].GetComponent<UIWidget>();
-            if (w == null) continue;
+            if (w == null)
+            {
+                continue;
+            }
             colWidth[i % cols] = Math.Max(colWidth[i % cols], w.width * cells[i].localScale.x);
             rowHeight[i / cols] = Math.Max(rowHeight[i / cols], w.height * cells[i].localScale.y);
         }
         for (int i = 0; i < cells.Count; i++)
         {
-            float x = 0f, y = 0f;
-            for (int c = 0; c < i % cols; c++) x += colWidth[c];
-            for (int r = 0; r < i / cols; r++) y += rowHeight[r];
+            float x = 0f;
+            float y = 0f;
+            for (int c = 0; c < i % cols; c++)
+            {
+                x += colWidth[c];
+            }
+            for (int r = 0; r < i / cols; r++)
+            {
+                y += rowHeight[r];
+            }
             cells[i].localPosition = new Vector3(x, -y, cells[i].localPosition.z);
         }
     }

@@ -23,7 +23,10 @@ public abstract class UITweener : MonoBehaviour
         Sample(factor);
     }
 
-    public void PlayForward() { Play(true); }
+    public void PlayForward()
+    {
+        Play(true);
+    }
 
     public void Play(bool forward)
     {
@@ -31,16 +34,26 @@ public abstract class UITweener : MonoBehaviour
         enabled = true;
     }
 
-    void OnDisable() { started = false; }
+    void OnDisable()
+    {
+        started = false;
+    }
 
     void Update()
     {
         float dt = Time.unscaledDeltaTime;
-        if (!started) { started = true; waited = 0f; }
+        if (!started)
+        {
+            started = true;
+            waited = 0f;
+        }
         if (waited < delay)
         {
             waited += dt;
-            if (waited < delay) return;
+            if (waited < delay)
+            {
+                return;
+            }
             dt = waited - delay;
         }
         factor += duration > 0f ? direction * dt / duration : direction;
@@ -57,7 +70,10 @@ public abstract class UITweener : MonoBehaviour
 
     protected abstract void Sample(float f);
 
-    protected static float Lerp(float a, float b, float f) { return a + (b - a) * f; }
+    protected static float Lerp(float a, float b, float f)
+    {
+        return a + (b - a) * f;
+    }
 }
 
 public class TweenScale : UITweener
@@ -71,7 +87,10 @@ public class TweenScale : UITweener
         set { transform.localScale = value; }
     }
 
-    protected override void Sample(float f) { value = from + (to - from) * f; }
+    protected override void Sample(float f)
+    {
+        value = from + (to - from) * f;
+    }
 }
 
 public class TweenPosition : UITweener
@@ -85,7 +104,10 @@ public class TweenPosition : UITweener
         set { transform.localPosition = value; }
     }
 
-    protected override void Sample(float f) { value = from + (to - from) * f; }
+    protected override void Sample(float f)
+    {
+        value = from + (to - from) * f;
+    }
 }
 
 // Fades the widget on the same object.
@@ -97,11 +119,29 @@ public class TweenAlpha : UITweener
 
     public float value
     {
-        get { UIWidget w = GetComponent<UIWidget>(); return w != null ? w.alpha : own; }
-        set { UIWidget w = GetComponent<UIWidget>(); if (w != null) w.alpha = value; else own = value; }
+        get
+        {
+            UIWidget w = GetComponent<UIWidget>();
+            return w != null ? w.alpha : own;
+        }
+        set
+        {
+            UIWidget w = GetComponent<UIWidget>();
+            if (w != null)
+            {
+                w.alpha = value;
+            }
+            else
+            {
+                own = value;
+            }
+        }
     }
 
-    protected override void Sample(float f) { value = Lerp(from, to, f); }
+    protected override void Sample(float f)
+    {
+        value = Lerp(from, to, f);
+    }
 }
 
 // Tints the widget on the same object.
@@ -113,8 +153,23 @@ public class TweenColor : UITweener
 
     public Color value
     {
-        get { UIWidget w = GetComponent<UIWidget>(); return w != null ? w.color : own; }
-        set { UIWidget w = GetComponent<UIWidget>(); if (w != null) w.color = value; else own = value; }
+        get
+        {
+            UIWidget w = GetComponent<UIWidget>();
+            return w != null ? w.color : own;
+        }
+        set
+        {
+            UIWidget w = GetComponent<UIWidget>();
+            if (w != null)
+            {
+                w.color = value;
+            }
+            else
+            {
+                own = value;
+            }
+        }
     }
 
     protected override void Sample(float f)
@@ -135,5 +190,8 @@ public class TweenOrthoSize : UITweener
         set { GetComponent<Camera>().orthographicSize = value; }
     }
 
-    protected override void Sample(float f) { value = Lerp(from, to, f); }
+    protected override void Sample(float f)
+    {
+        value = Lerp(from, to, f);
+    }
 }

@@ -44,16 +44,26 @@ public static class NGUIText
 {
     public static int fontSize = 16;
 
-    public static void Update() { }
+    public static void Update()
+    {
+    }
 
-    public static void Prepare(string text) { }
+    public static void Prepare(string text)
+    {
+    }
 
     public static Vector2 CalculatePrintedSize(string text)
     {
-        if (string.IsNullOrEmpty(text)) return new Vector2(0f, 0f);
+        if (string.IsNullOrEmpty(text))
+        {
+            return new Vector2(0f, 0f);
+        }
         string[] lines = text.Split('\n');
         int longest = 0;
-        foreach (string line in lines) longest = Math.Max(longest, line.TrimEnd('\r').Length);
+        foreach (string line in lines)
+        {
+            longest = Math.Max(longest, line.TrimEnd('\r').Length);
+        }
         return new Vector2(longest * fontSize, lines.Length * fontSize);
     }
 }
@@ -77,7 +87,10 @@ public class AnimatedColor : MonoBehaviour
     void LateUpdate()
     {
         UIWidget w = GetComponent<UIWidget>();
-        if (w != null) w.color = color;
+        if (w != null)
+        {
+            w.color = color;
+        }
     }
 }
 
@@ -115,16 +128,29 @@ public class UI2DSpriteAnimation : MonoBehaviour
 
     void Update()
     {
-        if (!active || framesPerSecond <= 0) return;
+        if (!active || framesPerSecond <= 0)
+        {
+            return;
+        }
         int count = frames == null ? 0 : frames.Length;
         elapsed += Time.unscaledDeltaTime;
         float step = 1f / framesPerSecond;
         while (active && elapsed >= step)
         {
             elapsed -= step;
-            if (++index < count) continue;
-            if (loop && count > 0) index = 0;
-            else { index = Math.Max(count - 1, 0); active = false; }
+            if (++index < count)
+            {
+                continue;
+            }
+            if (loop && count > 0)
+            {
+                index = 0;
+            }
+            else
+            {
+                index = Math.Max(count - 1, 0);
+                active = false;
+            }
         }
         Show();
     }
@@ -132,6 +158,9 @@ public class UI2DSpriteAnimation : MonoBehaviour
     void Show()
     {
         UI2DSprite s = GetComponent<UI2DSprite>();
-        if (s != null && frames != null && index < frames.Length) s.sprite2D = frames[index];
+        if (s != null && frames != null && index < frames.Length)
+        {
+            s.sprite2D = frames[index];
+        }
     }
 }

@@ -9,16 +9,22 @@ namespace HutongGames.PlayMaker
     [AttributeUsage(AttributeTargets.Class)]
     public sealed class ActionCategoryAttribute : Attribute
     {
-        public ActionCategoryAttribute(string category) { }
+        public ActionCategoryAttribute(string category)
+        {
+        }
     }
 
     [AttributeUsage(AttributeTargets.Field)]
-    public sealed class RequiredFieldAttribute : Attribute { }
+    public sealed class RequiredFieldAttribute : Attribute
+    {
+    }
 
     [AttributeUsage(AttributeTargets.Field)]
     public sealed class CheckForComponentAttribute : Attribute
     {
-        public CheckForComponentAttribute(Type type) { }
+        public CheckForComponentAttribute(Type type)
+        {
+        }
     }
 
     [Serializable]
@@ -31,22 +37,56 @@ namespace HutongGames.PlayMaker
     public abstract class FsmVariable<T> : NamedVariable
     {
         public T Value;
-        public override string ToString() { return Value == null ? "" : Value.ToString(); }
+
+        public override string ToString()
+        {
+            return Value == null ? "" : Value.ToString();
+        }
     }
 
-    [Serializable] public class FsmInt : FsmVariable<int> { }
-    [Serializable] public class FsmFloat : FsmVariable<float> { }
-    [Serializable] public class FsmBool : FsmVariable<bool> { }
-    [Serializable] public class FsmGameObject : FsmVariable<UnityEngine.GameObject> { public static implicit operator FsmGameObject(UnityEngine.GameObject v) { return new FsmGameObject { Value = v }; } }
+    [Serializable]
+    public class FsmInt : FsmVariable<int>
+    {
+    }
+
+    [Serializable]
+    public class FsmFloat : FsmVariable<float>
+    {
+    }
+
+    [Serializable]
+    public class FsmBool : FsmVariable<bool>
+    {
+    }
+
+    [Serializable]
+    public class FsmGameObject : FsmVariable<UnityEngine.GameObject>
+    {
+        public static implicit operator FsmGameObject(UnityEngine.GameObject v)
+        {
+            return new FsmGameObject { Value = v };
+        }
+    }
 
     [Serializable]
     public class FsmString : FsmVariable<string>
     {
-        public FsmString() { Value = ""; }
-        public static implicit operator FsmString(string v) { return new FsmString { Value = v }; }
+        public FsmString()
+        {
+            Value = "";
+        }
+
+        public static implicit operator FsmString(string v)
+        {
+            return new FsmString { Value = v };
+        }
     }
 
-    public enum OwnerDefaultOption { UseOwner, SpecifyGameObject }
+    public enum OwnerDefaultOption
+    {
+        UseOwner,
+        SpecifyGameObject
+    }
 
     [Serializable]
     public class FsmOwnerDefault
@@ -61,16 +101,40 @@ namespace HutongGames.PlayMaker
     {
         public List<NamedVariable> variables = new List<NamedVariable>();
 
-        public FsmInt GetFsmInt(string name) { return Get<FsmInt>(name); }
-        public FsmFloat GetFsmFloat(string name) { return Get<FsmFloat>(name); }
-        public FsmBool GetFsmBool(string name) { return Get<FsmBool>(name); }
-        public FsmString GetFsmString(string name) { return Get<FsmString>(name); }
-        public FsmGameObject GetFsmGameObject(string name) { return Get<FsmGameObject>(name); }
+        public FsmInt GetFsmInt(string name)
+        {
+            return Get<FsmInt>(name);
+        }
+
+        public FsmFloat GetFsmFloat(string name)
+        {
+            return Get<FsmFloat>(name);
+        }
+
+        public FsmBool GetFsmBool(string name)
+        {
+            return Get<FsmBool>(name);
+        }
+
+        public FsmString GetFsmString(string name)
+        {
+            return Get<FsmString>(name);
+        }
+
+        public FsmGameObject GetFsmGameObject(string name)
+        {
+            return Get<FsmGameObject>(name);
+        }
 
         T Get<T>(string name) where T : NamedVariable, new()
         {
             foreach (NamedVariable v in variables)
-                if (v.Name == name && v is T) return (T)v;
+            {
+                if (v.Name == name && v is T)
+                {
+                    return (T)v;
+                }
+            }
             var added = new T { Name = name };
             variables.Add(added);
             return added;
@@ -89,7 +153,10 @@ namespace HutongGames.PlayMaker
         public GameObject GetOwnerDefaultTarget(FsmOwnerDefault ownerDefault)
         {
             // An unset field counts as the inspector's default, UseOwner.
-            if (ownerDefault == null || ownerDefault.OwnerOption == OwnerDefaultOption.UseOwner) return GameObject;
+            if (ownerDefault == null || ownerDefault.OwnerOption == OwnerDefaultOption.UseOwner)
+            {
+                return GameObject;
+            }
             return ownerDefault.GameObject != null ? ownerDefault.GameObject.Value : null;
         }
     }
@@ -107,10 +174,18 @@ namespace HutongGames.PlayMaker
         public Fsm Fsm;
         public bool Finished;
 
-        public virtual void Reset() { }
-        public virtual void OnEnter() { }
+        public virtual void Reset()
+        {
+        }
 
-        public void Finish() { Finished = true; }
+        public virtual void OnEnter()
+        {
+        }
+
+        public void Finish()
+        {
+            Finished = true;
+        }
     }
 
     public static class ActionHelpers
@@ -118,7 +193,12 @@ namespace HutongGames.PlayMaker
         public static PlayMakerFSM GetGameObjectFsm(GameObject go, string fsmName)
         {
             foreach (PlayMakerFSM fsm in go.GetComponents<PlayMakerFSM>())
-                if (fsm.FsmName == fsmName) return fsm;
+            {
+                if (fsm.FsmName == fsmName)
+                {
+                    return fsm;
+                }
+            }
             return null;
         }
     }
@@ -140,14 +220,20 @@ public class PlayMakerFSM : MonoBehaviour
     public void AddAction(string eventName, HutongGames.PlayMaker.FsmStateAction action)
     {
         HutongGames.PlayMaker.FsmEventActions e = Fsm.Events.Find(x => x.EventName == eventName);
-        if (e == null) Fsm.Events.Add(e = new HutongGames.PlayMaker.FsmEventActions { EventName = eventName });
+        if (e == null)
+        {
+            Fsm.Events.Add(e = new HutongGames.PlayMaker.FsmEventActions { EventName = eventName });
+        }
         e.Actions.Add(action);
     }
 
     public void SendEvent(string eventName)
     {
         HutongGames.PlayMaker.FsmEventActions e = Fsm.Events.Find(x => x.EventName == eventName);
-        if (e == null) return;
+        if (e == null)
+        {
+            return;
+        }
         foreach (HutongGames.PlayMaker.FsmStateAction action in e.Actions.ToArray())
         {
             action.Fsm = Fsm;
