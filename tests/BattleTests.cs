@@ -5,19 +5,54 @@ using Xunit;
 
 public class BattleTests : Play
 {
-	static string Text(string name) => Game.Find(name)?.GetComponent<UILabel>().text;
-	static Hero Hero(int i) => Battle.players[i];
-	static int[] Coins() => new[] { Save.meleeResource.Value, Save.rangeResource.Value, Save.magicResource.Value };
+	static string Text(string name)
+	{
+		return Game.Find(name)?.GetComponent<UILabel>().text;
+	}
+
+	static Hero Hero(int i)
+	{
+		return Battle.players[i];
+	}
+
+	static int[] Coins()
+	{
+		return new[] { Save.meleeResource.Value, Save.rangeResource.Value, Save.magicResource.Value };
+	}
 
 	// The enemy on screen made too strong to fall during a rule test.
-	static void Toughen() { Battle.enemy.hpMax = 100000; Battle.enemy.hp = 100000; }
+	static void Toughen()
+	{
+		Battle.enemy.hpMax = 100000;
+		Battle.enemy.hp = 100000;
+	}
 
-	static JSONObject SavedHero(int id) { JSONObject data; Save.characterList.GetCharacterData(id, out data); return data; }
+	static JSONObject SavedHero(int id)
+	{
+		JSONObject data;
+		Save.characterList.GetCharacterData(id, out data);
+		return data;
+	}
 
 	// An attack command as the enemy's hits and skills send it.
-	static JSONObject Hit(int dmg) { var cmd = new JSONObject(JSONObject.Type.OBJECT); cmd.AddField("dmg", dmg); return cmd; }
+	static JSONObject Hit(int dmg)
+	{
+		var cmd = new JSONObject(JSONObject.Type.OBJECT);
+		cmd.AddField("dmg", dmg);
+		return cmd;
+	}
 
-	static bool ToMenu(float seconds) => Game.WaitFor(() => { if (Game.Scene == Game.Story) Game.Click("Story"); return Game.Scene == Game.Menu; }, seconds);
+	static bool ToMenu(float seconds)
+	{
+		return Game.WaitFor(() =>
+		{
+			if (Game.Scene == Game.Story)
+			{
+				Game.Click("Story");
+			}
+			return Game.Scene == Game.Menu;
+		}, seconds);
+	}
 
 	// After a battle lost or left: a restart finds the Knight's hp and the mp saved, and the next stage still locked.
 	void RestartKeepsHpAndMpAndLocks(int hp, int mp, int world, int stage)
@@ -244,7 +279,8 @@ public class BattleTests : Play
 		Assert.Equal("0:01", Text("Clock"));
 		Assert.True(Game.WaitFor(() => Battle.busy, 1));
 		Assert.Equal("0:00", Text("Clock"));
-		int hp = knight.hp, mpLeft = Battle.mpManager.MP;
+		int hp = knight.hp;
+		int mpLeft = Battle.mpManager.MP;
 		Assert.Equal(hp, (int)SavedHero(1)["hp"].n);
 		Assert.True(Game.WaitFor(() => Game.Find("Game Over") != null, 2));
 		Assert.True(ToMenu(10));
@@ -261,7 +297,8 @@ public class BattleTests : Play
 		Game.Click("Pause Button");
 		Assert.NotNull(Game.Find("Quit Dialog"));
 		float clock = Battle.missionClock.timeout;
-		int enemyHp = Battle.enemy.hp, heroHp = Hero(0).hp;
+		int enemyHp = Battle.enemy.hp;
+		int heroHp = Hero(0).hp;
 		Game.Wait(1);
 		Tap(2);
 		Assert.Equal((clock, enemyHp, heroHp, 3), (Battle.missionClock.timeout, Battle.enemy.hp, Hero(0).hp, Battle.mpManager.MP));
@@ -274,7 +311,8 @@ public class BattleTests : Play
 
 		Hero(0).OnHit(Hit(30));
 		Game.Click("Pause Button");
-		int hp = Hero(0).hp, mpLeft = Battle.mpManager.MP;
+		int hp = Hero(0).hp;
+		int mpLeft = Battle.mpManager.MP;
 		Game.Click("Quit Button");
 		Assert.True(Game.WaitFor(() => Game.Scene == Game.Menu, 5));
 		RestartKeepsHpAndMpAndLocks(hp, mpLeft, 1, 2);

@@ -8,10 +8,25 @@ using Xunit;
 
 public class ComponentTests : Play
 {
-	static string Text(Transform t) => t.GetComponent<UILabel>().text;
-	static int Children(string name) => Game.Find(name).transform.childCount;
-	static string Icon(string name) => Game.Find(name)?.GetComponent<UISprite>().spriteName;
-	static bool Played(string sound, float volume) => AudioController.sounds.Any(s => s.audioID == sound && Mathf.Abs(s.volume - volume * AudioController.GetCategoryVolume("FX")) < 1e-4f);
+	static string Text(Transform t)
+	{
+		return t.GetComponent<UILabel>().text;
+	}
+
+	static int Children(string name)
+	{
+		return Game.Find(name).transform.childCount;
+	}
+
+	static string Icon(string name)
+	{
+		return Game.Find(name)?.GetComponent<UISprite>().spriteName;
+	}
+
+	static bool Played(string sound, float volume)
+	{
+		return AudioController.sounds.Any(s => s.audioID == sound && Mathf.Abs(s.volume - volume * AudioController.GetCategoryVolume("FX")) < 1e-4f);
+	}
 
 	[Fact]
 	public void MenuLabelsScreensPortraitCameraAndTheStageFadeDoTheirWork()
@@ -33,7 +48,10 @@ public class ComponentTests : Play
 		Game.Wait(0.6f);
 		Game.Click("Tutorial Panel");
 		Game.Click("Status 1");
-		for (int i = 0; i < 3; i++) Game.WaitFor(() => Game.Click("Tutorial Panel"), 1);
+		for (int i = 0; i < 3; i++)
+		{
+			Game.WaitFor(() => Game.Click("Tutorial Panel"), 1);
+		}
 		// UIViewport: the portrait's one-unit box, centred, as the menu camera sees it (360 px a unit on 1280x720).
 		var portrait = Game.Find("Portrait Camera").GetComponent<Camera>();
 		Assert.True(portrait.enabled);
@@ -60,7 +78,10 @@ public class ComponentTests : Play
 	public void InBattleTheBackgroundPoolsDamageLabelsSkillEffectsMessagesStatusIconsAndSoundsDoTheirWork()
 	{
 		UnlockUpTo(4, 1); // world 4: the entrance smoke, a crow flying round; monster 6 casts Dimension
-		foreach (int id in new[] { 2, 4 }) Save.characterList.UnlockNewCharacter(id);
+		foreach (int id in new[] { 2, 4 })
+		{
+			Save.characterList.UnlockNewCharacter(id);
+		}
 		Save.partyData = new JSONObject("[1,2,4]"); // Bash, Critical Wound, Shield
 		Save.mp = 100;
 		ToStage(4, 1);
@@ -159,9 +180,17 @@ public class ComponentTests : Play
 		Assert.Equal((flare.Find("Flare Origin").position, flare.Find("Flare Target").position), (beam.GetPosition(0), beam.GetPosition(1)));
 
 		// randomEnableEffect (a firefly) and randomSpawnEffect (a leaf): shown and hidden in turn, at random places.
-		Transform firefly = Game.Find("Fireflies").transform.GetChild(0), leaf = Game.Find("Leaves").transform.GetChild(0);
+		Transform firefly = Game.Find("Fireflies").transform.GetChild(0);
+		Transform leaf = Game.Find("Leaves").transform.GetChild(0);
 		var seen = new[] { firefly, leaf }.ToDictionary(t => t, t => new System.Collections.Generic.List<(bool, Vector3)>());
-		Game.WaitFor(() => { foreach (var t in seen.Keys) seen[t].Add((t.gameObject.activeSelf, t.localPosition)); return false; }, 3.5f);
+		Game.WaitFor(() =>
+		{
+			foreach (var t in seen.Keys)
+			{
+				seen[t].Add((t.gameObject.activeSelf, t.localPosition));
+			}
+			return false;
+		}, 3.5f);
 		Assert.All(seen.Values, s => Assert.True(s.Count(x => x.Item1) >= 15 && s.Count(x => !x.Item1) >= 15)); // each for 0.5 s or more
 		Assert.True(seen[firefly].Where(x => x.Item1).Select(x => x.Item2).Distinct().Count() >= 2);
 		Assert.All(seen[firefly], x => Assert.True(Mathf.Abs(x.Item2.x) <= 500 && Mathf.Abs(x.Item2.y) <= 200));

@@ -18,7 +18,8 @@ public class DataRuleTests : Play
 		string before = map.data.ToString();
 		map.UplockNextStage(MissionInfo.MAXIMUM_WORLD, 3);
 		Assert.Equal(before, map.data.ToString());
-		int world, stage;
+		int world;
+		int stage;
 		map.FindLastWorldAndStage(out world, out stage);
 		Assert.Equal((5, 3), (world, stage));
 	}

@@ -18,7 +18,10 @@ public class DatabaseToolsTests : IDisposable
 {
 	static readonly string Streaming = Path.Combine(AppContext.BaseDirectory, "StreamingAssets");
 	readonly string dir = Path.Combine(Path.GetTempPath(), "t9-db-" + Guid.NewGuid().ToString("N"));
-	string Copy => Path.Combine(dir, "game.db");
+	string Copy
+	{
+		get { return Path.Combine(dir, "game.db"); }
+	}
 
 	public DatabaseToolsTests()
 	{
@@ -32,7 +35,13 @@ public class DatabaseToolsTests : IDisposable
 	{
 		EngineHost.Reset();
 		DBManager.instance = null;
-		try { Directory.Delete(dir, true); } catch (IOException) { }
+		try
+		{
+			Directory.Delete(dir, true);
+		}
+		catch (IOException)
+		{
+		}
 	}
 
 	// A scene holding one DBManager (plus what `more` adds); its Start runs in the first frame.
@@ -61,7 +70,10 @@ public class DatabaseToolsTests : IDisposable
 		var clock = Stopwatch.StartNew();
 		while (!done())
 		{
-			if (clock.Elapsed.TotalSeconds > seconds) return false;
+			if (clock.Elapsed.TotalSeconds > seconds)
+			{
+				return false;
+			}
 			EngineHost.Frame();
 			Thread.Sleep(1);
 		}
@@ -76,7 +88,10 @@ public class DatabaseToolsTests : IDisposable
 		return Until(() => db.readyToUse && db.connection != null && db.connection != old);
 	}
 
-	static object Cards(DBManager db) => db.fetchOne("select count(*) as n from db_card", "n");
+	static object Cards(DBManager db)
+	{
+		return db.fetchOne("select count(*) as n from db_card", "n");
+	}
 
 	[Fact]
 	public void PersistentModeOpensOnlyTheFileAlreadyThere()
@@ -110,14 +125,36 @@ public class DatabaseToolsTests : IDisposable
 			while (true)
 			{
 				HttpListenerContext c;
-				try { c = http.GetContext(); } catch (Exception) { return; }
-				lock (requests) requests.Add(c.Request.Url.AbsolutePath);
-				if (c.Request.Url.AbsolutePath == "/db/game.db") c.Response.OutputStream.Write(image, 0, image.Length);
-				else c.Response.StatusCode = 404;
+				try
+				{
+					c = http.GetContext();
+				}
+				catch (Exception)
+				{
+					return;
+				}
+				lock (requests)
+				{
+					requests.Add(c.Request.Url.AbsolutePath);
+				}
+				if (c.Request.Url.AbsolutePath == "/db/game.db")
+				{
+					c.Response.OutputStream.Write(image, 0, image.Length);
+				}
+				else
+				{
+					c.Response.StatusCode = 404;
+				}
 				c.Response.Close();
 			}
 		});
-		int Downloads() { lock (requests) return requests.Count; }
+		int Downloads()
+		{
+			lock (requests)
+			{
+				return requests.Count;
+			}
+		}
 		try
 		{
 			DBManager db = Scene(DBManager.PathType.URL, path: "http://127.0.0.1:" + port + "/db");

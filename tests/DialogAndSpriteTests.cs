@@ -19,7 +19,13 @@ public class DialogAndSpriteTests : IDisposable
 	public void Dispose()
 	{
 		EngineHost.Reset();
-		try { Directory.Delete(dir, true); } catch (IOException) { }
+		try
+		{
+			Directory.Delete(dir, true);
+		}
+		catch (IOException)
+		{
+		}
 	}
 
 	[Fact]

@@ -9,13 +9,35 @@ using Xunit;
 
 public class MenuTests : Play
 {
-	static UIManager UI => UIManager.Instance;
-	static string Text(string name) => Game.Plain(Game.Find(name)?.GetComponent<UILabel>().text);
-	static bool Shown(string name) => Game.Find(name) != null;
-	static bool CloseTutorial() => Game.Click("Tutorial Panel");
-	static int[] Souls() => new[] { Save.meleeResource.Value, Save.rangeResource.Value, Save.magicResource.Value };
+	static UIManager UI
+	{
+		get { return UIManager.Instance; }
+	}
 
-	static int[] Heroes() => Save.characterList.data.list.Select(c => (int)c["character_id"].n).ToArray();
+	static string Text(string name)
+	{
+		return Game.Plain(Game.Find(name)?.GetComponent<UILabel>().text);
+	}
+
+	static bool Shown(string name)
+	{
+		return Game.Find(name) != null;
+	}
+
+	static bool CloseTutorial()
+	{
+		return Game.Click("Tutorial Panel");
+	}
+
+	static int[] Souls()
+	{
+		return new[] { Save.meleeResource.Value, Save.rangeResource.Value, Save.magicResource.Value };
+	}
+
+	static int[] Heroes()
+	{
+		return Save.characterList.data.list.Select(c => (int)c["character_id"].n).ToArray();
+	}
 
 	static JSONObject Hero(int id)
 	{
@@ -31,7 +53,10 @@ public class MenuTests : Play
 		Game.Wait(0.6f);
 	}
 
-	static bool ToMenuScreen() => Game.WaitFor(() => Game.Scene == Game.Menu && UI != null && UI.CurrentState != UIManager.State.None, 5);
+	static bool ToMenuScreen()
+	{
+		return Game.WaitFor(() => Game.Scene == Game.Menu && UI != null && UI.CurrentState != UIManager.State.None, 5);
+	}
 
 	[Fact]
 	public void FirstLaunchStartsFromThePrototypesSavesEncryptedAndASecondStartLoadsIt()
@@ -115,7 +140,10 @@ public class MenuTests : Play
 		OpenBanner(1);
 		CloseTutorial(); // "Tutorial Party 2"
 		Game.Click("Status 1");
-		for (int i = 1; i <= 3; i++) Assert.True(Game.WaitFor(CloseTutorial, 1), "status tutorial " + i);
+		for (int i = 1; i <= 3; i++)
+		{
+			Assert.True(Game.WaitFor(CloseTutorial, 1), "status tutorial " + i);
+		}
 		Assert.False(Shown("Party Button")); // the menu bar gives way to the back button
 		Assert.Equal(1, Save.bag.GetAmount(1)); // the tutorials' item
 		Assert.Equal("(max. in 8 mins.)", Text("HP Countdown")); // 40 of 100 HP missing, 5% a minute
@@ -180,8 +208,14 @@ public class MenuTests : Play
 		Game.Setup(dir); // read, so played no more: straight through the preload scene
 		CloseTutorial();
 		Game.Click("Stage 1-1");
-		bool story = false, preload = false;
-		Assert.True(Game.WaitFor(() => { story |= Game.Scene == Game.Story; preload |= Game.Scene == Game.Preload; return Game.Scene == SceneConfiguration.BATTLE_SCENE; }, 3));
+		bool story = false;
+		bool preload = false;
+		Assert.True(Game.WaitFor(() =>
+		{
+			story |= Game.Scene == Game.Story;
+			preload |= Game.Scene == Game.Preload;
+			return Game.Scene == SceneConfiguration.BATTLE_SCENE;
+		}, 3));
 		Assert.True(preload && !story);
 	}
 
