@@ -55,8 +55,8 @@ public class CharacterMessage : MonoBehaviour {
         background.width = (int)printedSize.x;
         background.height = (int)printedSize.y;
 
-        // Moves the bubble so it grows away from its anchor as it gets wider and taller.
-        self.localPosition = new Vector3((backgroundOriginalHeight-background.width)/4.5f, (background.height - backgroundOriginalHeight)/2.0f ,1);
+        // Moves the bubble from its anchor so it grows away from it as it gets wider and taller.
+        self.localPosition = localPosition + new Vector3((backgroundOriginalWidth-background.width)/4.5f, (background.height - backgroundOriginalHeight)/2.0f ,1);
         tweener.PlayForward();
         yield return new WaitForSeconds(time);            
         DestroySelf();

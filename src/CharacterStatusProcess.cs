@@ -24,10 +24,11 @@ public class CharacterStatusProcess  {
             if(effect.Duration != -1f) {  
                 effect.Duration = Mathf.Clamp( effect.Duration - deltaTime ,0f ,Mathf.Infinity);
                 if( effect.Duration == 0f ) {
-                    // The index is not stepped back after RemoveAt, so the next entry is skipped
+                    // The index is stepped back after RemoveAt, so the next entry is not skipped
                     // this frame. The display slot is removed at the same index to stay in line.
                     target.statusEffect.RemoveAt(i);
                     target.statusDisplay.Disappear(i);
+                    i--;
                     if( target.gameObject.tag == "Player") {
                         BattleManager.instance.playerController.RefreshStatus();
                     }                    

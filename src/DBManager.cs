@@ -109,7 +109,7 @@ public class DBManager : MonoBehaviour
 			try
 			{
 				PlayerPrefs.DeleteKey(path+fileName);
-				System.IO.File.Delete(Application.persistentDataPath+"/"+fileName);
+				System.IO.File.Delete(Application.persistentDataPath+"/"+(pathType==PathType.URL ? "" : path)+fileName);
 			}catch
 			{
 				yield break;
@@ -320,6 +320,7 @@ public class DBManager : MonoBehaviour
 	{
 		if(debug)
 			Debug.Log("Download database from :"+ Url);
+		cloneSuccess = false;
 		byte[] bytes = null;
 		// In URL mode the current millisecond (0 to 999) is added as a query string, e.g.
 		// "?v=417", so a cached response is less likely to be reused.
@@ -596,11 +597,11 @@ public class DBManager : MonoBehaviour
 			System.Collections.ArrayList temp =new System.Collections.ArrayList();
 			if(fetchingCols==null)
 			{
-				// The table list is the text between a lowercase "from" and "where", e.g. "select
-				// * from db_card where id<?" gives "db_card". An uppercase FROM gives one piece,
-				// so [1] throws and the method returns null.
+				// The table list is the text between a lowercase "from" and "where", "order by" or
+				// "limit", e.g. "select * from db_card where id<?" gives "db_card". An uppercase FROM
+				// gives one piece, so [1] throws and the method returns null.
 				string str=  Regex.Split(sql,"from")[1];
-				str=  Regex.Split(str,"where")[0];
+				str=  Regex.Split(str,"where|order by|limit")[0];
 				str = str.Trim();
 				string[] tables = str.Split(',');
 				foreach(string t in tables)

@@ -57,9 +57,8 @@ public static class Debug
 
     public static void DrawRay(Vector3 startPos, Vector3 value, Color color)
     {
-        // DrawRay forwards to DrawLine, so its second argument is used as an end point, not a
-        // direction.
-        if (isDebugBuild) UnityEngine.Debug.DrawLine(startPos, value, color);
+        // DrawRay forwards to DrawLine, drawn from startPos along the direction value.
+        if (isDebugBuild) UnityEngine.Debug.DrawLine(startPos, startPos + value, color);
     }
 
     public static void LogWarningFormat(string s, string name)

@@ -27,8 +27,11 @@ public class DialogManager : MonoBehaviour
 
     private void OnDestroy()
     {
-        // Any destroyed instance clears the static, including a copy that was never registered.
-        _instance = null;
+        // Only the registered instance clears the static; a copy that was never registered leaves it.
+        if (_instance == this)
+        {
+            _instance = null;
+        }
     }
 
     #endregion
@@ -49,14 +52,14 @@ public class DialogManager : MonoBehaviour
     [NotNull]
     private GameObject GetDialog(DialogType dialogType)
     {
-        // Confirm maps to the decision object and every other type to the confirm object; Show and
+        // Confirm maps to the confirm object and every other type to the decision object; Show and
         // OnButtonClick both use this mapping.
         switch (dialogType)
         {
             case DialogType.Confirm:
-                return DicisionDialog;
+                return ConfirmDialog;
         }
-        return ConfirmDialog;
+        return DicisionDialog;
     }
 
     private void PlayAnimation(GameObject dialog)

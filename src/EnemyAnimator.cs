@@ -331,12 +331,13 @@ public class EnemyAnimator : MonoBehaviour
     }
 
     /// <summary>
-    /// displayColor overrides the tint only while no hit flash or fade is running.
+    /// displayColor overrides the tint only while no hit flash or fade is running, and on every
+    /// frame once dead, so the death fade goes on after its first frame.
     /// </summary>
     bool DoesNeedUpdateColor()
     {
 
-        return animColor.color == normalColor && displayColor != Color.white;
+        return (animColor.color == normalColor || dead) && displayColor != Color.white;
     }
     void LateUpdate()
     {

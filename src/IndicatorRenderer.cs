@@ -19,9 +19,8 @@ public class IndicatorRenderer : MonoBehaviour
     {        
         float waitTime = 0f;
         float delay = 0f;
-        float defaultDuration = cacheTweenAlpha[0].duration;
-        // Total wait is one tween duration plus a row delay for each row after the first. This
-        // assumes every block shares the first block's duration.
+        float defaultDuration = AlphaTweenDuration;
+        // Total wait is one tween duration plus a row delay for each row after the first.
         waitTime = defaultDuration + ((this.row - 1) * this.DelayPerRow);
 
         for (int r = 0; r < this.row; r++)
@@ -54,8 +53,9 @@ public class IndicatorRenderer : MonoBehaviour
     {     
         float waitTime = 0f;
         float delay = 0f;
-        float defaultDuration = cacheTweenAlpha[0].duration;
-        waitTime = defaultDuration + ((this.row-1) * this.DelayPerRow);
+        float defaultDuration = AlphaTweenDuration;
+        // The top row may start as late as row delays times the row count.
+        waitTime = defaultDuration + (this.row * this.DelayPerRow);
         for (int r = this.row-1; r >=0; r--)
         {
             for (int c = this.col-1; c >= 0; c--)
@@ -96,9 +96,9 @@ public class IndicatorRenderer : MonoBehaviour
     /// </summary>
     void Clear()
     {
-        foreach (Transform item in transform)
+        for (int i = transform.childCount - 1; i >= 0; i--)
         {
-            DestroyImmediate(item.gameObject);
+            DestroyImmediate(transform.GetChild(i).gameObject);
         }
         cacheTweenAlpha = null;
     }

@@ -27,7 +27,7 @@ public class Inventory{
 		JSONObject itemJson = null;
 		this.findItemJson (itemId, out itemJson);
 		if (itemJson == null)
-			this.CreateNewKind (itemId, marginal);
+			this.CreateNewKind (itemId, UnityEngine.Mathf.Clamp (marginal, 0, MAXIMUM));
 		else
 			itemJson ["item_amount"].n = UnityEngine.Mathf.Clamp (itemJson ["item_amount"].n + marginal, 0, MAXIMUM);
 	}

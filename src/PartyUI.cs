@@ -121,6 +121,7 @@ public class PartyUI : UIScene
 
         CharacterBanners[index].transform.GetChild(0).GetChild(3).gameObject.SetActive(false);
 
+        bannerTransform.GetComponent<BoxCollider>().enabled = true;
         bannerTransform.GetComponent<UIButton>().normalSprite = spriteName;
         bannerTransform.GetChild(0).GetComponent<UISprite>().spriteName = spriteName;
         bannerTransform.GetChild(1).GetComponent<UILabel>().text 
@@ -167,6 +168,7 @@ public class PartyUI : UIScene
 
         CharacterBanners[index].transform.GetChild(0).GetChild(3).gameObject.SetActive(true);
         moneySpriteName = GetCostSprite(info);
+        bannerTransform.GetComponent<BoxCollider>().enabled = true;
 
         bannerTransform.GetComponent<UIButton>().normalSprite = spriteName;
         bannerTransform.GetChild(0).GetComponent<UISprite>().spriteName = spriteName;

@@ -253,10 +253,11 @@ public class SaveGameManager : MonoBehaviour
         }
 
         // Audio errors are swallowed, so the flag is still updated when AudioController fails;
-        // this method only pauses music when it is off and never resumes it.
+        // this method pauses music when it is off and resumes it when it is on.
         try
         {
             if (!isMusicOn) AudioController.PauseMusic();
+            else AudioController.UnpauseMusic();
         }
         catch { }
     }

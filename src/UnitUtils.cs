@@ -64,8 +64,8 @@ public class UnitUtils
 
 
             int critical = Random.Range(0, 100);
-            // The roll is 0 to 99 and the check is <=, so a chance of 0 still crits 1 time in 100.
-            isCri = critical <= self.criticalChance + addCritical;
+            // The roll is 0 to 99 and the check is <, so a chance of 0 never crits and 100 always does.
+            isCri = critical < self.criticalChance + addCritical;
             if (isCri)
             {
                 // For example 100 damage at 130 gives 130.

@@ -86,7 +86,7 @@ public class randomSpawnEffect : MonoBehaviour {
 		}
 		else if(countAction == 1){
 			// Moves once per showing. If any checked bound is zero, the Start position stays.
-			if(moveAction == 0&&randomPosXmin!=0&&randomPosXmax!=0&&randomPosYmin!=0&&randomPosXmax!=0){
+			if(moveAction == 0&&randomPosXmin!=0&&randomPosXmax!=0&&randomPosYmin!=0&&randomPosYmax!=0){
 				randomPosX = Random.Range(randomPosXmin,randomPosXmax);
 				randomPosY = Random.Range(randomPosYmin,randomPosYmax);
 				localMove = new Vector3(randomPosX,randomPosY,0);

@@ -121,6 +121,8 @@ public class BattleTests : Play
 		Hero(0).statusEffect.Add(star);
 
 		TapUntilDown();
+		AnimatedColor tint = first.GetComponentInChildren<EnemyAnimator>().GetComponent<AnimatedColor>();
+		Assert.True(Game.WaitFor(() => tint.color.a < 0.9f, 2), tint.color.ToString()); // the death fade goes on past its first frame
 		Assert.True(Game.WaitFor(() => Battle.enemy != first && Battle.CurrentState == BattleManager.State.Battle, 10));
 		Assert.Equal(3, Battle.enemy.mobId);
 		Assert.True(Battle.enemy.gameObject.activeInHierarchy);

@@ -62,6 +62,7 @@ public class ComponentTests : Play
 		Game.Toggle("Map Button", true);
 		// IndicatorRenderer.CreateBlock: 1280x720 in 160x180 blocks, 8 columns of the table, clear at rest.
 		GameObject fade = Game.Find("Fading Indicator");
+		fade.GetComponent<IndicatorRenderer>().CreateBlock(); // made again: every old block goes first
 		UISprite[] blocks = fade.GetComponentsInChildren<UISprite>();
 		Assert.Equal((32, 8), (blocks.Length, fade.GetComponent<UITable>().columns));
 		Assert.All(blocks, b => Assert.Equal(0, b.alpha));

@@ -117,6 +117,7 @@ public class DatabaseToolsTests : IDisposable
 		listener.Stop();
 		byte[] image = File.ReadAllBytes(Path.Combine(Streaming, "game.db"));
 		var requests = new List<string>();
+		bool down = false;
 		using var http = new HttpListener();
 		http.Prefixes.Add("http://127.0.0.1:" + port + "/");
 		http.Start();
@@ -137,7 +138,7 @@ public class DatabaseToolsTests : IDisposable
 				{
 					requests.Add(c.Request.Url.AbsolutePath);
 				}
-				if (c.Request.Url.AbsolutePath == "/db/game.db")
+				if (c.Request.Url.AbsolutePath == "/db/game.db" && !down)
 				{
 					c.Response.OutputStream.Write(image, 0, image.Length);
 				}
@@ -176,6 +177,18 @@ public class DatabaseToolsTests : IDisposable
 			Assert.True(Connect(db));
 			Assert.Equal(3, Downloads());
 			Assert.Equal(3, Cards(db));
+
+			db.resetHistoryVersion = false;
+			db.version = "3";
+			down = true; // the new version fails to download: nothing opens and the version is not stored
+			db.connectDB();
+			Assert.True(Until(() => Downloads() == 4 && !db.readyToUse));
+			EngineHost.Run(0.2f);
+			Assert.False(db.readyToUse);
+			Assert.Equal("2", PlayerPrefs.GetString(db.path + "game.db"));
+			down = false; // so the next run tries again
+			Assert.True(Connect(db));
+			Assert.Equal("3", PlayerPrefs.GetString(db.path + "game.db"));
 		}
 		finally
 		{
@@ -243,6 +256,7 @@ public class DatabaseToolsTests : IDisposable
 		Assert.Equal(new byte[] { 1, 2 }, row["b"]);
 		Assert.False(row.ContainsKey("n")); // a NULL column is left out
 		Assert.Equal(2.5, db.fetchOne("select d from t9 where d=?", "d", new ArrayList { 2.5 }));
+		Assert.Equal(new object[] { 8, 7 }, db.fetchAll("select * from t9 order by i desc limit 2").Select(r => r["i"]));
 
 		db.readyToUse = false; // busy: another query is running
 		Assert.Null(db.fetchAll("select * from t9"));

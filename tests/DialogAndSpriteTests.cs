@@ -35,8 +35,7 @@ public class DialogAndSpriteTests : IDisposable
 		DialogManager dm = DialogManager.Instance;
 
 		int pressed = -1;
-		// GetDialog maps the Confirm type to the DicisionDialog object (and any other type to ConfirmDialog).
-		dm.Show("Sell this item?\nFor 5 souls", DialogManager.DialogType.Confirm, i => pressed = i);
+		dm.Show("Sell this item?\nFor 5 souls", DialogManager.DialogType.Decision, i => pressed = i);
 		GameObject open = dm.DicisionDialog;
 		Assert.True(open.activeSelf);
 		Assert.False(dm.ConfirmDialog.activeSelf);
@@ -49,6 +48,17 @@ public class DialogAndSpriteTests : IDisposable
 		Assert.True(Game.Click("Decision No"));
 		Assert.Equal(4, pressed);
 		Assert.False(open.activeSelf);
+
+		dm.Show("Sold", DialogManager.DialogType.Confirm, i => pressed = i);
+		Assert.True(dm.ConfirmDialog.activeSelf);
+		Assert.False(dm.DicisionDialog.activeSelf);
+		Assert.True(Game.Click("Confirm OK"));
+		Assert.Equal(3, pressed);
+
+		// A copy that never registered leaves the manager in place when it is destroyed.
+		UnityEngine.Object.Destroy(UnityEngine.Object.Instantiate(dm.gameObject));
+		Game.Wait(0.1f);
+		Assert.Same(dm, DialogManager.Instance);
 	}
 
 	[Fact]

@@ -92,6 +92,12 @@ public class MenuTests : Play
 	public void PartyUnlocksAddsRemovesAndRecoversWithSoulsRefusingWhatItCannotPay()
 	{
 		CloseTutorial();
+		Assert.False(Game.Find("Banner 3").GetComponent<BoxCollider>().enabled); // the Mage, until 1-1 is passed
+		UnlockUpTo(1, 2);
+		Game.Toggle("Map Button", true);
+		CloseTutorial();
+		Game.Toggle("Party Button", true);
+		Assert.True(Game.Find("Banner 3").GetComponent<BoxCollider>().enabled); // shown again: can be unlocked
 		OpenBanner(2); // the Archer: not owned, can be bought for 10 orange souls
 		Assert.True(Shown("Unlock 2"));
 		Assert.False(Shown("Status 2") || Shown("Add 2"));
@@ -256,6 +262,9 @@ public class MenuTests : Play
 		Game.Toggle("Option Button", true);
 		Game.Toggle("Music", true);
 		Assert.True(Save.isMusicOn && AudioController.IsPlaying(UIManager.BgmName));
+		Save.ActivateMusic(false);
+		Save.ActivateMusic(true); // as RefreshAudioSettings turns it back on: the music resumes
+		Assert.True(AudioController.IsPlaying(UIManager.BgmName));
 	}
 
 	[Fact]

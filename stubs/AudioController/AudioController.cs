@@ -57,6 +57,11 @@ public static class AudioController
 		}
 	}
 
+	public static void UnpauseMusic()
+	{
+		musicPaused = false;
+	}
+
 	public static void Stop(string name)
 	{
 		if (name == currentMusic)

@@ -70,9 +70,13 @@ namespace UnityEngine
 		{
 			return children[index];
 		}
+		// By index, as the engine enumerates: a child removed on the way shifts the next one past the index.
 		public IEnumerator GetEnumerator()
 		{
-			return children.ToArray().GetEnumerator();
+			for (int i = 0; i < children.Count; i++)
+			{
+				yield return children[i];
+			}
 		}
 		public int GetSiblingIndex()
 		{
