@@ -1,4 +1,4 @@
-// Job 8 (issues 8 and 4): the battle scene "S01 - GamePlay" as the host builds it, reached from the menu's map.
+// The battle scene "S01 - GamePlay" as the host builds it, reached from the menu's map.
 using System.Linq;
 using UnityEngine;
 using Xunit;

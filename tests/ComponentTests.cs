@@ -1,4 +1,4 @@
-// Job 12: the components the host's scenes and prefabs place, doing their work where the game uses them
+// The components the host's scenes and prefabs place, doing their work where the game uses them
 // (menu: labels, screens, portrait camera, fade, kept objects; battle: background effects, pools, damage labels,
 // skill messages and effects, status icons, sounds).
 using System.Linq;

@@ -1,4 +1,4 @@
-// Issue 6: rules the scripts apply to the shipped data (StreamingAssets/game.db), on a started game's DBManager.
+// Rules the scripts apply to the shipped data (StreamingAssets/game.db), on a started game's DBManager.
 // (DBManager's typed rows are covered by DatabaseToolsTests; the soul counters' save round trip by MenuTests.)
 using Xunit;
 

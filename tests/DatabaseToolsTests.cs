@@ -1,4 +1,4 @@
-// Job 11 (issue 9): DBManager's modes and query calls, SQLiteKitTester and the SQLiteQueryData PlayMaker action,
+// DBManager's modes and query calls, SQLiteKitTester and the SQLiteQueryData PlayMaker action,
 // each in a tiny scene that sets the fields as a scene file would.
 using System;
 using System.Collections;

@@ -1,4 +1,4 @@
-// Jobs 10 and 12 (issue 9): DialogManager in the main menu, and a Sprite through Easy Save 2 with ES2_Sprite.
+// DialogManager in the main menu, and a Sprite through Easy Save 2 with ES2_Sprite.
 using System;
 using System.IO;
 using System.Linq;

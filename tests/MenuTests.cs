@@ -1,4 +1,4 @@
-// Jobs 1-7 and 9 (issues 5, 6, 7): the main menu "S02 - MainMenu" as the host builds it, driven as a player would
+// The main menu "S02 - MainMenu" as the host builds it, driven as a player would
 // (clicks and toggles by object name), each test from a fresh game in its own data folder (Play).
 using System;
 using System.IO;
