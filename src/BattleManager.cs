@@ -303,7 +303,7 @@ public class BattleManager : MonoBehaviour {
 				mobPrefab = (GameObject)Resources.Load ("Monster/Mob001");
 			}
 
-			mobPrefab = Instantiate (mobPrefab) as GameObject;
+			mobPrefab = Instantiate (mobPrefab);
 			// The name always comes from the wave id, even when the fallback prefab was loaded.
 			mobPrefab.name = "Mob" + id.ToString ("000");
 			mobPrefab.transform.parent = mobPosition;
@@ -397,7 +397,7 @@ public class BattleManager : MonoBehaviour {
 					if (player == null) {
 						player = (GameObject)Resources.Load ("Hero/Hero001");
 					}
-					player = Instantiate (player) as GameObject;
+					player = Instantiate (player);
 				
 					Transform parentObject = playerRoot.FindChild ("P" + (i + 1).ToString ());
 

@@ -60,7 +60,7 @@ public class BattleUIManager : MonoBehaviour {
         // Ids of 0 or below mean no drop, and an existing child means another enemy already loaded
         // this item.
         if( enemy.itemId > 0 && itemPool.FindChild(filename) == null) {
-            GameObject clone = Instantiate(itemPrototype) as GameObject;        
+            GameObject clone = Instantiate(itemPrototype);        
             yield return new WaitForEndOfFrame();
             ItemDrop controller = clone.GetComponent<ItemDrop>();
             controller.LoadResource(enemy.itemId);
@@ -548,7 +548,7 @@ public class BattleUIManager : MonoBehaviour {
         // gives stage002.
         string spritePath = "BattleBG/stage" + stageIndex.ToString("000");
         GameObject stageBackground = (GameObject)Resources.Load(spritePath);
-        GameObject instance = (GameObject)Instantiate(stageBackground);
+        GameObject instance = Instantiate(stageBackground);
         instance.transform.parent = stageBackgroundRoot;
         instance.transform.localPosition = Vector3.zero;
         instance.transform.localScale =  Vector3.one;

@@ -222,7 +222,7 @@ public class EnemyAnimator : MonoBehaviour
             this.animator.SetTrigger("Attack");
 
             // Force update state
-            yield return new WaitForSeconds((float)0.02f);
+            yield return new WaitForSeconds(0.02f);
             yield return StartCoroutine(waitForIdle());
             // The effect is moved onto the hero and returned afterwards, so it must deactivate
             // itself or this loop never ends.
@@ -287,7 +287,7 @@ public class EnemyAnimator : MonoBehaviour
             "x", 0.1f,
             "y", 0.03f,
             "time", 0.5f));
-            yield return new WaitForSeconds((float)0.5f);
+            yield return new WaitForSeconds(0.5f);
             transform.localPosition = this.startLocalPosition;
             isShake = false;
         }
@@ -296,7 +296,7 @@ public class EnemyAnimator : MonoBehaviour
     private IEnumerator animatedOnHitColor()
     {
         animColor.color = damageColor;
-        yield return new WaitForSeconds((float)0.05f);
+        yield return new WaitForSeconds(0.05f);
         animColor.color = normalColor;
     }
     IEnumerator changedAlpha(float from, float to, float time, float delay)

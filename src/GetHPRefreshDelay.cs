@@ -31,8 +31,8 @@ public class GetHPRefreshDelay : FsmStateAction {
 		JSONObject character = null;
 		charMan.GetCharacterData(characterBase.FsmVariables.GetFsmInt("nCharacterId").Value,out character);
 		// GET DATA from GENERATOR =================================================================================== //
-		delay.Value = (float)HPGenerator.instance.periodInSeconds;
-		float rate = (float)HPGenerator.instance.periodRecoverRate * 100.0f;
+		delay.Value = HPGenerator.instance.periodInSeconds;
+		float rate = HPGenerator.instance.periodRecoverRate * 100.0f;
 		int hpmax = int.Parse(character["hp_max"].ToString()) + int.Parse(character["bonus_hp"].ToString());
 		Debug.Log("HP: " + character["hp"]);
 		Debug.Log("HP MAX: " + character["hp_max"]);
@@ -44,8 +44,8 @@ public class GetHPRefreshDelay : FsmStateAction {
 			// Example: hp 50 of max 200 is 25%, leaving 75% missing. A 60 s period with rate 0.05
 			// (5%) gives (60/60)*(75/5) = 15 mins.
 			float currentHP = (((float)chp/(float)hpmax)*100.0f);
-			float remaining = 100.0f - (float)currentHP;
-			float countdown = (float)((delay.Value/60.0f) * (remaining/rate));
+			float remaining = 100.0f - currentHP;
+			float countdown = (delay.Value/60.0f) * (remaining/rate);
 			
 			countdownString.Value = "(max. in " + countdown.ToString("0") + " mins.)";	
 		}

@@ -29,7 +29,7 @@ public class IndicatorRenderer : MonoBehaviour
             {
                 // Row r starts at random between (r-1) and r row delays. Row 0's range is
                 // negative, so it is clamped.
-                delay = UnityEngine.Random.Range((float)this.DelayPerRow * (r - 1 ),(float)this.DelayPerRow  * r);
+                delay = UnityEngine.Random.Range(this.DelayPerRow * (r - 1 ),this.DelayPerRow  * r);
                 if (delay < 0.02f)
                 {
                     //Add some delay to let start end Condition.
@@ -61,7 +61,7 @@ public class IndicatorRenderer : MonoBehaviour
             for (int c = this.col-1; c >= 0; c--)
             {
                 // Runs in reverse row order: the bottom row starts first and the top row last.
-                delay = UnityEngine.Random.Range((float)this.DelayPerRow * ((row)-(r+1)), (float)this.DelayPerRow * ((row)-r));
+                delay = UnityEngine.Random.Range(this.DelayPerRow * ((row)-(r+1)), this.DelayPerRow * ((row)-r));
                 if (delay < 0.02f)
                 {
                     //Add some delay to let start end Condition.
@@ -118,10 +118,10 @@ public class IndicatorRenderer : MonoBehaviour
         {
             for (int c = 0; c < col; c++)
             {
-                GameObject newBlock = GameObject.Instantiate(BlackBlockPrototype) as GameObject;
+                GameObject newBlock = GameObject.Instantiate(BlackBlockPrototype);
                 newBlock.transform.parent = this.transform;
                 newBlock.transform.localScale = Vector3.one;
-                this.cacheTweenAlpha[r * col + c] = newBlock.GetComponent<TweenAlpha>() as TweenAlpha;
+                this.cacheTweenAlpha[r * col + c] = newBlock.GetComponent<TweenAlpha>();
             }
         }
         table.repositionNow = true;

@@ -74,19 +74,19 @@ public class LastBoss : Enemy
     IEnumerator ProcessLastSkill()
     {
         StopPlayer();
-        yield return new WaitForSeconds((float)0.5f);
+        yield return new WaitForSeconds(0.5f);
         StopPlayer();
         SkillManager.instance.ActivateSkill(this, "HEAL");
-        yield return new WaitForSeconds((float)0.5f);
+        yield return new WaitForSeconds(0.5f);
         yield return StartCoroutine(mobAnimators[0].waitForIdle());
         StopPlayer();
         mobAnimators[0].AnimateImmediately("Vanish");
-        yield return new WaitForSeconds((float)0.5f);
+        yield return new WaitForSeconds(0.5f);
         SkillManager.instance.ActivateSkill(this, "VANISH");
-        yield return new WaitForSeconds((float)1.0f);
+        yield return new WaitForSeconds(1.0f);
         StopPlayer();
         mobAnimators[0].AnimateImmediately("Reset");
-        yield return new WaitForSeconds((float)4.0f);
+        yield return new WaitForSeconds(4.0f);
         StopPlayer();
         isActive = false;
     }

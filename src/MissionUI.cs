@@ -21,7 +21,7 @@ public class MissionUI : UIScene
     private int latestStage;
     public override void Initial()
     {
-        Character = Instantiate(CharacterPrefab) as GameObject;
+        Character = Instantiate(CharacterPrefab);
         Character.SetActive(false);
     }
 

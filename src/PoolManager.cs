@@ -69,7 +69,7 @@ public class PoolManager : MonoBehaviour
 
     private GameObject createNewPoolObject()
     {        
-        GameObject result = Instantiate(prototype) as GameObject;
+        GameObject result = Instantiate(prototype);
         result.transform.parent = selfTransform;
         result.name = prototype.name;
         result.transform.localPosition = defaultPosition;

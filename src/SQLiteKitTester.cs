@@ -47,7 +47,7 @@ public class SQLiteKitTester : MonoBehaviour
 		Hashtable row;
 		foreach(System.Collections.Hashtable r in result)
 		{
-			row = r as Hashtable;
+			row = r;
 			foreach (System.Object key in row.Keys) 
 			{
 				

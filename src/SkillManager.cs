@@ -132,7 +132,7 @@ public class SkillManager : MonoBehaviour
             GameObject fx = (GameObject)Resources.Load("Skill/" + resourceName);
             for (int i = 0; i < 20; i++)
             {
-                GameObject go = (GameObject)Instantiate(fx);
+                GameObject go = Instantiate(fx);
                 go.transform.parent = skillPool;
                 go.name = resourceName;
                 go.transform.localScale = Vector3.one;
@@ -969,13 +969,13 @@ public class SkillManager : MonoBehaviour
         {
             if (target.hp > 0)
             {
-                int damage = SkillCalculator.Vanish(caster, (Hero)target);
+                int damage = SkillCalculator.Vanish(caster, target);
                 // SetField replaces the damage for each hero, since one command is reused across
                 // all targets.
                 command.SetField("dmg", damage);
                 if (target.gameObject.tag == "Player")
                 {
-                    ((Hero)target).OnHit(command);
+                    target.OnHit(command);
                     BattleManager.instance.UpdateAllPlayerHpUI();
                 }
                 else

@@ -8,12 +8,12 @@ public class UI2DAnimationResetter : MonoBehaviour {
 
 	void Start ()
     {
-        self2d = GetComponent<UI2DSprite>() as UI2DSprite;
+        self2d = GetComponent<UI2DSprite>();
         // Gives this sprite a fixed depth of 21.
         self2d.depth = 21;
 
-        self = GetComponent<UI2DSpriteAnimation>() as UI2DSpriteAnimation;
-        ts = GetComponent<TweenScale>() as TweenScale;        
+        self = GetComponent<UI2DSpriteAnimation>();
+        ts = GetComponent<TweenScale>();        
 	}
 
     void OnEnable()

@@ -27,8 +27,8 @@ public class randomEmitterEditEffect : MonoBehaviour {
 	// Use this for initialization
 	void Start () {
 		// Both components must sit on this same GameObject.
-		particleSysRendererA = (((GameObject)this.gameObject).GetComponent<ParticleSystemRenderer>());
-		particleSysA = (((GameObject)this.gameObject).GetComponent<ParticleSystem>());
+		particleSysRendererA = this.gameObject.GetComponent<ParticleSystemRenderer>();
+		particleSysA = this.gameObject.GetComponent<ParticleSystem>();
 		// The first renderer change comes between 5 s and delayRegenTimeRenderer. The first system
 		// change comes between 3 s and delayRegenTimeSys.
 		delayTimeRenderer = Random.Range(5.0f,delayRegenTimeRenderer);

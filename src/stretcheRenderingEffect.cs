@@ -27,8 +27,8 @@ public class stretcheRenderingEffect : MonoBehaviour {
 	// Use this for initialization
 	void Start () {
 		// Both components are expected on this same GameObject.
-		particleSysRendererA = (((GameObject)this.gameObject).GetComponent<ParticleSystemRenderer>());
-		particleSysA = (((GameObject)this.gameObject).GetComponent<ParticleSystem>());
+		particleSysRendererA = this.gameObject.GetComponent<ParticleSystemRenderer>();
+		particleSysA = this.gameObject.GetComponent<ParticleSystem>();
 		// The first velocity change comes after 5 s to delayRegenTimeRenderer. The first emission
 		// change comes after 3 s to delayRegenTimeSys.
 		delayTimeRenderer = Random.Range(5.0f,delayRegenTimeRenderer);
