@@ -122,8 +122,8 @@ public class BattleUIManager : MonoBehaviour {
                 enemyGroup.transform.localPosition = new Vector3(1000.0f,0.0f,0.0f);
                 
                 yield return new WaitForEndOfFrame();
-                iTween.MoveTo(enemyGroup, iTween.Hash("easeType",iTween.EaseType.easeOutExpo,"position",before,"time",0.3f));
-                yield return new WaitForSeconds(0.3f);
+                iTween.MoveTo(enemyGroup, iTween.Hash("easeType",iTween.EaseType.easeOutExpo,"position",before,"time",BattleConfig.NEW_WAVE_FADE_IN_TIME));
+                yield return new WaitForSeconds(BattleConfig.NEW_WAVE_FADE_IN_TIME);
                 BattleManager.instance.Continue();
             }
             else {
@@ -309,12 +309,12 @@ public class BattleUIManager : MonoBehaviour {
     }
 
     public void UpdateAllCurrencyUI() {
-        currencyLabel[0].localNumber = SaveGameManager.instance.meleeResource.Value;
-        currencyLabel[1].localNumber = SaveGameManager.instance.rangeResource.Value;
-        currencyLabel[2].localNumber = SaveGameManager.instance.magicResource.Value;
-        currencyLabel[0].UpdateText();
-        currencyLabel[1].UpdateText();
-        currencyLabel[2].UpdateText();
+        currencyLabel[CurrencyUnit.MELEE_COIN_UI].localNumber = SaveGameManager.instance.meleeResource.Value;
+        currencyLabel[CurrencyUnit.RANGE_COIN_UI].localNumber = SaveGameManager.instance.rangeResource.Value;
+        currencyLabel[CurrencyUnit.MAGIC_COIN_UI].localNumber = SaveGameManager.instance.magicResource.Value;
+        currencyLabel[CurrencyUnit.MELEE_COIN_UI].UpdateText();
+        currencyLabel[CurrencyUnit.RANGE_COIN_UI].UpdateText();
+        currencyLabel[CurrencyUnit.MAGIC_COIN_UI].UpdateText();
     }
 
     /// <summary>
@@ -337,8 +337,8 @@ public class BattleUIManager : MonoBehaviour {
         int mobId = BattleManager.instance.enemy.mobId;
         // Mobs 61 and 71 get only the bar update; their HP number is never written here.
         switch( mobId ) {
-            case 61:
-            case 71:
+            case BattleConfig.FINAL_BOSS_ID:
+            case BattleConfig.FINAL_TOWER_BOSS_ID:
             break;
             default:
                 UpdateEnemyHpText( BattleManager.instance.enemy.hp.ToString() );
@@ -494,7 +494,7 @@ public class BattleUIManager : MonoBehaviour {
         Vector3 newPos = Vector3.zero;
         // Random.Range with ints excludes the upper bound; the arguments are swapped here, so it
         // returns values in (-40,-10] or (-80,-40].
-        int randomY = ( fxTransPos.UI2D.height  > 256.0f ) ? UnityEngine.Random.Range( -10,-40 ) 
+        int randomY = ( fxTransPos.UI2D.height  > BattleAnimationConfig.CHARACTER_SPRITE_HEIGHT ) ? UnityEngine.Random.Range( -10,-40 ) 
                                                 : UnityEngine.Random.Range( -40,-80 );
         int randomX = UnityEngine.Random.Range(-40,40); 
         newPos.x = (float)randomX;

@@ -561,7 +561,7 @@ public class Enemy : Unit
     {
         base.Continue();
         // For these two monster ids the real hp is hidden behind a placeholder text.
-        if (mobId == 61 || mobId == 71)
+        if (mobId == BattleConfig.FINAL_BOSS_ID || mobId == BattleConfig.FINAL_TOWER_BOSS_ID)
         {
             BattleManager.instance.UpdateEnemyHpText(DefaultHPText);
         }

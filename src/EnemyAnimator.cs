@@ -154,19 +154,19 @@ public class EnemyAnimator : MonoBehaviour
             marginal = (int)dropList["meleeCoin"].n;
             SaveGameManager.instance.meleeResource.Value += marginal;
           
-            StartCoroutine(BattleManager.instance.battleUIManager.currencyLabel[0].AnimationPrcocess(this, marginal));
+            StartCoroutine(BattleManager.instance.battleUIManager.currencyLabel[CurrencyUnit.MELEE_COIN_UI].AnimationPrcocess(this, marginal));
         }
         if (dropList.HasField("rangeCoin") & UnityEngine.Random.Range(0, 2) < 1)
         {
             marginal = (int)dropList["rangeCoin"].n;
             SaveGameManager.instance.rangeResource.Value += marginal;
-            StartCoroutine(BattleManager.instance.battleUIManager.currencyLabel[1].AnimationPrcocess(this, marginal));
+            StartCoroutine(BattleManager.instance.battleUIManager.currencyLabel[CurrencyUnit.RANGE_COIN_UI].AnimationPrcocess(this, marginal));
         }
         if (dropList.HasField("magicCoin") & UnityEngine.Random.Range(0, 2) < 1)
         {
             marginal = (int)dropList["magicCoin"].n;
             SaveGameManager.instance.magicResource.Value += marginal;
-            StartCoroutine(BattleManager.instance.battleUIManager.currencyLabel[2].AnimationPrcocess(this, marginal));
+            StartCoroutine(BattleManager.instance.battleUIManager.currencyLabel[CurrencyUnit.MAGIC_COIN_UI].AnimationPrcocess(this, marginal));
         }
        
     }
@@ -206,7 +206,7 @@ public class EnemyAnimator : MonoBehaviour
         iTween.MoveTo(gameObject, iTween.Hash(
             "easeType", iTween.EaseType.easeOutBounce,
             "position", endPosition,
-            "time", 0.6f));
+            "time", BattleConfig.ENEMY_MOVE_TO_HIT_TIME));
 
         // Fades out, then back in at 0.3s, while depth rises above the target hero halfway through
         // the move.
@@ -244,9 +244,9 @@ public class EnemyAnimator : MonoBehaviour
 
         iTween.MoveTo(gameObject, iTween.Hash("isLocal", true,
             "position", startPosition,
-            "time", .2f));
+            "time", BattleConfig.ENEMY_RETURN_TIME));
 
-        yield return new WaitForSeconds(0.2f);
+        yield return new WaitForSeconds(BattleConfig.ENEMY_RETURN_TIME);
         cleanupAfterAttack();
     }
     void cleanupAfterAttack()

@@ -86,7 +86,7 @@ public class SkillCalculator
         {
             // The cast to Enemy means the caster must be an Enemy whenever the target is tagged
             // Player.
-            if (((Enemy)caster).mobId == 61)
+            if (((Enemy)caster).mobId == BattleConfig.FINAL_BOSS_ID)
             {
                 damage = 99999;
             }

@@ -130,7 +130,7 @@ public class SkillManager : MonoBehaviour
             // Each skill gets 20 preloaded copies under skillPool, all named after the resource,
             // so FindChild returns the first such child; the pool is built only once per name.
             GameObject fx = (GameObject)Resources.Load("Skill/" + resourceName);
-            for (int i = 0; i < 20; i++)
+            for (int i = 0; i < BattleConfig.SKILL_FX_OBJECT_NUM; i++)
             {
                 GameObject go = Instantiate(fx);
                 go.transform.parent = skillPool;
@@ -625,14 +625,14 @@ public class SkillManager : MonoBehaviour
             {
                 // The enemy's own hp gates every member's heal, but mobId 61 is healed even at
                 // zero hp.
-                if (enemy.hp > 0 || enemy.mobId == 61)
+                if (enemy.hp > 0 || enemy.mobId == BattleConfig.FINAL_BOSS_ID)
                 {
                     StartCoroutine(AnimateHeal(main, enemy.mobAnimators[aliveList[i]], command));
                     yield return new WaitForSeconds(0.1f);
                 }
             }
             yield return new WaitForSeconds(0.5f);
-            if (enemy.hp > 0 || enemy.mobId == 61)
+            if (enemy.hp > 0 || enemy.mobId == BattleConfig.FINAL_BOSS_ID)
             {
                 // The enemy's recovery is worked out once for the whole group here, because
                 // AnimateHeal computes an amount only when the caster is tagged Player.
@@ -888,7 +888,7 @@ public class SkillManager : MonoBehaviour
         Vector3 result = Vector3.zero;
         // The sprite is laid out against a 256-unit reference height, so ratioHeight scales
         // texture pixels to the widget's height.
-        float ratioHeight = eAnim.UI2D.height / 256f;
+        float ratioHeight = eAnim.UI2D.height / BattleAnimationConfig.CHARACTER_SPRITE_HEIGHT;
         
 		float charHeight = eAnim.UI2D.sprite2D.textureRect.height;
 		

@@ -100,6 +100,6 @@ public class UI2DSpritePoolManager : PoolManager
     {
         // Integer halves, then a 12-pixel offset scaled by height over 256. For example fx 64,
         // character 256: 32 + 12 - 128 = -84.
-        return (fxSpriteHeight / 2) + (offset * (characterSpriteHeight / 256f)) - (characterSpriteHeight / 2);
+        return (fxSpriteHeight / 2) + (offset * (characterSpriteHeight / BattleAnimationConfig.CHARACTER_SPRITE_HEIGHT)) - (characterSpriteHeight / 2);
     }
 }
