@@ -269,8 +269,7 @@ public class BattleUIManager : MonoBehaviour {
             float offsetY = ( objTarget.position.y > 0.0f ) ? -0.8f* objTarget.position.y : 0.8f* objTarget.position.y;
 
             target.position = new Vector3(objTarget.position.x, objTarget.position.y + offsetY, target.position.z);
-            UILabel dmgText = dmgController.uiLabel;
-            dmgText.text = damage.ToString();
+            dmgController.uiLabel.text = damage.ToString();
             dmgController.critical = beCrit;
             dmgController.recover = beRecover;
             dmgController.isEnemy = objTarget.tag == "AnimEnemy";

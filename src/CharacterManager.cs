@@ -74,9 +74,7 @@ public class CharacterManager
     {
         var parameters = new ArrayList();
 
-        var characterData = DBManager.instance.fetchAll(queryAllHeroInfo, parameters, heroInfoFields);
-
-        return characterData;
+        return DBManager.instance.fetchAll(queryAllHeroInfo, parameters, heroInfoFields);
     }
 
     public Hashtable GetCharacterInfoId(int charId)
@@ -84,19 +82,14 @@ public class CharacterManager
         var parameters = new ArrayList();
         parameters.Add(charId);
         // Indexing [0] throws when no row exists for the id.
-        var championInfo = DBManager.instance.fetchAll(queryHeroInfo, parameters, heroInfoFields)[0];
-
-        return championInfo;
+        return DBManager.instance.fetchAll(queryHeroInfo, parameters, heroInfoFields)[0];
     }
 
     public void GetCharacterInfoCharId(int charId, out JSONObject output)
     {
-        JSONObject characterData = null;
         var parameters = new ArrayList();
         parameters.Add(charId);
-        characterData = CreateNewCharacterData(DBManager.instance.fetchAll(queryHeroInfo, parameters, heroInfoFields)[0]);
-
-        output = characterData;
+        output = CreateNewCharacterData(DBManager.instance.fetchAll(queryHeroInfo, parameters, heroInfoFields)[0]);
     }
 
     public void UnlockNewCharacter(int charId)

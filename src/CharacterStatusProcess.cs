@@ -88,10 +88,8 @@ public class CharacterStatusProcess  {
     /// A skillId of 0 matches any skill with this status. If no row matches, First throws.
     /// </summary>
     public static Hashtable GetSkillInfo(int skillId , string status) {
-        Hashtable result = null;
-        result = allStatusInfo.Where( row => 
+        return allStatusInfo.Where( row => 
                     row["extra_status"].ToString() == status && ( skillId == 0 || ( (int)row["skill_id"]) == skillId ) ).First();
-        return result;
     }
 
     public static void ProcessBleeding(Unit target) {

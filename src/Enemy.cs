@@ -125,9 +125,7 @@ public class Enemy : Unit
     }
     public EnemyAnimator randomMobAnimator()
     {
-        int index = 0;
-        index = randomIndexMobAnimator();
-        return mobAnimators[index];
+        return mobAnimators[randomIndexMobAnimator()];
     }
 
     public int[] getMemberAliveAllIndex()

@@ -69,8 +69,7 @@ public class EquipItem : FsmStateAction {
 		// If the id has no row, nothing changes: no bag, character or FSM is touched.
 		if(rs != null)
 		{
-			int size = rs.Length;
-			if(size > 0)
+			if(rs.Length > 0)
 			{
 				int hp = (int)rs[0]["hp"];
 				int power = (int)rs[0]["power"];

@@ -19,9 +19,8 @@ public class IndicatorRenderer : MonoBehaviour
     {        
         float waitTime = 0f;
         float delay = 0f;
-        float defaultDuration = AlphaTweenDuration;
         // Total wait is one tween duration plus a row delay for each row after the first.
-        waitTime = defaultDuration + ((this.row - 1) * this.DelayPerRow);
+        waitTime = AlphaTweenDuration + ((this.row - 1) * this.DelayPerRow);
 
         for (int r = 0; r < this.row; r++)
         {
@@ -53,9 +52,8 @@ public class IndicatorRenderer : MonoBehaviour
     {     
         float waitTime = 0f;
         float delay = 0f;
-        float defaultDuration = AlphaTweenDuration;
         // The top row may start as late as row delays times the row count.
-        waitTime = defaultDuration + (this.row * this.DelayPerRow);
+        waitTime = AlphaTweenDuration + (this.row * this.DelayPerRow);
         for (int r = this.row-1; r >=0; r--)
         {
             for (int c = this.col-1; c >= 0; c--)

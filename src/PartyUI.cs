@@ -385,8 +385,7 @@ public class PartyUI : UIScene
 
     protected override void AfterBaseHide()
     {
-        var hpGenerator = HPGenerator.instance;
-        hpGenerator.GeneratedNotify -= RefreshBannerHP;
+        HPGenerator.instance.GeneratedNotify -= RefreshBannerHP;
     }
 
     void OnDestroy()

@@ -235,14 +235,12 @@ public class SaveGameManager : MonoBehaviour
 
     JSONObject CreateAvailableStage()
     {
-        JSONObject stageList = new JSONObject(stagePrototype.text);
-        return stageList;
+        return new JSONObject(stagePrototype.text);
     }
 
     JSONObject CreatePartyData()
     {
-        JSONObject partyData = new JSONObject(partyPrototype.text);
-        return partyData;
+        return new JSONObject(partyPrototype.text);
     }
 
     public void ActivateMusic(bool isEnable)

@@ -56,8 +56,7 @@ public class SellItem : FsmStateAction {
 		
 		if(rs != null)
 		{
-			int size = rs.Length;
-			if(size > 0)
+			if(rs.Length > 0)
 			{
 				int hp = (int)rs[0]["hp"];
 				int power = (int)rs[0]["power"];

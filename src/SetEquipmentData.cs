@@ -100,8 +100,7 @@ public class SetEquipmentData : FsmStateAction {
 			
 			if(rs != null)
 			{
-				int size = rs.Length;
-				if(size > 0)
+				if(rs.Length > 0)
 				{
 					PlayMakerFSM statusFSM 	= ActionHelpers.GetGameObjectFsm(statusManager.Value, "FSM");
 					PlayMakerFSM confirmSellFSM 	= ActionHelpers.GetGameObjectFsm(confirmSellManager.Value, "FSM");
