@@ -82,9 +82,9 @@ public class BattleManager : MonoBehaviour {
 		waveIds = new int[mobIds.Length];
 
 		int counter = 0;
-		foreach (string ids in mobIds) {
-			Debug.Log (ids);
-			waveIds [counter] = int.Parse (ids);
+		foreach (string mobId in mobIds) {
+			Debug.Log (mobId);
+			waveIds [counter] = int.Parse (mobId);
 			++counter;
 		}
 		totalWave = waveIds.Length;
@@ -105,11 +105,11 @@ public class BattleManager : MonoBehaviour {
 				// Replaces the 2,2,2 scale set in InitialParty, leaving z at 1.
 				child.localScale = new Vector3 (2f, 2f, 1f);
 
-				Hero com = child.GetComponent<Hero> ();
+				Hero hero = child.GetComponent<Hero> ();
 				// The counter carries on from the wave loop, so with three waves the heroes get
 				// depths 3, 4, 5 in slot order.
-				com.heroAnim.ui2d.depth = counter++;
-				heros.Add (com);
+				hero.heroAnim.ui2d.depth = counter++;
+				heros.Add (hero);
 			}
 		}
 		players = heros.ToArray ();

@@ -153,10 +153,10 @@ public class BattleUIManager : MonoBehaviour {
     /// </summary>
     private bool ContainAfterBattleStory() {
         bool storyFound = false;
-        int stage = SaveGameManager.instance.battleWorld;
-        int level = SaveGameManager.instance.battleStage;
+        int world = SaveGameManager.instance.battleWorld;
+        int stage = SaveGameManager.instance.battleStage;
         StoryDataManager storyManager = SaveGameManager.instance.storyManager;
-        string endStoryId = StoryDataManager.AfterEndBattle + storyManager.GetStoryIdByMissionId(stage, level) + "00";
+        string endStoryId = StoryDataManager.AfterEndBattle + storyManager.GetStoryIdByMissionId(world, stage) + "00";
         Hashtable endStory = storyManager.GetStory(endStoryId);
         
         if(endStory != null && !storyManager.IsRead(endStoryId) ) {
@@ -188,11 +188,11 @@ public class BattleUIManager : MonoBehaviour {
     /// </summary>
     private bool ContainEndWaveStory() {
         bool storyFound = false;
-        int stage = SaveGameManager.instance.battleWorld;
-        int level = SaveGameManager.instance.battleStage;
+        int world = SaveGameManager.instance.battleWorld;
+        int stage = SaveGameManager.instance.battleStage;
         int wave = BattleManager.instance.currentWave - 1;
         StoryDataManager storyManager = SaveGameManager.instance.storyManager;
-        string endStoryId = StoryDataManager.AfterEndWave + storyManager.GetStoryIdByMissionId(stage, level) + wave.ToString("00") + "00";
+        string endStoryId = StoryDataManager.AfterEndWave + storyManager.GetStoryIdByMissionId(world, stage) + wave.ToString("00") + "00";
         Hashtable endStory = storyManager.GetStory(endStoryId);
         
         if(endStory != null && !storyManager.IsRead(endStoryId) ) {
@@ -284,10 +284,10 @@ public class BattleUIManager : MonoBehaviour {
     public void UpdatePlayerHpUI(int index) {
         // Indexes at or past the player count are ignored, so slots with no hero stay as they are.
         if( index < BattleManager.instance.players.Length ) {
-            Hero prototype = BattleManager.instance.players[index];            
+            Hero hero = BattleManager.instance.players[index];            
             // A hpMax of 0 gives NaN or infinity here.
-            playerHpBar[index].value = (float)prototype.hp / (float)prototype.hpMax;
-            playerHpLabel[index].text = prototype.hp.ToString();
+            playerHpBar[index].value = (float)hero.hp / (float)hero.hpMax;
+            playerHpLabel[index].text = hero.hp.ToString();
         }
     }
 
@@ -384,11 +384,11 @@ public class BattleUIManager : MonoBehaviour {
     private bool ContainGameOverStory() {
         
         bool storyFound = false;
-        int stage = SaveGameManager.instance.battleWorld;
-        int level = SaveGameManager.instance.battleStage;
+        int world = SaveGameManager.instance.battleWorld;
+        int stage = SaveGameManager.instance.battleStage;
         int wave = BattleManager.instance.currentWave;
         StoryDataManager storyManager = SaveGameManager.instance.storyManager;
-        string endStoryId = StoryDataManager.AfterGameOver + storyManager.GetStoryIdByMissionId(stage, level) + wave.ToString("00") + "00";
+        string endStoryId = StoryDataManager.AfterGameOver + storyManager.GetStoryIdByMissionId(world, stage) + wave.ToString("00") + "00";
         if(StoryDataManager.FinalBossGameOverStoryId == endStoryId) {
             // An empty id is used so that GetStory finds no story here.
             endStoryId = BattleManager.instance.enemy.IsDead ? endStoryId : string.Empty;

@@ -43,8 +43,8 @@ public class GetHPRefreshDelay : FsmStateAction {
 		{
 			// Example: hp 50 of max 200 is 25%, leaving 75% missing. A 60 s period with rate 0.05
 			// (5%) gives (60/60)*(75/5) = 15 mins.
-			float currentHP = (((float)chp/(float)hpmax)*100.0f);
-			float remaining = 100.0f - currentHP;
+			float hpPercent = (((float)chp/(float)hpmax)*100.0f);
+			float remaining = 100.0f - hpPercent;
 			float countdown = (delay.Value/60.0f) * (remaining/rate);
 			
 			countdownString.Value = "(max. in " + countdown.ToString("0") + " mins.)";	

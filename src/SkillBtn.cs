@@ -96,8 +96,8 @@ public class SkillBtn : MonoBehaviour
             {
                 // Brightness climbs from 0 to 1 as the cooldown runs; with a 60 second cooldown
                 // and 15 left it is 0.75.
-                float temp = (coolDown - cooldownCounter) / coolDown;
-                this.skillIcon.color = new Color(temp, temp, temp, 1);
+                float brightness = (coolDown - cooldownCounter) / coolDown;
+                this.skillIcon.color = new Color(brightness, brightness, brightness, 1);
 
                 cooldownCounter -= Time.deltaTime;
                 this.coolDownText.text = Mathf.Ceil(cooldownCounter).ToString();

@@ -11,11 +11,11 @@ public class StatusDisplay : MonoBehaviour
     private Unit cacheUnit;
     private UIGrid grid;
     private UISprite[] sprites;
-    private TweenScale[] tcs;
-    private TweenAlpha[] tas;
+    private TweenScale[] scaleTweens;
+    private TweenAlpha[] alphaTweens;
     private bool busy;
     private Vector3 big = new Vector3(5, 5, 1), small = new Vector3(1.5f, 1.5f, 1), disappear = Vector3.zero;
-    private float invisibleColor, visibleColor = 1f;
+    private float invisibleAlpha, visibleAlpha = 1f;
 
     private IEnumerator Start()
     {
@@ -25,8 +25,8 @@ public class StatusDisplay : MonoBehaviour
         yield return new WaitForEndOfFrame();
         grid = GetComponent<UIGrid>();
         sprites = new UISprite[transform.childCount];
-        tcs = new TweenScale[transform.childCount];
-        tas = new TweenAlpha[transform.childCount];
+        scaleTweens = new TweenScale[transform.childCount];
+        alphaTweens = new TweenAlpha[transform.childCount];
 
         var counter = 0;
         foreach (Transform child in transform)
@@ -34,8 +34,8 @@ public class StatusDisplay : MonoBehaviour
             // All icons begin hidden; an active icon means its slot is in use.
             child.gameObject.SetActive(false);
             sprites[counter] = child.GetComponent<UISprite>();
-            tcs[counter] = child.GetComponent<TweenScale>();
-            tas[counter] = child.GetComponent<TweenAlpha>();
+            scaleTweens[counter] = child.GetComponent<TweenScale>();
+            alphaTweens[counter] = child.GetComponent<TweenAlpha>();
             counter++;
         }
 
@@ -63,7 +63,7 @@ public class StatusDisplay : MonoBehaviour
                 }
             }
 
-            ShiftRight();
+            ShiftLeft();
 
             grid.enabled = true;
             grid.repositionNow = true;
@@ -118,29 +118,29 @@ public class StatusDisplay : MonoBehaviour
         while (busy) yield return null;
 
         // Guards against indexes past the icon count, since Refresh hides every slot.
-        if (index >= tcs.Length) yield break;
+        if (index >= scaleTweens.Length) yield break;
 
         busy = true;
 
-        tcs[index].from = small;
-        tcs[index].to = big;
-        tcs[index].ResetToBeginning();
-        tcs[index].enabled = true;
-        tas[index].from = visibleColor;
-        tas[index].to = invisibleColor;
-        tas[index].ResetToBeginning();
-        tas[index].enabled = true;
+        scaleTweens[index].from = small;
+        scaleTweens[index].to = big;
+        scaleTweens[index].ResetToBeginning();
+        scaleTweens[index].enabled = true;
+        alphaTweens[index].from = visibleAlpha;
+        alphaTweens[index].to = invisibleAlpha;
+        alphaTweens[index].ResetToBeginning();
+        alphaTweens[index].enabled = true;
 
         // The object is hidden only after the scale tween's full duration, so the fade-out is
         // seen.
-        yield return new WaitForSeconds(tcs[index].duration);
-        tcs[index].enabled = false;
-        tas[index].enabled = false;
-        tcs[index].gameObject.SetActive(false);
+        yield return new WaitForSeconds(scaleTweens[index].duration);
+        scaleTweens[index].enabled = false;
+        alphaTweens[index].enabled = false;
+        scaleTweens[index].gameObject.SetActive(false);
 
         yield return new WaitForEndOfFrame(); // Wait until not busy. (Other tween has removed)
         // After a removal, icons further along move down so no gap stays between them.
-        ShiftRight();
+        ShiftLeft();
         grid.enabled = true;
         grid.repositionNow = true;
         busy = false;
@@ -150,7 +150,7 @@ public class StatusDisplay : MonoBehaviour
     /// Moves each shown icon into an empty slot just before it; looping once per icon lets an icon
     /// slide across several gaps.
     /// </summary>
-    private void ShiftRight()
+    private void ShiftLeft()
     {
         // Loop of every child.
         for (var counter = 0; counter < sprites.Length; counter++)
@@ -166,7 +166,7 @@ public class StatusDisplay : MonoBehaviour
                         sprites[innerCounter + 1].gameObject.SetActive(false);
                         sprites[innerCounter].spriteName = sprites[innerCounter + 1].spriteName;
                         sprites[innerCounter].gameObject.SetActive(true);
-                        sprites[innerCounter].alpha = visibleColor;
+                        sprites[innerCounter].alpha = visibleAlpha;
                         sprites[innerCounter].transform.localScale = small;
                     }
                 }
@@ -187,28 +187,28 @@ public class StatusDisplay : MonoBehaviour
         while (busy) yield return null;
 
         // A slot already shown is not animated again, so a refresh only animates new icons.
-        if (tcs[index].gameObject.activeSelf) yield break;
+        if (scaleTweens[index].gameObject.activeSelf) yield break;
 
         busy = true;
 
-        tcs[index].from = big;
-        tcs[index].to = small;
-        tcs[index].ResetToBeginning();
-        tcs[index].enabled = true;
-        tas[index].from = invisibleColor;
-        tas[index].to = visibleColor;
-        tas[index].ResetToBeginning();
-        tas[index].enabled = true;
-        tcs[index].gameObject.SetActive(true);
+        scaleTweens[index].from = big;
+        scaleTweens[index].to = small;
+        scaleTweens[index].ResetToBeginning();
+        scaleTweens[index].enabled = true;
+        alphaTweens[index].from = invisibleAlpha;
+        alphaTweens[index].to = visibleAlpha;
+        alphaTweens[index].ResetToBeginning();
+        alphaTweens[index].enabled = true;
+        scaleTweens[index].gameObject.SetActive(true);
 
         yield return new WaitForEndOfFrame(); // Wait until not busy. (Other tween has removed)
         grid.enabled = true;
         grid.repositionNow = true;
-        yield return new WaitForSeconds(tcs[index].duration);
+        yield return new WaitForSeconds(scaleTweens[index].duration);
         // Closes gaps only after the grow-in has finished.
-        ShiftRight();
-        tcs[index].enabled = false;
-        tas[index].enabled = false;
+        ShiftLeft();
+        scaleTweens[index].enabled = false;
+        alphaTweens[index].enabled = false;
         busy = false;
     }
 }

@@ -18,13 +18,13 @@ public class UI2DSpritePoolManager : PoolManager
         // components.
         foreach (Transform item in selfTransform)
         {
-            var s = item.GetComponent<UI2DSprite>();
-            s.depth = 20;
-            this.spriteList.Enqueue(s);
-            var sAnim = item.GetComponent<UI2DSpriteAnimation>();
-            if (sAnim != null)
+            var sprite = item.GetComponent<UI2DSprite>();
+            sprite.depth = 20;
+            this.spriteList.Enqueue(sprite);
+            var spriteAnim = item.GetComponent<UI2DSpriteAnimation>();
+            if (spriteAnim != null)
             {
-                this.spriteAnimList.Enqueue(sAnim);
+                this.spriteAnimList.Enqueue(spriteAnim);
             }
         }
        
