@@ -65,9 +65,9 @@ public class DialogManager : MonoBehaviour
     private void PlayAnimation(GameObject dialog)
     {   
         dialog.SetActive(true);
-        var s = dialog.GetComponent<TweenScale>();
-        s.ResetToBeginning();
-        s.PlayForward();
+        var tween = dialog.GetComponent<TweenScale>();
+        tween.ResetToBeginning();
+        tween.PlayForward();
     }
 
     private void SetText(GameObject dialog, string text)

@@ -48,7 +48,7 @@ public class EquipItem : FsmStateAction {
 	void SetData()
 	{
 		GameObject go 			= Fsm.GetOwnerDefaultTarget(gameObject);
-		PlayMakerFSM equipItem 	= ActionHelpers.GetGameObjectFsm(go, "FSM");
+		PlayMakerFSM statusFSM 	= ActionHelpers.GetGameObjectFsm(go, "FSM");
 
 		// The order here sets both the SELECT column list and the keys read from each row.
 		string[] returnKeys = new string[] { "hp" , "power" , "critical_chance" , "critical_dmg" , "attack_speed" , "skill_id" };
@@ -57,14 +57,14 @@ public class EquipItem : FsmStateAction {
 		bindings.Add(equipmentId.Value);
 
 		bool firsts = true;
-		string raw_keys = "SELECT ";
+		string raw_select = "SELECT ";
 		foreach (string key in returnKeys) {
-			raw_keys += firsts == false ? "," + key : key;
+			raw_select += firsts == false ? "," + key : key;
 			firsts = false;
 		}
-		raw_keys += " FROM db_equipment WHERE equipment_id=? LIMIT 1";
+		raw_select += " FROM db_equipment WHERE equipment_id=? LIMIT 1";
 
-		rs = DBManager.instance.fetchAll(raw_keys, bindings, returnKeys);
+		rs = DBManager.instance.fetchAll(raw_select, bindings, returnKeys);
 		
 		// If the id has no row, nothing changes: no bag, character or FSM is touched.
 		if(rs != null)
@@ -96,7 +96,7 @@ public class EquipItem : FsmStateAction {
 				// GET & EQUIP NEW ITEM ================================================================================ //
 				CharacterManager characterman = SaveGameManager.instance.characterList;
 				JSONObject character = null;
-				characterman.GetCharacterData(equipItem.FsmVariables.GetFsmInt("nCharacterId").Value,out character);
+				characterman.GetCharacterData(statusFSM.FsmVariables.GetFsmInt("nCharacterId").Value,out character);
 				Inventory bag = SaveGameManager.instance.bag;
 				// RETURN OLD ITEM ===================================================================================== //
 				if(int.Parse(character["equipment_id"].ToString()) > 0)
@@ -113,7 +113,7 @@ public class EquipItem : FsmStateAction {
 						exItem.SendEvent("RELOAD");
 					}
 				}
-				characterman.EquipItem(equipItem.FsmVariables.GetFsmInt("nCharacterId").Value,equipment);
+				characterman.EquipItem(statusFSM.FsmVariables.GetFsmInt("nCharacterId").Value,equipment);
 				
 				// REMOVE FIRED ITEM =================================================================================== //
 				bag.Modify( equipmentId.Value, -1 );
@@ -129,9 +129,9 @@ public class EquipItem : FsmStateAction {
 				confirm.FsmVariables.GetFsmInt("nStock").Value = stk.FsmVariables.GetFsmInt("nAmount").Value;
 				
 				// UPDATE EQUIPMENT ITEM ON STATUS PAGE ================================================================ //
-				equipItem.FsmVariables.GetFsmInt("nEquipmentId").Value = int.Parse(equipment["equipment_id"].ToString());
-				PlayMakerFSM e = ActionHelpers.GetGameObjectFsm(fsmEquipment.Value, "FSM");
-				e.FsmVariables.GetFsmInt("nEquipmentId").Value = int.Parse(equipment["equipment_id"].ToString());
+				statusFSM.FsmVariables.GetFsmInt("nEquipmentId").Value = int.Parse(equipment["equipment_id"].ToString());
+				PlayMakerFSM equipmentFSM = ActionHelpers.GetGameObjectFsm(fsmEquipment.Value, "FSM");
+				equipmentFSM.FsmVariables.GetFsmInt("nEquipmentId").Value = int.Parse(equipment["equipment_id"].ToString());
 			}
 		}
 	}

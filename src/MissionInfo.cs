@@ -44,33 +44,33 @@ public class MissionInfo
         prams.Add(world);
         prams.Add(stage + 1);
         object nextStage = DBManager.instance.fetchOne(queryNextId, "stage", prams);
-        int n = 0;
+        int stageToUnlock = 0;
       
         if (nextStage == null)
         {
-            n = 1;
+            stageToUnlock = 1;
 
             if (world + 1 <= MAXIMUM_WORLD)
             {
                 world = world + 1;
-                Debug.Log("next w"+world+", s" + n);
-                if (!isUnlock(world, n))
+                Debug.Log("next w"+world+", s" + stageToUnlock);
+                if (!isUnlock(world, stageToUnlock))
                 {
-                    JSONObject M = new JSONObject(JSONObject.Type.ARRAY);
-                    M.Add(1);
+                    JSONObject stages = new JSONObject(JSONObject.Type.ARRAY);
+                    stages.Add(1);
                     // A new world starts with only stage 1 unlocked.
-                    rawData.AddField("stage" + world.ToString("000"), M);
+                    rawData.AddField("stage" + world.ToString("000"), stages);
                 }
             }
         }
         else
         {
-            n = (int)nextStage;
-            Debug.Log("next w" + world + ", s" + n);
-            if (!isUnlock(world, n))
+            stageToUnlock = (int)nextStage;
+            Debug.Log("next w" + world + ", s" + stageToUnlock);
+            if (!isUnlock(world, stageToUnlock))
             {
                 // Assumes this world's list already exists in rawData.
-                rawData["stage" + world.ToString("000")].Add(n);
+                rawData["stage" + world.ToString("000")].Add(stageToUnlock);
             }
         }
     }

@@ -33,8 +33,8 @@ public class MissionUI : UIScene
 
     protected override void AfterBaseShow()
     {
-        var mState = new MissionInfo(SaveGameManager.instance.availableStage);
-        mState.FindLastWorldAndStage(out latestWorld, out latestStage);
+        var missionInfo = new MissionInfo(SaveGameManager.instance.availableStage);
+        missionInfo.FindLastWorldAndStage(out latestWorld, out latestStage);
         // A zero world or stage means none has been chosen yet, so the latest reached one is used.
         if (SaveGameManager.instance.battleWorld == 0) SaveGameManager.instance.battleWorld = latestWorld;
         if (SaveGameManager.instance.battleStage == 0) SaveGameManager.instance.battleStage = latestStage;

@@ -719,7 +719,7 @@ public class PartyUI : UIScene
     private void CheckSubmenu(int index)
     {
         Transform submenuButtons = CharacterBanners[index].transform.GetChild(0);
-        Transform state = submenuButtons.GetChild(0);
+        Transform status = submenuButtons.GetChild(0);
         Transform add = submenuButtons.GetChild(1);
         Transform remove = submenuButtons.GetChild(2);
         Transform unlock = submenuButtons.GetChild(3);
@@ -732,12 +732,12 @@ public class PartyUI : UIScene
             CharacterManager characterManager = SaveGameManager.instance.characterList;
             JSONObject selctedRechargeInfo;
             characterManager.GetCharacterData(index + 1, out selctedRechargeInfo);
-            state.gameObject.SetActive(true);
+            status.gameObject.SetActive(true);
             recover.gameObject.SetActive(GetRecoverCost(selctedRechargeInfo) > 0);
         }
         else
         {
-            state.gameObject.SetActive(false);
+            status.gameObject.SetActive(false);
             recover.gameObject.SetActive(false);
         }
 
@@ -773,18 +773,18 @@ public class PartyUI : UIScene
     /// </summary>
     private void RefreshBannerHP()
     {
-        JSONObject c;
+        JSONObject characterInfo;
         int characterId;
         CharacterManager characterManager = SaveGameManager.instance.characterList;
 
         foreach (var item in CharacterData)
         {
             characterId = (int)item["character_id"];
-            characterManager.GetCharacterData(characterId, out c);
+            characterManager.GetCharacterData(characterId, out characterInfo);
 
-            if (c != null)
+            if (characterInfo != null)
             {
-                SetAvailbleBanner(characterId - 1, c);
+                SetAvailbleBanner(characterId - 1, characterInfo);
             }
         }
     }

@@ -35,24 +35,24 @@ public class SellItem : FsmStateAction {
 		GameObject go 			= Fsm.GetOwnerDefaultTarget(gameObject);
 		PlayMakerFSM statusFSM 	= ActionHelpers.GetGameObjectFsm(go, "FSM");
 		
-		PlayMakerFSM equipmentFSM 	= ActionHelpers.GetGameObjectFsm(fsmItemManager.Value, "FSM");
+		PlayMakerFSM itemManagerFSM 	= ActionHelpers.GetGameObjectFsm(fsmItemManager.Value, "FSM");
 		
 		PlayMakerFSM confirmSellFSM = ActionHelpers.GetGameObjectFsm(fsmConfirmSell.Value, "FSM");
 		
 		string[] returnKeys = new string[] { "hp" , "power" , "critical_chance" , "critical_dmg" , "attack_speed" , "skill_id" , "sell" , "sell_type" };
 		Hashtable[] rs = null;
 		ArrayList bindings = new ArrayList();
-		bindings.Add(equipmentFSM.FsmVariables.GetFsmInt("nEquipmentId").Value);
+		bindings.Add(itemManagerFSM.FsmVariables.GetFsmInt("nEquipmentId").Value);
 
 		bool firsts = true;
-		string raw_keys = "SELECT ";
+		string raw_select = "SELECT ";
 		foreach (string key in returnKeys) {
-			raw_keys += firsts == false ? "," + key : key;
+			raw_select += firsts == false ? "," + key : key;
 			firsts = false;
 		}
-		raw_keys += " FROM db_equipment WHERE equipment_id=? LIMIT 1";
+		raw_select += " FROM db_equipment WHERE equipment_id=? LIMIT 1";
 
-		rs = DBManager.instance.fetchAll(raw_keys, bindings, returnKeys);
+		rs = DBManager.instance.fetchAll(raw_select, bindings, returnKeys);
 		
 		if(rs != null)
 		{
@@ -72,7 +72,7 @@ public class SellItem : FsmStateAction {
 				// The bag is reduced by the confirm dialog's nAmount before the payout is added.
 				int amount = confirmSellFSM.FsmVariables.GetFsmInt("nAmount").Value;
 				int sellPrice = (int)rs[0]["sell"];
-				bag.Modify( equipmentFSM.FsmVariables.GetFsmInt("nEquipmentId").Value, -amount );
+				bag.Modify( itemManagerFSM.FsmVariables.GetFsmInt("nEquipmentId").Value, -amount );
 				
 				// Example: sell 150 with amount 3 pays 450.
 				int sellValue = sellPrice * amount;
@@ -105,8 +105,8 @@ public class SellItem : FsmStateAction {
 				
 				// update equipment item for choose equipment rePosition =========================================== //
 				// update item amount of choosen in sell confirm 
-				int stock = bag.GetAmount(equipmentFSM.FsmVariables.GetFsmInt("nEquipmentId").Value);
-				GameObject choosenItem = equipmentFSM.FsmVariables.GetFsmGameObject("myItemChoice").Value;
+				int stock = bag.GetAmount(itemManagerFSM.FsmVariables.GetFsmInt("nEquipmentId").Value);
+				GameObject choosenItem = itemManagerFSM.FsmVariables.GetFsmGameObject("myItemChoice").Value;
 				PlayMakerFSM choosenItemFSM  	= ActionHelpers.GetGameObjectFsm(choosenItem, "FSM");
 				// Stock is read back from the bag after the sale, so the choice entry shows the
 				// remaining count.
@@ -117,7 +117,7 @@ public class SellItem : FsmStateAction {
 				// When no copies are left, the item manager receives RESET.
 				if(stock == 0)
 				{
-					equipmentFSM.SendEvent("RESET");
+					itemManagerFSM.SendEvent("RESET");
 				}
 				
 				// UPDATE EQUIPMENT ITEM ON STATUS PAGE ================================================================ //

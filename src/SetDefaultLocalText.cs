@@ -16,12 +16,12 @@ public class SetDefaultLocalText : MonoBehaviour
 	void Start () 
 	{
 
-		UILabel LAB = null ;
+		UILabel label = null ;
 
-		// If no UILabel is attached, LAB stays null and the text assignment below throws, which
+		// If no UILabel is attached, label stays null and the text assignment below throws, which
 		// the catch further down swallows.
 		try{
-			LAB = GetComponent<UILabel>() ; LAB.color = textColor ;
+			label = GetComponent<UILabel>() ; label.color = textColor ;
 		} catch {}
 
 		try
@@ -32,7 +32,7 @@ public class SetDefaultLocalText : MonoBehaviour
 			textValue = textValue.Replace("\\n", System.Environment.NewLine);
 
 			if (textValue.Length>0) {
-				LAB.text =textValue;
+				label.text =textValue;
 			} else 
 			{
 				Debug.LogWarning("Error on game object ( " +  transform.parent.name +":" + gameObject.name  + " )");

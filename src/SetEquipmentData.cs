@@ -89,14 +89,14 @@ public class SetEquipmentData : FsmStateAction {
 			bindings.Add(itemManager.FsmVariables.GetFsmInt("nEquipmentId").Value);
 	
 			bool firsts = true;
-			string raw_keys = "SELECT ";
+			string raw_select = "SELECT ";
 			foreach (string key in returnKeys) {
-				raw_keys += firsts == false ? "," + key : key;
+				raw_select += firsts == false ? "," + key : key;
 				firsts = false;
 			}
-			raw_keys += " FROM db_equipment WHERE equipment_id=? LIMIT 1";
+			raw_select += " FROM db_equipment WHERE equipment_id=? LIMIT 1";
 	
-			rs = DBManager.instance.fetchAll(raw_keys, bindings, returnKeys);
+			rs = DBManager.instance.fetchAll(raw_select, bindings, returnKeys);
 			
 			if(rs != null)
 			{
@@ -107,7 +107,7 @@ public class SetEquipmentData : FsmStateAction {
 					
 					// Currency sprite used for "ml" and any other sell_type; "rg" and "mg" swap it
 					// below. The same variable is reused later for the item icon name.
-					string atlasName = "soul001";
+					string spriteName = "soul001";
 					if(!imageOnly)
 					{
 						int hp = (int)rs[0]["hp"];
@@ -148,18 +148,18 @@ public class SetEquipmentData : FsmStateAction {
 						_label.text = sell.ToString();
 						
 						string sellType = (string) rs[0]["sell_type"];
-						UISprite sprite = sprSellIcon.Value.transform.GetComponent<UISprite>();
-						UISprite sprite2 = sprSellConfirmIcon.Value.transform.GetComponent<UISprite>();
+						UISprite sellIconSprite = sprSellIcon.Value.transform.GetComponent<UISprite>();
+						UISprite sellConfirmIconSprite = sprSellConfirmIcon.Value.transform.GetComponent<UISprite>();
 						
 						if(sellType == "rg"){
-							atlasName = "soul002";
+							spriteName = "soul002";
                         }
 						else if(sellType == "mg"){
-							atlasName = "soul003";
+							spriteName = "soul003";
                         }
 						
-						sprite.spriteName = atlasName;
-						sprite2.spriteName = atlasName;
+						sellIconSprite.spriteName = spriteName;
+						sellConfirmIconSprite.spriteName = spriteName;
 						
 						// The Equipped label shows only when this item's id matches the status
 						// page's nEquipmentId.
@@ -177,19 +177,19 @@ public class SetEquipmentData : FsmStateAction {
 					}
 					
 					// ICON ================================================================================================== //
-					atlasName = "item-" + itemManager.FsmVariables.GetFsmInt("nEquipmentId").Value.ToString("000");
+					spriteName = "item-" + itemManager.FsmVariables.GetFsmInt("nEquipmentId").Value.ToString("000");
 					// The icon name pads the id to three digits: 7 gives "item-007" and 123 gives
 					// "item-123". Ids above 999 keep all their digits.
 					UISprite iconSprite 	= sprIcon.Value.transform.GetComponent<UISprite>();
-					iconSprite.spriteName = atlasName;
+					iconSprite.spriteName = spriteName;
 					UISprite confirmIconSprite = sprConfirmIcon.Value.transform.GetComponent<UISprite>();
 					// The confirm icon uses nSellId when it is above 0; otherwise it shows the
 					// same icon as the detail view.
 					int confirmId = confirmSellFSM.FsmVariables.GetFsmInt("nSellId").Value;
 					if(confirmId > 0){
-						atlasName = "item-" + confirmId.ToString("000");
+						spriteName = "item-" + confirmId.ToString("000");
 					}
-					confirmIconSprite.spriteName = atlasName;
+					confirmIconSprite.spriteName = spriteName;
 				}
 			}
 		}
