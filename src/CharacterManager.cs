@@ -149,11 +149,11 @@ public class CharacterManager
         if (skillDB == null)
             skillDB = DBManager.instance.fetchAll(querySkillDb, null, null);
 
-        foreach (Hashtable temp in skillDB)
+        foreach (Hashtable skill in skillDB)
         {
-            if ((int)temp["skill_id"] == skillId)
+            if ((int)skill["skill_id"] == skillId)
             {
-                return temp;
+                return skill;
             }
         }
 

@@ -594,7 +594,7 @@ public class DBManager : MonoBehaviour
 		{
 			System.DateTime executionTime_Start = System.DateTime.Now;
 			string[] cols = null;
-			System.Collections.ArrayList temp =new System.Collections.ArrayList();
+			System.Collections.ArrayList uniqueCols =new System.Collections.ArrayList();
 			if(fetchingCols==null)
 			{
 				// The table list is the text between a lowercase "from" and "where", "order by" or
@@ -610,11 +610,11 @@ public class DBManager : MonoBehaviour
 					cols = this.getColumnName(t);
 					foreach(string c in cols)
 					{
-						if(!temp.Contains(c))
-							temp.Add(c);
+						if(!uniqueCols.Contains(c))
+							uniqueCols.Add(c);
 					}
 				}
-				cols = temp.ToArray(typeof(string)) as string[];
+				cols = uniqueCols.ToArray(typeof(string)) as string[];
 				
 			}
 			else

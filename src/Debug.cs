@@ -45,14 +45,14 @@ public static class Debug
         if (isDebugBuild) UnityEngine.Debug.Break();
     }
 
-    internal static void Assert(bool v)
+    internal static void Assert(bool condition)
     {
         if (isDebugBuild) { }
     }
 
-    public static void DrawLine(Vector3 p0, Vector3 p1, Color red)
+    public static void DrawLine(Vector3 p0, Vector3 p1, Color color)
     {
-        if (isDebugBuild) UnityEngine.Debug.DrawLine(p0, p1, red);
+        if (isDebugBuild) UnityEngine.Debug.DrawLine(p0, p1, color);
     }
 
     public static void DrawRay(Vector3 startPos, Vector3 value, Color color)
@@ -61,9 +61,9 @@ public static class Debug
         if (isDebugBuild) UnityEngine.Debug.DrawLine(startPos, startPos + value, color);
     }
 
-    public static void LogWarningFormat(string s, string name)
+    public static void LogWarningFormat(string format, string name)
     {
-        if (isDebugBuild) UnityEngine.Debug.LogWarningFormat(s, name);
+        if (isDebugBuild) UnityEngine.Debug.LogWarningFormat(format, name);
     }
 
     public static void LogException(System.Exception exception)
