@@ -348,7 +348,7 @@ public class BattleUIManager : MonoBehaviour {
 
 
     public void UpdateEnemyHpText(string newText) {
-        enemyHpLabel.text = newText.ToString();
+        enemyHpLabel.text = newText;
     }
 
     /// <summary>

@@ -20,7 +20,7 @@ public abstract class Unit : BaseMonoBehaviour
     {
         get
         {
-            return int.Parse(hpPrivate.ToString());
+            return int.Parse(hpPrivate);
         }
         set
         {
@@ -36,7 +36,7 @@ public abstract class Unit : BaseMonoBehaviour
     {
         get
         {
-            return int.Parse(powerPrivate.ToString());
+            return int.Parse(powerPrivate);
         }
         set
         {
@@ -49,7 +49,7 @@ public abstract class Unit : BaseMonoBehaviour
     {
         get
         {
-            return int.Parse(criticalChancePrivate.ToString());
+            return int.Parse(criticalChancePrivate);
         }
         set
         {
@@ -85,14 +85,14 @@ public abstract class Unit : BaseMonoBehaviour
 
     #endregion
 
-    #region Public string Fields
+    #region Status Effects
 
     [SerializeField]
     public List<Status> statusEffect = new List<Status>();
 
     #endregion
 
-    #region Public string String Fields
+    #region Character Fields
 
     private string levelPrivate;
     public int level; //level of character
