@@ -173,8 +173,8 @@ public class SkillManager : MonoBehaviour
             main.Stop();
 
             GameObject go = messagePool.createObject();
-            CharacterMessage com = go.GetComponent<CharacterMessage>();
-            yield return StartCoroutine(PlayCastingAnimation(main.transform, com, main, Language.Get(BASH, "SKILL")));
+            CharacterMessage characterMessage = go.GetComponent<CharacterMessage>();
+            yield return StartCoroutine(PlayCastingAnimation(main.transform, characterMessage, main, Language.Get(BASH, "SKILL")));
 
             Enemy enemy = BattleManager.instance.enemy;
             StartCoroutine(AnimateBash(main, enemy, command));
@@ -266,8 +266,8 @@ public class SkillManager : MonoBehaviour
             main.Stop();
 
             GameObject go = messagePool.createObject();
-            CharacterMessage com = go.GetComponent<CharacterMessage>();
-            yield return StartCoroutine(PlayCastingAnimation(main.transform, com, main, Language.Get(CRITICAL_WOUND, "SKILL")));
+            CharacterMessage characterMessage = go.GetComponent<CharacterMessage>();
+            yield return StartCoroutine(PlayCastingAnimation(main.transform, characterMessage, main, Language.Get(CRITICAL_WOUND, "SKILL")));
 
             Hero[] alivePlayers = BattleManager.instance.getAlivePlayer();
             foreach (Hero player in alivePlayers)
@@ -352,8 +352,8 @@ public class SkillManager : MonoBehaviour
             main.Stop();
 
             GameObject go = messagePool.createObject();
-            CharacterMessage com = go.GetComponent<CharacterMessage>();
-            yield return StartCoroutine(PlayCastingAnimation(main.transform, com, main, Language.Get(DEMON_BITE, "SKILL")));
+            CharacterMessage characterMessage = go.GetComponent<CharacterMessage>();
+            yield return StartCoroutine(PlayCastingAnimation(main.transform, characterMessage, main, Language.Get(DEMON_BITE, "SKILL")));
             SaveGameManager.instance.SaveTutorial(DEMON_BITE);
 
             Enemy enemy = BattleManager.instance.enemy;
@@ -444,8 +444,8 @@ public class SkillManager : MonoBehaviour
             Hero main = (Hero)caster;
             main.Stop();
             GameObject go = messagePool.createObject();
-            CharacterMessage com = go.GetComponent<CharacterMessage>();
-            yield return StartCoroutine(PlayCastingAnimation(main.transform, com, main, Language.Get(DIMENSION, "SKILL")));
+            CharacterMessage characterMessage = go.GetComponent<CharacterMessage>();
+            yield return StartCoroutine(PlayCastingAnimation(main.transform, characterMessage, main, Language.Get(DIMENSION, "SKILL")));
 
             Enemy enemy = BattleManager.instance.enemy;
             StartCoroutine(AnimateDimension(main, enemy, command));
@@ -604,8 +604,8 @@ public class SkillManager : MonoBehaviour
             Hero main = (Hero)caster;
             main.Stop();
             GameObject go = messagePool.createObject();
-            CharacterMessage com = go.GetComponent<CharacterMessage>();
-            yield return StartCoroutine(PlayCastingAnimation(main.transform, com, main, Language.Get(HEAL, "SKILL")));
+            CharacterMessage characterMessage = go.GetComponent<CharacterMessage>();
+            yield return StartCoroutine(PlayCastingAnimation(main.transform, characterMessage, main, Language.Get(HEAL, "SKILL")));
 
             Hero[] alivePlayers = BattleManager.instance.getAlivePlayer();
             foreach (Hero player in alivePlayers)
@@ -696,8 +696,8 @@ public class SkillManager : MonoBehaviour
             Hero main = (Hero)caster;
             main.Stop();
             GameObject go = messagePool.createObject();
-            CharacterMessage com = go.GetComponent<CharacterMessage>();
-            yield return StartCoroutine(PlayCastingAnimation(main.transform, com, main, Language.Get(SHIELD, "SKILL")));
+            CharacterMessage characterMessage = go.GetComponent<CharacterMessage>();
+            yield return StartCoroutine(PlayCastingAnimation(main.transform, characterMessage, main, Language.Get(SHIELD, "SKILL")));
 
             Hero[] alivePlayers = BattleManager.instance.getAlivePlayer();
             foreach (Hero player in alivePlayers)
